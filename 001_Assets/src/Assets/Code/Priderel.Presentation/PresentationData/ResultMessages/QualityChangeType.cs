@@ -1,0 +1,7 @@
+namespace Priderel.Presentation.PresentationData.ResultMessages
+{
+    public enum QualityChangeType
+    {
+        Increased, Decreased, Gained, Lost, Unaltered
+    }
+}

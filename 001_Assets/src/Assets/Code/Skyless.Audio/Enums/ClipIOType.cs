@@ -1,0 +1,9 @@
+namespace Skyless.Assets.Code.Skyless.Audio.Enums
+{
+    public enum ClipIOType
+    {
+        Cut,
+        Fade,
+        PlayClip
+    }
+}

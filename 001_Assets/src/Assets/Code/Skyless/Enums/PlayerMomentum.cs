@@ -1,0 +1,11 @@
+namespace Skyless.Assets.Code.Skyless.Game.Enums
+{
+	public enum PlayerMomentum
+	{
+		None,
+		Slow,
+		Medium,
+		Fast
+	}
+
+}

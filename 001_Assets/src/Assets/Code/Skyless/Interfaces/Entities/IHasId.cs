@@ -1,0 +1,7 @@
+namespace Priderel.Interfaces.Entities
+{
+	public interface IHasId
+	{
+		int Id { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace Priderel.Interfaces.Enums
+{
+	public enum AcceptanceState
+	{
+		Active			= 1,
+		Suggested		= 2
+	}
+}

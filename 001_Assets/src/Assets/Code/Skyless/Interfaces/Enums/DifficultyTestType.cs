@@ -1,0 +1,8 @@
+namespace Priderel.Interfaces.Enums
+{
+	public enum DifficultyTestType
+	{
+		Broad,
+        Narrow,
+	}
+}

@@ -1,0 +1,8 @@
+namespace Priderel.Interfaces.Enums
+{
+	public enum InteractionType
+	{
+		Cooperative			= 0,
+		Competitive			= 1
+	}
+}

@@ -1,0 +1,10 @@
+namespace Priderel.Interfaces.Enums
+{
+    public enum NewsTarget
+    {
+        Web,
+        iOS,
+        Android,
+        Mobile
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Priderel.Core.Interfaces
+{
+    public interface IMessageGatherer
+    {
+        Dictionary<World, int> GetFolders(User user);
+        IEnumerable<GatheredMessage> GetMessagesForWorld(User user, World world);
+    }
+}

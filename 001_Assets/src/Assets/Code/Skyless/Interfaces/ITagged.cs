@@ -1,0 +1,8 @@
+namespace Priderel.Core.Interfaces
+{
+    public interface ITagged
+    {
+       string Tag { get;}
+       string Name { get;}
+    }
+}

@@ -1,0 +1,7 @@
+namespace Priderel.Core.Interfaces
+{
+    public interface IWorldContained
+    {
+        World World { get; }
+    }
+}

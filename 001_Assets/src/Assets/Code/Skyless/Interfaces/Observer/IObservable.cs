@@ -1,0 +1,9 @@
+using System;
+
+namespace Priderel.Core.Interfaces.Observer
+{
+    public interface IObservable<T>	where T : IObserver
+	{
+		void RegisterObserver(T observer);
+	}
+}

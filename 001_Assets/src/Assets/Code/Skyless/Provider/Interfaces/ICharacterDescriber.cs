@@ -1,0 +1,7 @@
+namespace Priderel.Core.Provider
+{
+    public interface ICharacterDescriber
+    {
+        string GetCharacterAdjectives(Character c);
+    }
+}

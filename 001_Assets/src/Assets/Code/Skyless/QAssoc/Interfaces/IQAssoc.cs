@@ -1,0 +1,8 @@
+namespace Priderel.Core.QAssoc.Interfaces
+{
+    public interface IQAssoc
+    {
+        Quality AssociatedQuality { get; set; }
+        string ToString();
+    }
+}

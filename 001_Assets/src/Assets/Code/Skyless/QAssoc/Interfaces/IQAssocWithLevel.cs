@@ -1,0 +1,7 @@
+namespace Priderel.Core.QAssoc.Interfaces
+{
+    public interface IQAssocWithLevel : IQAssoc
+    {
+        int Level { get; set; }
+    }
+}

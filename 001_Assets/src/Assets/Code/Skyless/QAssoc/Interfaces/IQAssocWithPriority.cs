@@ -1,0 +1,7 @@
+namespace Priderel.Core.QAssoc.Interfaces
+{
+    public interface IQAssocWithPriority
+    {
+        int GetPriority(int qPosLevel);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Priderel.Core.QAssoc.Interfaces
+{
+    public interface IQEffectWithMirroring : IQEffectBilateral
+    {
+        bool Mirroring { get; set; }
+    }
+}

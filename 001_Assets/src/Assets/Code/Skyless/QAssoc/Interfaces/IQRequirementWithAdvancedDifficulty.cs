@@ -1,0 +1,10 @@
+using Priderel.Core.Interfaces;
+
+namespace Priderel.Core.QAssoc.Interfaces
+{
+    public interface IQRequirementWithAdvancedDifficulty: IQRequirementWithDifficulty
+    {
+        string DifficultyAdvanced { get; set; }
+        int? GetDifficultyLevelForQualityPossessor(IPossessesQualities ihq);
+    }
+}

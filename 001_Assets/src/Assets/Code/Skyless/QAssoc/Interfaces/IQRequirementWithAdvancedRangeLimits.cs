@@ -1,0 +1,8 @@
+namespace Priderel.Core.QAssoc.Interfaces
+{
+    public interface IQRequirementWithAdvancedRangeLimits
+    {
+        string MaxAdvanced { get; set; }
+        string MinAdvanced { get; set; }
+    }
+}

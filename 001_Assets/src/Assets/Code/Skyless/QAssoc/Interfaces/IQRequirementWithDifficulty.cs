@@ -1,0 +1,7 @@
+namespace Priderel.Core.QAssoc.Interfaces
+{
+    public interface IQRequirementWithDifficulty : IQRequirement
+    {
+        int? DifficultyLevel { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Priderel.Core.Interfaces;
+
+namespace Priderel.Core.Result
+{
+    public interface IAppliableMessage
+    {
+        void ApplyChangesNoReturn(IChangeApplier changeApplier);
+    }
+}

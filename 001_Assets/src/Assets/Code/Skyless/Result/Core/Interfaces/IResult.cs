@@ -1,0 +1,7 @@
+namespace Priderel.Core.Interfaces
+{
+    public interface IResult
+    {
+        string Message { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Priderel.Core.Result
+{
+    public enum ResultStatus
+    {
+        Success,
+        Deferred,
+        Indeterminate,
+        Incomplete,
+        Failure
+    }
+}

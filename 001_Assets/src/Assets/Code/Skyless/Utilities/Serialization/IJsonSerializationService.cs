@@ -1,0 +1,12 @@
+using Priderel.Core;
+using Priderel.Core.Result;
+using System.Collections.Generic;
+using Priderel.Core.Resources;
+
+namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
+{
+	public interface IJsonSerializationService : ISerializationService, IDeserializationService
+	{
+		IList<T> DeserializeEntitiesFromStream<T>(string slug) where T : Entity;
+	}
+}

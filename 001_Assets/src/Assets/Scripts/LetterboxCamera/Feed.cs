@@ -1,0 +1,8 @@
+namespace LetterboxCamera
+{
+    public enum Feed
+    {
+        Meat,
+        Fruit
+    }
+}

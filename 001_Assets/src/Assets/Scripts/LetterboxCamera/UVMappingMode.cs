@@ -1,0 +1,8 @@
+namespace LetterboxCamera
+{
+    public enum UVMappingMode
+    {
+        STRETCH_MATCH,
+        TILING
+    }
+}

@@ -1,0 +1,9 @@
+namespace LetterboxCamera
+{
+    public enum rotAxis
+    {
+        xAxis,
+        yAxis,
+        zAxis
+    }
+}

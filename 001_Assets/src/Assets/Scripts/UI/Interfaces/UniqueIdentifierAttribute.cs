@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Skyless.Assets.Code.Skyless.Game
+{
+    public class UniqueIdentifierAttribute : PropertyAttribute
+    {
+    }
+}

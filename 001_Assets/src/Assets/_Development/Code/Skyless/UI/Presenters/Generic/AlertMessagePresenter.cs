@@ -1,0 +1,14 @@
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+using UnityEngine;
+using Candlelight.UI;
+using UnityEngine.Assertions;
+
+namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
+{
+    public interface IAlertMessagePresenter : Interfaces.IPresenter
+    {
+        RectTransform ButtonContainer();
+        void Init(string title, string content);
+        void Close();
+    }
+}

@@ -1,0 +1,40 @@
+using Candlelight.UI;
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine.Assertions;
+using UniRx;
+using Skyless.Assets.Code.Skyless.UI.Services.Audio;
+using Priderel.Core;
+using Platform.Exceptions;
+using Platform.Properties;
+using Skyless.Assets.Code.Skyless.Game.Data;
+using Button = UnityEngine.UI.Button;
+using Skyless.Assets.Code.Skyless.Data.Banks;
+using KaosTheory.Services.Bindings;
+using Skyless.Assets.Code.Skyless.PSEMenus;
+using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
+using Skyless.Assets.Code.Unity.Extensions.UI;
+using Skyless.Assets.Code.Skyless.UI.Services.Debug;
+using Skyless.Assets.Code.Skyless.UI.Controllers;
+using TCPTags.KeyClasses.Attributes;
+using Skyless.Assets.Code.Skyless.UI.Services;
+using Platform.Utilities.HighResolution;
+using Skyless.Assets.Code.Skyless.Utilities;
+
+namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms
+{
+    public interface ITMPCyclerField : Interfaces.IPresenter
+    {
+        void Init(string label, string[] values, int currentIndex, UnityAction<int> changeCallback);
+        void UpdateValueIndex(int newIndex);
+        void SetIndexByValue(string value);
+        string ReturnTitle();
+        Button RightSelectedObject { get;}
+        Button LeftSelectedObject {get;}
+        void MapVerticalNavigation(ITMPCyclerField upper);
+        int GetIndex();
+    }
+}

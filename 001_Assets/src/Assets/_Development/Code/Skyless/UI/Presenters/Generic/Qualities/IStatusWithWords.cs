@@ -1,0 +1,19 @@
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+using Priderel.Presentation.PresentationData;
+using Skyless.Assets.Code.Skyless.UI.Controllers;
+using Skyless.Assets.Code.Skyless.UI.Providers;
+using Skyless.Assets.Code.Skyless.UI.Services.Audio;
+using Priderel.Interfaces.Enums;
+using Skyless.Assets.Code.Skyless.UI.Services.Binding;
+using Candlelight.UI;
+using TMPro;
+using UnityEngine.UI;
+
+namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
+{
+    public interface IStatusWithWords : Interfaces.IPresenter
+    {
+        void Setup(PossessionPresentation presentation, bool forceLevelDescription);
+        Button Button { get; set; }
+    }
+}

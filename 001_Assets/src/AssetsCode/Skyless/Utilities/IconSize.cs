@@ -1,0 +1,9 @@
+namespace Skyless.Assets.Code.Skyless.Utilities
+{
+	public enum IconSize
+	{
+		Normal,
+		Ambient,
+		Small
+	}
+}

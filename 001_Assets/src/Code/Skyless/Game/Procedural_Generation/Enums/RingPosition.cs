@@ -1,0 +1,9 @@
+namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Enums
+{
+    public enum RingPosition
+    {
+        Core,
+        Inner,
+        Outer,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Enums
+{
+    public enum WorldRegion
+    {
+        Reach,
+        Albion,
+        Eleutheria,
+        BlueKingdom,
+    }
+}

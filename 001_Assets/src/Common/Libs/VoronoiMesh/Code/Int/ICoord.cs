@@ -1,0 +1,10 @@
+namespace csDelaunay
+{
+    public interface ICoord
+    {
+        Vector2f Coord {
+            get;
+            set;
+        }
+    }
+}

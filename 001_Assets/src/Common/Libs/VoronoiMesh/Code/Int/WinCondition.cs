@@ -1,0 +1,7 @@
+namespace csDelaunay {
+	public enum Winding {
+		CLOCKWISE,
+		COUNTERCLOCKWISE,
+		NONE
+	}
+}

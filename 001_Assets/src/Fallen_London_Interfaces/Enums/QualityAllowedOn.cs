@@ -1,0 +1,30 @@
+using System.IO;
+
+namespace Priderel.Interfaces.Enums
+{
+	public enum QualityAllowedOn
+	{
+		Unspecified,
+		Storylet,
+		Item,
+		Opportunity
+	}
+}
+
+namespace BinarySerializer
+{
+	public class BinarySerializer_QualityAllowedOn
+	{
+		public static Priderel.Interfaces.Enums.QualityAllowedOn Deserialize(BinaryReader bs)
+		{
+			Priderel.Interfaces.Enums.QualityAllowedOn result = Priderel.Interfaces.Enums.QualityAllowedOn.Unspecified;
+			result = (Priderel.Interfaces.Enums.QualityAllowedOn)bs.ReadInt32();
+			return result;
+		}
+
+		public static void Serialize(BinaryWriter bs, Priderel.Interfaces.Enums.QualityAllowedOn o)
+		{
+			bs.Write((int)o);
+		}
+	}
+}

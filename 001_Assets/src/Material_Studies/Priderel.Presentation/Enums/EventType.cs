@@ -1,0 +1,13 @@
+namespace Priderel.Presentation.Enums
+{
+    public enum EventType
+            {
+                standard,
+                gold,
+                silver,
+                bronze,
+                black,
+                red,
+                purple
+            };
+}

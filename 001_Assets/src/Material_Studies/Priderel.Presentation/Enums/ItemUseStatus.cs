@@ -1,0 +1,9 @@
+namespace Priderel.Presentation.Enums
+{
+    public enum ItemUseStatus
+    {
+        NeverUsable,
+        CurrentlyUnusable,
+        Usable
+    }
+}

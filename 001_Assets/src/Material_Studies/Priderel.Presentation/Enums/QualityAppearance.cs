@@ -1,0 +1,11 @@
+namespace Priderel.Presentation.Enums
+{
+    public enum QualityAppearance
+    {
+        Default,
+        Basic,
+        WithLevel,
+        WithDescription,
+        WithXPBar,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Priderel.Presentation.Enums
+{
+    public enum ResultMessagePriority
+    {
+        Headline = 1,
+        Standard = 2,
+        Hidden = 3
+    }
+}

@@ -1,0 +1,7 @@
+namespace Priderel.Interfaces.ResultInterfaces
+{
+    public interface IAreaChangeMessage
+    {
+        int AreaId { get; set; }
+    }
+}

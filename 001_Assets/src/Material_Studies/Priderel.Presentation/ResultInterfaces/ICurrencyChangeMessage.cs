@@ -1,0 +1,7 @@
+namespace Priderel.Interfaces.ResultInterfaces
+{
+    public interface ICurrencyChangeMessage
+    {
+        int CurrencyChangeAmount { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Priderel.Interfaces.ResultInterfaces
+{
+    public interface ILivingStoryMessage
+    {
+        int LivingStoryId { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Skyless.Assets.Code.Skyless.AI
+{
+	public enum ProvocationEvent
+	{
+		Periodic,
+		HitByWeapon,
+		ActorEntersHeadlight,
+		EntersActorsHeadlight,
+		CollisionWithActor
+	}
+}

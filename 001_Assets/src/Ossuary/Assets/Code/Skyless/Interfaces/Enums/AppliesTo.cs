@@ -1,0 +1,10 @@
+namespace Priderel.Interfaces.Enums
+{
+    public enum AppliesTo
+    {
+        All,
+        New,
+        Existing
+
+    }
+}

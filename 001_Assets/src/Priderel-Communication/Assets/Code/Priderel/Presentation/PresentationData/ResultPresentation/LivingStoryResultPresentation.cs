@@ -1,0 +1,15 @@
+using Priderel.Core;
+using Priderel.Core.Title;
+using Priderel.Interfaces.ResultInterfaces;
+using Priderel.Presentation.Interfaces;
+
+namespace Priderel.Presentation.PresentationData.ResultMessages
+{
+    public class LivingStoryResultPresentation : ResultPresentation
+    {
+        public LivingStoryResultPresentation(LivingStory livingStory, IStoryFormatter formatter)
+        {
+            this.Message = livingStory.SubscriptionMessage;
+        }
+    }
+}

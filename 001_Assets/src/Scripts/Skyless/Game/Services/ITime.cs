@@ -1,0 +1,10 @@
+using System;
+using UniRx;
+
+namespace Skyless.Assets.Code.Skyless.Game.Services
+{
+    public interface ITime
+    {
+        UniRx.IObservable<long> WhenTicks { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Skyless.Assets.Code.Skyless.Game.Weapons
+{
+    public enum ArmamentCategory
+    {
+        Ranged,
+        Melee,
+        Ramming,
+        Rocket,
+        Mine
+    }
+}

@@ -1,0 +1,29 @@
+using DG.Tweening;
+using Skyless.Assets.Code.Priderel.Patterns;
+using Skyless.Assets.Code.Skyless.Game.Skippers;
+using Skyless.Assets.Code.Skyless.UI.Extensions;
+using Skyless.Assets.Code.Skyless.UI.FormatTemplates;
+using Skyless.Assets.Code.Skyless.UI.GamepadNavigation;
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+using Skyless.Assets.Code.Skyless.UI.Presenters.CommonPresenters;
+using Skyless.Assets.Code.Skyless.UI.Presenters.Shipyard;
+using Skyless.Assets.Code.Skyless.UI.Providers;
+using UniRx;
+using UnityEngine;
+using Priderel.Core;
+using Skyless.Assets.Code.Skyless.Game.Extensions;
+using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Assets.Code.Skyless.UI.Enums;
+
+namespace Skyless.Assets.Code.Skyless.UI.Controllers
+{
+    public interface IShipyardController : IController
+    {
+        void DisplayShipyard(Shop shop);
+        void InitController();
+        void RedrawShipyardIfOpen();
+        void DisposePresenter();
+        void ProcessIndexSwitching();
+        void StoreIndexButton(GameObject indexBtn);
+    }
+}

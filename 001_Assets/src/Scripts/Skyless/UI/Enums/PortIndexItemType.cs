@@ -1,0 +1,11 @@
+namespace Skyless.Assets.Code.Skyless.UI.Enums
+{
+    public enum PortIndexItemType
+    {
+        Area,
+        Bazaar,
+        Shop,
+        Shipyard,
+        Bank
+    }
+}

@@ -1,0 +1,13 @@
+using Priderel.Core;
+using Priderel.Core.QualitiesDefinition;
+using Priderel.Presentation.PresentationData;
+
+namespace Skyless.Assets.Code.Skyless.UI.FormatHelpers
+{
+    public interface ITooltipHelper
+    {
+        string GetTooltipDescription(Quality quality);
+        string GetTooltipDescription(PossessionPresentation possession);
+        string GetColorForEhancement(int value);
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Priderel.Core;
+using Skyless.Assets.Code.Priderel.StoryletEngine.Providers;
+using Common = Priderel.StoryEngine.Loader.Providers.Common;
+
+namespace Skyless.Assets.Code.Skyless.UI.Interfaces
+{
+    public interface ICharacterProgressionController : IController
+    {
+        void Toggle(IFooterController footer);
+        void StorePreviousBackAction(Action action);
+        IEnumerable<Branch> ReturnValidBranches(IEnumerable<Branch> eventBranches);
+    }
+    
+}

@@ -1,0 +1,13 @@
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourScripts;
+using Skyless.Assets.Code.Skyless.UI.Presenters.Index;
+
+namespace Skyless.Assets.Code.Skyless.UI.Interfaces
+{
+    public interface IIndexController : IController
+    {
+        void DisplayIndex(PortBehaviour port);
+        void DisposePresenter();
+        void AreaListToggle();
+        bool AreaListExpanded();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Skyless.Assets.Code.Skyless.UI.Interfaces
+{
+    public interface IOfficerHudController : IController
+    {
+        void DisplayHud(IFooterController footer);
+        void ClearOutOfficerHudPresenter();
+        void UpdateCharacter();
+    }
+}

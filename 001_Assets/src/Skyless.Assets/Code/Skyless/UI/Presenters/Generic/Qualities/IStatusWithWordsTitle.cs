@@ -1,0 +1,13 @@
+using Priderel.Presentation.PresentationData;
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
+{
+    public interface IStatusWithWordsTitle : IPresenter
+    {
+        void Setup(PossessionPresentation presentation, bool forceLevelDescription);
+        Button Button { get; set; }
+    }
+}

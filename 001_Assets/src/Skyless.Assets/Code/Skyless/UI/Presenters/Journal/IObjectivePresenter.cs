@@ -1,0 +1,11 @@
+using Priderel.Presentation.PresentationData;
+using Priderel.Presentation.Presenters;
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+
+namespace Skyless.Assets.Code.Skyless.UI.Presenters.Journal
+{
+    public interface IObjectivePresenter : IPresenter
+    {
+        void Init(PossessionPresentation presentation);
+    }
+}

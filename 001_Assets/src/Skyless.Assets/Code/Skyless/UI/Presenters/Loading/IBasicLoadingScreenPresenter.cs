@@ -1,0 +1,18 @@
+using Candlelight;
+using Candlelight.UI;
+using Priderel.Presentation.Presenters;
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+using UnityEngine;
+
+namespace Skyless.Assets.Code.Skyless.UI.Presenters.Loading
+{
+    public interface IBasicLoadingScreenPresenter : IPresenter
+    {
+        HyperText PercentageText { get; }
+        void SetImageAndTip(bool inTutorial, IUIDirector director);
+
+        void StopIndicatorRotation();
+
+        void HideLoadingBg();
+    }
+}

@@ -1,0 +1,12 @@
+using Priderel.Presentation.Presenters;
+using Priderel.Presentation.PresentationData.ResultMessages;
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+
+namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets
+{
+    public interface IStandardResultPresenter : IPresenter
+    {
+        void Initialize(QResultPresentation resultPresentation);
+        void RemoveButtonNavigation();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Skyless.Assets.Code.Skyless.Game.Enums
+{
+    public enum DestructableEnum
+    {
+        UsingFx,
+        UsingAnimation
+    }
+}

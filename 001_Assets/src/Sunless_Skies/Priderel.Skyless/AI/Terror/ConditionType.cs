@@ -1,0 +1,23 @@
+namespace Skyless.Assets.Code.Skyless.AI
+{
+    public enum ConditionType
+    {
+        DistanceFromOpponent,
+        DistanceFromAgents,
+        DistanceFromLandmarks,
+        OpponentsAngleRelativeToAgent,
+        AgentsAngleRelativeToOpponent,
+        HullRemaining,
+        LineOfSight,
+        CantRam,
+        CantMelee,
+        HasRammed,
+        HasMeleeAttacked,
+        DistanceFromHome,
+        PlayersHeadlightOn,
+        NodeAngleRelativeToAgent,
+        NodeDistanceRelativeToAgent,
+        OpponentsHullRemaining,
+        None = -1
+    }
+}

@@ -8,16 +8,12 @@ using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Monobehaviors;
-using Skyless.Assets.Code.Skyless.UI.Monobehaviors.GestureUI;
-using Skyless.Assets.Code.Skyless.World_Simulation.Managers;
 using Sirenix.OdinInspector;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Utilities;
-using Skyless.Assets.Code.Skyless.World_Simulation.Manager;
 using Zenject;
 using Skyless.Assets.Code.Skyless.Procgen;
 

@@ -5,7 +5,6 @@ using System.Collections;
 using UnityEngine;
 using Zenject;
 using Skyless.Assets.Code.Skyless.Game.Config;
-using Skyless.Assets.Code.Skyless.World_Simulation.Managers;
 
 public class SkyboxSceneBehaviour : MonoBehaviour
 {

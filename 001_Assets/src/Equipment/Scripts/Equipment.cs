@@ -9,7 +9,6 @@ namespace Priderel.Core
     using Priderel.Core.QAssoc.BaseClasses;
     using Priderel.Core.QAssoc.Interfaces;
     using Priderel.Core.QAssocExtensions;
-    using Interfaces;
 
     public class Equipment : MonoBehaviour, IQAssoc, IEquipment, IRequiresQualities
     {

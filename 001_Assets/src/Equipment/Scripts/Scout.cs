@@ -1,11 +1,8 @@
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Core.QAssoc.Interfaces;
-using Priderel.Core.QAssoc.Targets.Sets;
 using JetBrains.Annotations;
 using Skyless.Assets.Code.Skyless.Game.Data;
-using Skyless.Game.Messages;
-using Skyless.Scripts.UI.Profile;
 using UnityEngine;
 
 namespace Priderel.Core

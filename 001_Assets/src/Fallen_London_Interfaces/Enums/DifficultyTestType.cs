@@ -1,14 +1,5 @@
 using System.IO;
 
-namespace Priderel.Interfaces.Enums
-{
-	public enum DifficultyTestType
-	{
-		Broad,
-		Specific
-	}
-}
-
 namespace BinarySerializer
 {
 	public class BinarySerializer_DifficultyTestType

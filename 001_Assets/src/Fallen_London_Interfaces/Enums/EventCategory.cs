@@ -1,15 +1,5 @@
 using System.IO;
 
-namespace Priderel.Interfaces.Enums
-{
-	public enum EventCategory
-	{
-		Unspecialised,
-		FurtherInformation,
-		Payoff
-	}
-}
-
 namespace BinarySerializer
 {
 	public class BinarySerializer_EventCategory

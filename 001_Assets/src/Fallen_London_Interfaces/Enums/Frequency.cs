@@ -1,20 +1,5 @@
 using System.IO;
 
-namespace Priderel.Interfaces.Enums
-{
-	public enum Frequency
-	{
-		VeryRare,
-		Rare,
-		Sometimes,
-		Often,
-		VeryOften,
-		At,
-		Global,
-		Auto
-	}
-}
-
 namespace BinarySerializer
 {
 	public class BinarySerializer_Frequency

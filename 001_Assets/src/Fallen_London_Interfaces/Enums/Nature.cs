@@ -1,20 +1,5 @@
 using System.IO;
 
-namespace Priderel.Interfaces.Enums
-{
-	public enum Nature
-	{
-		Unspecified,
-		States,
-		Achievements,
-		Goals,
-		Links,
-		Externalisation,
-		Growth,
-		Gold
-	}
-}
-
 namespace BinarySerializer
 {
 	public class BinarySerializer_Nature

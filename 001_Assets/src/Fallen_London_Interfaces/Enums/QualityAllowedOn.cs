@@ -1,16 +1,5 @@
 using System.IO;
 
-namespace Priderel.Interfaces.Enums
-{
-	public enum QualityAllowedOn
-	{
-		Unspecified,
-		Storylet,
-		Item,
-		Opportunity
-	}
-}
-
 namespace BinarySerializer
 {
 	public class BinarySerializer_QualityAllowedOn

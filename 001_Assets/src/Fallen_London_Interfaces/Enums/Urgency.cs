@@ -1,14 +1,5 @@
 using System.IO;
 
-namespace Priderel.Interfaces.Enums
-{
-	public enum Urgency
-	{
-		Urgent,
-		Normal
-	}
-}
-
 namespace BinarySerializer
 {
 	public class BinarySerializer_Urgency

@@ -16,11 +16,9 @@ using Priderel.Core.Strategies;
 using Priderel.Interfaces.Enums;
 using Priderel.Interfaces.ResultInterfaces;
 using Priderel.Interfaces.PresentationInterfaces;
-using Priderel.Presentation.Entities;
 using Priderel.Presentation.Enums;
 using Priderel.Presentation.ExtensionMethods;
 using Priderel.Presentation.Interfaces;
-using Priderel.Presentation.Shortcuts;
 
 namespace Priderel.Presentation.Formatters
 {

@@ -1,6 +1,5 @@
 namespace Priderel.Presentation.Formatters
 {
-    using Core;
     using Priderel.Interfaces.Enums;
     using Priderel.Interfaces.ResultInterfaces;
 

@@ -1,11 +1,6 @@
 namespace Priderel.Presentation.Formatters
 {
     using System.Text;
-    using Core;
-    using Entities;
-    using Enums;
-    using ExtensionMethods;
-    using LogicalKinds;
 
     public static class DifficultyTextFormatter
     {

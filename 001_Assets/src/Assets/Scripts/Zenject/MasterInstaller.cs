@@ -10,7 +10,6 @@ using Priderel.Presentation.Formatters;
 using Priderel.Presentation.Interfaces;
 using Rewired;
 using Skyless.Assets.Code.Priderel.Core.Interfaces;
-using Skyless.Assets.Code.Priderel.Core.Provider;
 using Skyless.Assets.Code.Priderel.Data;
 using Skyless.Assets.Code.Skyless.AI;
 using Skyless.Assets.Code.Skyless.Audio.Interfaces;

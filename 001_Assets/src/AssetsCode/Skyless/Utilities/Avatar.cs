@@ -1,5 +1,3 @@
-using Skyless.Assets.Code.Skyless.Serialization.Services;
-using Skyless.Assets.Code.Skyless.IoC.Manager;
 
 namespace Skyless.Assets.Code.Skyless.Utilities
 {

@@ -1,6 +1,4 @@
-using Priderel.Template.Instantiation;
 using JetBrains.Annotations;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation;
 using TMPro;
@@ -9,12 +7,8 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using DG.Tweening;
-using Skyless.Assets.Code.Priderel.Patterns;
 using Skyless.Assets.Code.Skyless.Game.Extensions;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Game.Skippers;
-using Skyless.Assets.Code.Skyless.UI.Components;
-using Skyless.Assets.Code.Skyless.UI.FormatTemplates;
 using Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using Common.Extensions;
 using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using Priderel.Data.BaseClasses;

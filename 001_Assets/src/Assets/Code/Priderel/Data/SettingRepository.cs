@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Common.Extensions;
 using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using Priderel.Data.BaseClasses;

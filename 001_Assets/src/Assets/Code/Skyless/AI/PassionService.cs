@@ -3,7 +3,6 @@ using System.Linq;
 using ModestTree;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Game.Services.NodeGraphService;
 using Skyless.Assets.Code.Skyless.Game.Weapons;
 using Skyless.Assets.Code.Skyless.Utilities.Randomisation;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
-using Skyless.Assets.Code.Skyless.Editor;
 using UnityEngine;
 
 namespace Skyless.Assets.Code.Skyless.Data

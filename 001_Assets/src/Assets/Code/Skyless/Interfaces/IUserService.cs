@@ -1,4 +1,3 @@
-using Priderel.Core.Args;
 using Priderel.Interfaces.Enums;
 using Priderel.Core.Data.Repositories;
 

@@ -1,6 +1,5 @@
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.QAssoc;
-using Priderel.Core.QAssoc.QPossessions;
 using System.Collections.Generic;
 
 namespace Priderel.Core.Interfaces

@@ -3,7 +3,6 @@ using ModestTree;
 using Skyless.Assets.Code.Skyless.Art.Animations;
 using UnityEngine;
 using Random = System.Random;
-using Skyless.Assets.Code.Skyless.Input;
 
 namespace Skyless.Assets.Code.Skyless.Art.Animations.IK_and_Followers
 {

@@ -3,13 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Priderel.Code;
-using Priderel.Code.Data;
 using Skyless.Assets.Code.Skyless.Game.Data;
-using Skyless.Code.Data;
 using Skyless.Game.Data;
-using Skyless.Game.Data.Repositories;
-using Skyless.Game.Enums;
 using Priderel.Core;
 using Priderel.Core.Provider;
 using Priderel.Core.Result;

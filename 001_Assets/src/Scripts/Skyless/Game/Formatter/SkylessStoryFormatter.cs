@@ -5,7 +5,6 @@ using Priderel.Core.DataInterfaces;
 using Priderel.Core.QAssoc;
 using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Interfaces.Enums;
-using Priderel.Presentation.Entities;
 using Priderel.Presentation.Enums;
 using Priderel.Presentation.Formatters;
 using Priderel.Presentation.Formatters.RequirementTextFormatters;

@@ -1,7 +1,6 @@
 #nullable enable
 using System.Collections.Generic;
 using Priderel.Core;
-using Skyless.Game.Procedural_Generation;
 
 namespace Skyless.Assets.Code.Skyless.Game.Services
 {

@@ -2,22 +2,12 @@
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using Priderel.Core;
-using Priderel.Core.QualitiesDefinition;
 using Priderel.Core.Result;
-using Priderel.Framework.BaseQualityDefinition;
 using Priderel.Interfaces.Enums;
 using Priderel.Interfaces.PresentationInterfaces;
 using Priderel.Presentation.PresentationData;
 using JetBrains.Annotations;
-using Skyless.Assets.Code.Priderel.Interfaces.Configuration;
-using Skyless.Assets.Code.Priderel.Patterns;
 using Skyless.Assets.Code.Priderel.Presentation.PresentationData;
-using Skyless.Assets.Code.Priderel.StoryletEngine.PresentationObjects;
-using Skyless.Assets.Code.Priderel.StoryletEngine.Providers;
-using Skyless.Assets.Code.Priderel.StoryletEngine.QualityGetters.BigCaches;
-using Skyless.Assets.Code.Priderel.Templates.JsonConverter;
-using Skyless.Assets.Code.Skyless.Game.Collectors;
-using Skyless.Assets.Code.Skyless.Game.Progression;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 

@@ -1,4 +1,3 @@
-using Skyless.Assets.Code.Priderel.Patterns;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression;

@@ -1,11 +1,5 @@
 using DG.Tweening;
-using Skyless.Assets.Code.Priderel.Patterns;
-using Skyless.Assets.Code.Skyless.Game.Skippers;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
-using Skyless.Assets.Code.Skyless.UI.FormatTemplates;
-using Skyless.Assets.Code.Skyless.UI.GamepadNavigation;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Presenters.CommonPresenters;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Shipyard;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using UniRx;

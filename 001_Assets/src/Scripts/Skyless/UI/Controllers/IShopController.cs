@@ -1,15 +1,7 @@
 using DG.Tweening;
-using Match3.Scripts.UI.Constants;
-using Skyless.Assets.Code.Priderel.Patterns;
 using Skyless.Assets.Code.Skyless.Game.Settings;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
-using Skyless.Assets.Code.Skyless.UI.FormatTemplates;
-using Skyless.Assets.Code.Skyless.UI.GamepadNavigation;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Presenters.CommonPresenters;
-using Skyless.Assets.Code.Skyless.UI.Presenters.Shop;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Skyless.Game.Settings;
 using UniRx;
 using UnityEngine;
 using Priderel.Core;

@@ -1,5 +1,4 @@
 using Priderel.Core;
-using Priderel.Core.QualitiesDefinition;
 using Priderel.Presentation.PresentationData;
 
 namespace Skyless.Assets.Code.Skyless.UI.FormatHelpers

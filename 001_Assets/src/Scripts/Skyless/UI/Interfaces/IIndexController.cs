@@ -1,5 +1,4 @@
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourScripts;
-using Skyless.Assets.Code.Skyless.UI.Presenters.Index;
 
 namespace Skyless.Assets.Code.Skyless.UI.Interfaces
 {

@@ -1,7 +1,4 @@
-using Priderel.Core.Provider.Config;
 using Priderel.Core.Provider;
-using Skyless.Assets.Code.Priderel.Template.Resources;
-using Skyless.Assets.Code.Skyless.UI.Presenters.Options;
 using UnityEngine;
 using UnityEngine.UI;
 

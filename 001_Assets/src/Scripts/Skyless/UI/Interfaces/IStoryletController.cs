@@ -1,7 +1,4 @@
-using Skyless.Assets.Code.Priderel.Patterns;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
-using Skyless.Assets.Code.Skyless.UI.Presenters.Storylet;
 using UnityEngine;
 using System;
 using JetBrains.Annotations;

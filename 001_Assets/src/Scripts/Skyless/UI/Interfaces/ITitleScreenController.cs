@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Skyless.Assets.Code.Skyless.Game.Data;
-using Skyless.Assets.Code.Skyless.UI.Presenters.Toolbar;
 using UnityEngine;
 
 namespace Skyless.Assets.Code.Skyless.UI.Interfaces

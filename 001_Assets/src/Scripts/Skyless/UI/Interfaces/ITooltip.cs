@@ -1,6 +1,5 @@
 using System;
 using Priderel.Interfaces.Enums;
-using Skyless.Assets.Code.Skyless.UI.Tooltip.Actions;
 using Skyless.Assets.Code.Unity.Extensions.RX;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Priderel.Core;
-using Priderel.Core.Utility;
 using Priderel.Presentation.Interfaces;
 using Priderel.Presentation.Enums;
 using Priderel.Interfaces.Enums;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Priderel.Core;
-using Priderel.Core.Utility;
 using Priderel.Presentation.Interfaces;
 using Priderel.Presentation.Enums;
 using Priderel.Interfaces.Enums;

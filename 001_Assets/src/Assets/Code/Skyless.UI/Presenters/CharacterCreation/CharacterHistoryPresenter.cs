@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Priderel.Authoring.PresentationManifest.Catalogue.Catalogues;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.Game.Handlers;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Skyless.Scripts.UI;
 using UnityEngine;
 
 namespace Skyless.Assets.Code.Skyless.Game.Data

@@ -7,16 +7,12 @@ using Priderel.Core.Result;
 using Priderel.Interfaces.Enums;
 using Newtonsoft.Json;
 using System;
-using Priderel.Interfaces.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using System.Linq;
-using Skyless.Assets.Code.Skyless.Game.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Helpers;
-using Skyless.Assets.Code.Skyless.Game.Managers;
 using Skyless.Assets.Code.Skyless.Procgen.NodeZone;
-using Skyless.Game.Services;
 using UnityEngine;
 
 namespace Skyless.Game.Data

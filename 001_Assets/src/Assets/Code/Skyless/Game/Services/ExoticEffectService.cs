@@ -15,7 +15,6 @@ using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Priderel.Core;
 using Skyless.Assets.Code.Skyless.UI;
 using Priderel.Core.DataInterfaces;
-using Priderel.Core.Quality;
 using Priderel.Core.Result;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using UnityEngine;

@@ -8,7 +8,6 @@ using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Priderel.Core.QAssoc;
-using Priderel.Core.QAssoc.QEnhancements.Interfaces;
 using Priderel.Core.QAssocExtensions;
 
 using UnityEngine;

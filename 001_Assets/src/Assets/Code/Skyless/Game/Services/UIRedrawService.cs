@@ -3,7 +3,6 @@ using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using Skyless.Assets.Code.Skyless.UI.Controllers.Elements;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 
 namespace Skyless.Assets.Code.Skyless.Game.Services

@@ -8,7 +8,6 @@ using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Helpers;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Utils.Unity.Debugging;
 using Skyless.Game.Data;
 using UnityEngine;
 

@@ -5,5 +5,6 @@ namespace Priderel.Interfaces.Enums
         Sometimes       = 0,
         Rarely          = 1,
         Always          = 10,
+        Unique,
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Priderel.Core.QAssoc;
 using Priderel.Core.QAssoc.Interfaces;
-using Priderel.Core.QAssoc.QPossessions;
 
 namespace Priderel.Core.Interfaces.Observer
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Skyless.Assets.Code.Skyless.Game.API;
 using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Handlers;
 using Skyless.Assets.Code.Skyless.Game.Helpers;
@@ -15,7 +14,6 @@ using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourScrip
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using Skyless.Assets.Code.Skyless.UI.Chart;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Chart;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;

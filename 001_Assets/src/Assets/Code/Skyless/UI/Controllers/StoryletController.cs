@@ -30,7 +30,6 @@ using UniRx;
 using UniRx.Triggers;
 using Object = UnityEngine.Object;
 using Random = System.Random;
-using Skyless.Assets.Code.Skyless.Game.GameData;
 
 namespace Skyless.Assets.Code.Skyless.UI.Controllers
 {

@@ -1,7 +1,6 @@
 using Priderel.Core;
 using Priderel.Core.Result;
 using System.Collections.Generic;
-using Priderel.Core.Resources;
 
 namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 {

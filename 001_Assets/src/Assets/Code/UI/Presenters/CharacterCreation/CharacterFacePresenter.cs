@@ -11,8 +11,6 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 	using global::Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
 	using global::Skyless.Assets.Code.Skyless.UI.User_Input.Interfaces;
 	using global::Skyless.Assets.Code.Skyless.Utilities.Randomisation;
-	using Skyless.Game.Handlers;
-	using Skyless.Game.Services;
 	using TMPro;
 	using UnityEngine;
 	using UnityEngine.Events;

@@ -4,15 +4,12 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 	using System.Collections.Generic;
 	using System.Linq;
 	using Candlelight.UI;
-	using LanteTor.Qualities;
-	using Priderel.Content.Qualities;
 	using Priderel.Core.Provider;
 	using Priderel.Presentation.PresentationData;
 	using global::Skyless.Assets.Code.Skyless.UI.BaseClasses;
 	using global::Skyless.Assets.Code.Skyless.UI.Interfaces;
 	using global::Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities;
 	using global::Skyless.Assets.Code.Skyless.UI.User_Input.Interfaces;
-	using Skyless.Game.Handlers;
 	using TMPro;
 	using UnityEngine;
 	using Zenject;

@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 
 using Zenject;
 using Sirenix.OdinInspector;
-using Noble;
 using Priderel.Core;
 using Priderel.Core.Provider;
 using Priderel.Core.DataInterfaces;

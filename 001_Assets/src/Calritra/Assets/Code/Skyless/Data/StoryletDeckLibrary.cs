@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Skyless.Assets.Code.Skyless.Editor;
 using UnityEngine;
 
 namespace Skyless.Assets.Code.Skyless.Data

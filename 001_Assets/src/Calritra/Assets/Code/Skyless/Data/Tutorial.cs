@@ -10,7 +10,6 @@ using Priderel.Interfaces.Enums;
 using Newtonsoft.Json.Linq;
 using Sirenix.OdinInspector;
 using Skyless.Assets.Code.Skyless.Game.Enums;
-using Skyless.Assets.Code.Skyless.Game.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.Procgen.NodeZone;
 using UnityEngine;

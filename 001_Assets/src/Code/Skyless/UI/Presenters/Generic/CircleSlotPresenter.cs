@@ -1,5 +1,3 @@
-using Skyless.Assets.Code.Skyless.Game.Managers;
-using Skyless.Assets.Code.Skyless.Game.Managers.Singletons;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using UnityEngine;

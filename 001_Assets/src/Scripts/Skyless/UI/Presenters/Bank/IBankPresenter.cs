@@ -1,5 +1,4 @@
 using Priderel.Core;
-using Skyless.Assets.Code.Skyless.UI.CellHandlers;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using Skyless.Assets.Code.Skyless.Game.Data;

@@ -1,9 +1,6 @@
 using DG.Tweening;
-using Skyless.Assets.Code.Priderel.Model.Localisation;
 using Skyless.Assets.Code.Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.Game.Helpers;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
-using Skyless.Assets.Code.Skyless.UI.FormatTemplates;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using TMPro;
@@ -12,7 +9,6 @@ using UnityEngine;
 using UIExtensions = UnityEngine.UI.Extensions;
 using System;
 using Skyless.Assets.Code.Skyless.Game.Extensions;
-using Skyless.Assets.Code.Skyless.UI.Models;
 using UnityEngine.UI;
 using Priderel.Core;
 

@@ -1,10 +1,6 @@
 using System;
 using DG.Tweening;
 using Skyless.Assets.Code.Priderel.Presentation.PresentationData;
-using Skyless.Assets.Code.Play.Data;
-using Skyless.Assets.Code.Skyless.Game.Models.Personas;
-using Skyless.Assets.Code.Skyless.Game.Skippers;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UniRx;
 using UnityEngine;
@@ -13,7 +9,6 @@ using UIExtensions = UnityEngine.UI.Extensions;
 using Priderel.Core;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Enums;
-using Skyless.Assets.Code.Skyless.UI.Models;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Bazaar
 {

@@ -1,21 +1,13 @@
 using DG.Tweening;
-using Priderel.Core.QualitiesDefinition;
 using Priderel.Interfaces.Enums;
 using Skyless.Assets.Code.Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.Game.Data;
-using Skyless.Assets.Code.Skyless.Game.Skippers;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
-using Skyless.Assets.Code.Skyless.UI.FormatTemplates;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Presenters.CommonPresenters;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using UniRx;
 using UnityEngine;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.Game.Settings;
-using Skyless.Assets.Code.Skyless.UI.GamepadNavigation;
-using Skyless.Assets.Code.Skyless.UI.Models;
-using Skyless.Game.Settings;
 using UnityEngine.UI;
 using Priderel.Core;
 

@@ -5,11 +5,6 @@ using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Candlelight.UI;
 using DG.Tweening;
 using Skyless.Assets.Code.Skyless.Game.Extensions;
-using Skyless.Assets.Code.Skyless.Game.Presenters.Providers;
-using Skyless.Assets.Code.Skyless.UI.Extensions;
-using Skyless.Assets.Code.Skyless.UI.FormatTemplates;
-using Skyless.Assets.Code.Skyless.UI.Tooltip;
-using Skyless.Assets.Code.Skyless.UI.Tooltip.Actions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +12,7 @@ using UnityEngine.EventSystems;
 using UniRx;
 using UniRx.Triggers;
 using System;
-using Match3.Scripts.UI.Constants;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Skyless.Assets.Code.Skyless.UI.Systems.Window;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression
 {

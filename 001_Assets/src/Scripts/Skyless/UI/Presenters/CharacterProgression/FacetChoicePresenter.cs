@@ -3,10 +3,7 @@ using ModestTree;
 using Skyless.Assets.Code.Skyless.Game.PlayerInput;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-using Skyless.Assets.Code.Skyless.UI.Controllers.CharacterProgression;
-using Skyless.Assets.Code.Skyless.UI.Controllers.Storylets;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Presenters.Storylets.Choices;
 using Skyless.Assets.Code.Skyless.Utilities;
 
 using DG.Tweening;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterProgression.EffectOutcomes;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Storylets;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.Utilities;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Views;
 using Sirenix.OdinInspector;
 using UniRx;
 using Zenject;

@@ -2,21 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Skyless.Assets.Code.Skyless.Game.Config;
-using Skyless.Assets.Code.Skyless.Game.Quality_Management;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-using Skyless.Assets.Code.Skyless.UI.Services;
 using Newtonsoft.Json;
 using UnityEngine;
 
 using Zenject;
 
-using Skyless.Assets.Code.Skyless.UI.Controllers.CharacterProgression.Choices;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterProgression.ActivityOutcomes;
-using Skyless.Assets.Code.Skyless.UI.Services.QualityRepository;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.UI.Services.QualityRepository.FacetPanels;
-using Skyless.Assets.Code.Skyless.Views;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Credits
 {

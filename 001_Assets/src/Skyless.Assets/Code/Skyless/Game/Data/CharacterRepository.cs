@@ -17,7 +17,6 @@ using Skyless.Assets.Code.Skyless.Utilities;
 using Skyless.Assets.Code.Skyless.Utilities.Logging;
 using Skyless.Assets.Code.Skyless.Utilities.Serialization;
 using Skyless.Game.Data;
-using Skyless.Utilities;
 
 namespace Skyless.Assets.Code.Skyless.Game.Data
 {

@@ -22,7 +22,6 @@ using UniRx;
 using UnityEngine.SceneManagement;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Game.Services.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Spawning;
 using Random = UnityEngine.Random;
 using ILogger = Skyless.Assets.Code.Skyless.Utilities.Logging.ILogger;

@@ -9,7 +9,6 @@ using Skyless.Assets.Code.Skyless.Audio.Helpers;
 using Skyless.Assets.Code.Skyless.Audio.Interfaces;
 using Skyless.Assets.Code.Skyless.Audio.Pools;
 using Skyless.Assets.Code.Skyless.Audio.ScriptableObjects;
-using Skyless.Assets.Code.Skyless.Game.Classes;
 using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Interfaces;

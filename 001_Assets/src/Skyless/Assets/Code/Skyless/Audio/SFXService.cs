@@ -8,7 +8,6 @@ using Skyless.Assets.Code.Skyless.Audio.Interfaces;
 using Skyless.Assets.Code.Skyless.Audio.Pools;
 using Skyless.Assets.Code.Skyless.Audio.ScriptableObjects;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Game.Services.Abstract;
 using UnityEngine.Audio;
 using UnityEngine;
 using UniRx;

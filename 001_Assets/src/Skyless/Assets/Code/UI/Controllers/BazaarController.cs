@@ -5,8 +5,6 @@ using Priderel.Interfaces.PresentationInterfaces;
 using Priderel.Presentation.Interfaces;
 using ModestTree;
 using Skyless.Assets.Code.Priderel.Presentation.PresentationData;
-using Skyless.Assets.Code.Skyless.Base.Entity;
-using Skyless.Assets.Code.Skyless.Base.Services;
 using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Enums;

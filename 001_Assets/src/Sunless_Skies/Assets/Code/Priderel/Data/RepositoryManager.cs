@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using Common.Extensions;
 using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using ModestTree;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Claims;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-using Skyless.Assets.Code.Skyless.UnityAPIOverrides;
 using Skyless.Assets.Code.Unity.Extensions.RX;
 using Skyless.Assets.Code.Skyless.Utilities;
 using Skyless.Assets.Code.Skyless.Utilities.ExtensionMethods;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Priderel.Interfaces.Enums;
-using Priderel.Interfaces.Enums.Language;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Handlers;

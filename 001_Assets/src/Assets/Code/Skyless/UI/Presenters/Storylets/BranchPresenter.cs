@@ -18,8 +18,6 @@ using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
 using Skyless.Assets.Code.Skyless.Utilities;
-using Skyless.Assets.Code.Unity.Extensions.Bindings;
-using Skyless.Assets.Code.Unity.Extensions.Unity.Extensions.Helpers;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;

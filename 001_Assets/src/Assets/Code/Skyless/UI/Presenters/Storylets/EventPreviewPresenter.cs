@@ -1,12 +1,10 @@
 using System;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.Game.BehaviourScripts;
-using Skyless.Assets.Code.Skyless.Audio.SoundConnectors;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
 using Skyless.Assets.Code.Skyless.Utilities;
-using Skyless.Assets.Code.Unity.Extensions.Bindings;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using System;
 using Priderel.Presentation.PresentationData;
-using Priderel.Services;
 using JetBrains.Annotations;
 using Skyless.Assets.Code.Skyless.Game.BehaviourScripts;
-using Skyless.Assets.Code.Skyless.Game.StateModel;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
 using Skyless.Assets.Code.Skyless.Utilities;

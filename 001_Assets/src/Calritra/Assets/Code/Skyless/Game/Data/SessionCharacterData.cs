@@ -1,5 +1,4 @@
 using Sirenix.OdinInspector;
-using Skyless.Assets.Code.Skyless.Editor;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Game.Data;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using Priderel.Core;
 using Priderel.Interfaces.Enums;
-using Priderel.Interfaces.Interfaces;
-using Skyless.Assets.Code.Skyless.Game.Interfaces;
 using UnityEngine.Serialization;
 
 namespace Skyless.Assets.Code.Skyless.Game.Data

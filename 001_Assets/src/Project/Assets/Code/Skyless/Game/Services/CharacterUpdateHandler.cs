@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Priderel.Core;
 using Priderel.Core.Provider;
-using Skyless.Assets.Code.Skyless.Game.Bootstrap;
 using Skyless.Assets.Code.Skyless.Game.Config;
 using UniRx;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine.UI;
 

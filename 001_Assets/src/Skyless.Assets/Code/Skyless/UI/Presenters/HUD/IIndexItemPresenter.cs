@@ -1,5 +1,4 @@
 using Priderel.Core;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UniRx;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.HUD

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine.UI;
 

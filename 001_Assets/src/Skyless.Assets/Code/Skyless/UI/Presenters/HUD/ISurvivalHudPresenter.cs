@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.Game.Player;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using TMPro;

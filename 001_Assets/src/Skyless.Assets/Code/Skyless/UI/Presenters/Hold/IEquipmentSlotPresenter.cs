@@ -1,4 +1,3 @@
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Controllers;

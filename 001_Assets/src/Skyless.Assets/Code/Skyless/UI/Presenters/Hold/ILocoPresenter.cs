@@ -1,5 +1,4 @@
 using Priderel.Interfaces.Enums;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using Priderel.Core;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using Priderel.Presentation.PresentationData;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Journal

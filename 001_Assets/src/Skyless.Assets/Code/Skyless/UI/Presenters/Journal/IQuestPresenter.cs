@@ -1,6 +1,5 @@
 using Priderel.Core;
 using Priderel.Presentation.PresentationData;
-using Priderel.Presentation.Presenters;
 using Priderel.Presentation.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UniRx;

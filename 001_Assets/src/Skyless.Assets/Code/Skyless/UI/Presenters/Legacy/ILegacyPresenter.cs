@@ -1,7 +1,4 @@
-using Priderel.Presentation.Presenters;
-using Skyless.Assets.Code.Skyless.Beacons.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Game.Util;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Candlelight;
 using Candlelight.UI;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine;
 

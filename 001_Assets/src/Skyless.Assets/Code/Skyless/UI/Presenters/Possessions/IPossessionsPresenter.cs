@@ -1,4 +1,3 @@
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 using UnityEngine;

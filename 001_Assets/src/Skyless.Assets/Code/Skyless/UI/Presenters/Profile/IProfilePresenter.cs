@@ -1,5 +1,4 @@
 using Priderel.Presentation.PresentationData;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities;
 using UnityEngine;

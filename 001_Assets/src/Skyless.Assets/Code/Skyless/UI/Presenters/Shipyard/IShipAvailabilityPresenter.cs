@@ -1,6 +1,5 @@
 using Priderel.Core;
 using Priderel.Interfaces.Enums;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine.UI;

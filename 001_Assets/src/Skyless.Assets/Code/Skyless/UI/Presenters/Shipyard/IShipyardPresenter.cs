@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Priderel.Presentation.Presenters;
 using Priderel.Core;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Priderel.Presentation.Presenters;
 using Priderel.Core;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Unity.Extensions.UI;

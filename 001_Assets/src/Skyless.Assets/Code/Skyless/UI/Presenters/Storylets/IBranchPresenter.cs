@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Priderel.Presentation.Presenters;
 using Priderel.Interfaces.PresentationInterfaces;
 using Priderel.Presentation.PresentationData;
-using Skyless.Assets.Code.Skyless.Game.Util;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using UnityEngine;

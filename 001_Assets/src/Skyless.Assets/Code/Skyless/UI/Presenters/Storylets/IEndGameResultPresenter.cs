@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Priderel.Presentation.Presenters;
 using Priderel.Interfaces.PresentationInterfaces;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;

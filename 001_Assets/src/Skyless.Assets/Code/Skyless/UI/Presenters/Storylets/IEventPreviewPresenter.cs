@@ -1,5 +1,4 @@
 using System;
-using Priderel.Presentation.Presenters;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;

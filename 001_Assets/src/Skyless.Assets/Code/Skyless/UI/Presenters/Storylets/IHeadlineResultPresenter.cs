@@ -1,4 +1,3 @@
-using Priderel.Presentation.Presenters;
 using Priderel.Presentation.PresentationData.ResultMessages;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 

@@ -1,6 +1,5 @@
 using Priderel.Core;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Priderel.Presentation.Presenters;
 using Priderel.Presentation.PresentationData.ResultMessages;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Priderel.Core;
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets

@@ -5,7 +5,6 @@ using Priderel.Core.Provider;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.AI;
 using Skyless.Assets.Code.Skyless.Audio.Interfaces;
-using Skyless.Assets.Code.Skyless.Game.Data.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Enums;
 using Skyless.Assets.Code.Skyless.Game.Player;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Interfaces;

@@ -1,4 +1,3 @@
-using Skyless.Assets.Code.Skyless.Game.Core;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Handlers;
 using Skyless.Assets.Code.Skyless.Game.Services;
@@ -9,7 +8,6 @@ using Skyless.Assets.Code.Skyless.Utilities;
 using System;
 using System.Collections.Generic;
 using Priderel.Core.DataInterfaces;
-using Priderel.Core.Logs;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Skyless.Assets.Code.Skyless.Game.Core;
 using Skyless.Assets.Code.Skyless.Game.Handlers;
 using Skyless.Assets.Code.Skyless.Game.PlayerInput;
 using Skyless.Assets.Code.Skyless.Game.Services;

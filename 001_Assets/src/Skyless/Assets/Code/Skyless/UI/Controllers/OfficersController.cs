@@ -16,8 +16,6 @@ using Skyless.Assets.Code.Skyless.UI.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Officers;
-using Skyless.Assets.Code.Skyless.UnityObjects;
-using Skyless.Assets.Code.Skyless.UnityObjects.Quality;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

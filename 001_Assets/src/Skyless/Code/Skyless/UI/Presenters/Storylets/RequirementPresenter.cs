@@ -1,9 +1,7 @@
 using Priderel.Interfaces.Enums;
 using Priderel.Presentation.PresentationData;
-using Skyless.Assets.Code.Skyless.Generators;
 using Skyless.Assets.Code.Skyless.Game.BehaviourScripts;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-using Skyless.Assets.Code.Skyless.UI.Helpers;
 using Skyless.Assets.Code.Skyless.Utilities;
 using UnityEngine;
 using UnityEngine.UI;

@@ -9,7 +9,6 @@ using Priderel.Interfaces.PresentationInterfaces;
 using Priderel.Interfaces.ResultInterfaces;
 using Priderel.Presentation.Interfaces;
 using Priderel.Presentation.PresentationData;
-using Priderel.Presentation.Services;
 using Skyless.Assets.Code.Priderel.Core.Interfaces;
 using Skyless.Game.Data;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using Rewired;
-using Skyless.Assets.Code.Skyless.Game.BehaviourScripts.Pings;
 using Skyless.Assets.Code.Skyless.Game.PlayerInput;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;

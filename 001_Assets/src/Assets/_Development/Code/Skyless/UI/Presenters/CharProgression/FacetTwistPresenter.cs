@@ -1,6 +1,4 @@
-using Platform.ByTag;
 using UnityEngine;
-using Skyless.Assets.Code.Unity.Extensions;
 using Candlelight.UI;
 using UniRx;
 using UnityEngine.EventSystems;
@@ -8,7 +6,6 @@ using UnityEngine.UI;
 using Priderel.Core;
 using Priderel.Interfaces.Enums;
 using Priderel.Presentation.PresentationData;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using TMPro;
 using UnityEngine.Events;
 

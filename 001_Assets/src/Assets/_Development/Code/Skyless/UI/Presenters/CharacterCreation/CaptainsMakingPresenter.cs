@@ -2,7 +2,6 @@ using System;
 using Candlelight.UI;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Assets.Code.Skyless.Utilities;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -1,7 +1,6 @@
 using System;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Unity.Extensions.ByTag;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 using UnityEngine;
 using UnityEngine.Assertions;

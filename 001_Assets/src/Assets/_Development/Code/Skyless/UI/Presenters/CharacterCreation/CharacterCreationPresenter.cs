@@ -5,9 +5,6 @@ using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Buttons;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Skyless.Assets.Code.Skyless.UI.Services;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Assets.Code.Skyless.Utilities;
 using UniRx;
 using UnityEngine;
@@ -19,8 +16,6 @@ using Sequence = DG.Tweening.Sequence;
 using Candlelight.UI;
 using Skyless.Assets.Code.Skyless.UI.AvatarGeneration;
 using TMPro;
-using Platform.ByTag;
-using Skyless.Assets.Code.Unity.Extensions.TMPro;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 {

@@ -7,7 +7,6 @@ using DG.Tweening;
 using Candlelight.UI;
 using Skyless.Assets.Code.Skyless.UI.AvatarGeneration;
 using Skyless.Assets.Code.Skyless.Utilities;
-using Skyless.Assets.Code.Unity.Extensions;
 using TMPro;
 using UnityEngine.Assertions;
 

@@ -4,34 +4,24 @@ using UnityEngine.UI;
 using Candlelight.UI;
 using Priderel.Core;
 using Priderel.Presentation.PresentationData;
-using Platform.ByTag;
 using Skyless.Assets.Code.Skyless.Game.Data;
-using Skyless.Assets.Code.Skyless.Game.Facades;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Skyless.Assets.Code.Unity.Extensions.TMPro;
 using TMPro;
 using System.Collections.Generic;
-using Skyless.Assets.Code.Skyless.Data.Banks;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Assets.Code.Skyless.Utilities;
-using Skyless.Game.Data.SkylessCharacter.Achievements;
 using Priderel.Interfaces.Enums;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.Extensions;
 using Candlelight;
-using Platform.ByTag.Media;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
-using Skyless.Assets.Code.Unity.Extensions.Tween;
 using System;
 using TMPro;
 using DG.Tweening;
 using Assets.Candlelight.Karma.Core.Legacy;
 using Candlelight.UI.Inks.Components;
-using Skyless.Game.Data.SkylessSiteLevel;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 {

@@ -1,9 +1,7 @@
 using System;
 using Candlelight.UI;
 using Priderel.Presentation.PresentationData;
-using Platform.Utilities;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using TCPTags.KeyClasses.Attributes;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

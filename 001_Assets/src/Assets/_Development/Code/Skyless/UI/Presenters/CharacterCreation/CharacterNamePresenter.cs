@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UniRx;
 using UnityEngine.Networking;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using TCPTags.KeyClasses.Attributes;
 using DG.Tweening;
 using Skyless.Assets.Code.Skyless.UI.AvatarGeneration;
 using Candlelight.UI;

@@ -1,20 +1,15 @@
 using Sirenix.Utilities;
 using Skyless.Assets.Code.Skyless.Game.Data;
-using Skyless.Assets.Code.Skyless.Game.Facades;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Buttons;
-using Skyless.Assets.Code.Unity.Extensions.Enums;
 using UnityEngine;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 using Candlelight.UI;
 using TMPro;
-using Platform.Time;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
 using Skyless.Assets.Code.Skyless.Utilities;
 using UnityEngine.EventSystems;
 

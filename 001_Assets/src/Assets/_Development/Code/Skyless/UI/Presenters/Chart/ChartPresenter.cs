@@ -1,4 +1,3 @@
-using Skyless.Assets.Code.Skyless.ActionPhase.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Constants;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Providers;
@@ -6,12 +5,9 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using UniRx;
 using System;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using Skyless.Assets.Code.Unity.Extensions.Assert;
-using Skyless.Game.BranchingStorylets.Staging;
 using DG.Tweening;
 using Vectrosity;
 

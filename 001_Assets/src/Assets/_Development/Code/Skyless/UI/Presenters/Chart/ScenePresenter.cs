@@ -3,9 +3,6 @@ using UnityEngine;
 using UnityEngine.AssetBundles;
 using UniRx;
 using UnityEngine.Assertions;
-using Skyless.Assets.Code.Skyless.Data.Banks;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Assets.Code.Skyless.Utilities;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 

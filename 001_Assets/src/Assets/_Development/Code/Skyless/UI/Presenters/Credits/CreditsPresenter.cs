@@ -1,10 +1,8 @@
 using UnityEngine;
 using UniRx;
 using System;
-using Platform.Exceptions;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.Utilities;
-using Skyless.Assets.Code.Unity.Extensions.TMPro;
 using TMPro;
 using UnityEngine.Assertions;
 using Candlelight.UI;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UniRx;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug
 {

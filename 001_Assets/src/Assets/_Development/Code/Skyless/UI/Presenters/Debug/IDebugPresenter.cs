@@ -7,18 +7,14 @@ using UnityEngine.Assertions;
 using UniRx;
 using System.Collections.Generic;
 using Priderel.Core;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 using Priderel.Interfaces.Enums;
 using System;
-using Skyless.Assets.Code.Skyless.Data.Banks;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using DG.Tweening;
 using Button = UnityEngine.UI.Button;
-using Skyless.Assets.Code.Skyless.PSEMenus;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Game.Data.SkylessCharacter;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug

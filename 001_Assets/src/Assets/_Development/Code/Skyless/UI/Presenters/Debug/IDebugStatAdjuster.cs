@@ -6,15 +6,9 @@ using System;
 using UnityEngine.Assertions;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using Candlelight.UI;
-using Platform.Exceptions;
-using Skyless.Assets.Code.Skyless.Data.Banks;
 using Priderel.Presentation.PresentationData;
-using Platform.Properties;
 using Priderel.Core;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
 using TMPro;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
-using Priderel.Presentation.Data;
 using static Skyless.Game.Data.SkylessCharacter.SkylessCharacterXListener.QualitiesQuery.QualitiesQueryState;
 using Skyless.Game.Data;
 

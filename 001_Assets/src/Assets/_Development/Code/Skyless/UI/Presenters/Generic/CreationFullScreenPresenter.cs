@@ -4,10 +4,7 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using DG.Tweening;
 using System;
-using Platform.ByTag;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
 {

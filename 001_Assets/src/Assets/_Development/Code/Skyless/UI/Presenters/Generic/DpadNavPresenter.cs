@@ -3,14 +3,12 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.Assertions;
 using Skyless.Assets.Code.Unity.Extensions.UI;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using UniRx;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
 using UnityEngine.UI;
 using Priderel.Interfaces.Enums;
 using Skyless.Assets.Code.Skyless.Utilities;
 using Candlelight.UI;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Candlelight.UI;
 using Skyless.Assets.Code.Unity.Extensions.UI;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using Priderel.Interfaces.Enums;
 using TMPro;
 using Skyless.Assets.Code.Skyless.UI.Controllers;

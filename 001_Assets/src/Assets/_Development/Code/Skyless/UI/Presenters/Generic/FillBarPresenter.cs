@@ -1,9 +1,7 @@
 using Candlelight.UI;
 using UnityEngine;
 using DG.Tweening;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using Priderel.Interfaces.Enums;
-using Skyless.Assets.Code.Skyless.UI.Services.PSE;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
 using UniRx;

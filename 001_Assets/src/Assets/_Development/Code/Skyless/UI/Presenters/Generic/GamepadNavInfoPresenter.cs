@@ -1,12 +1,9 @@
-using Skyless.Assets.Code.Skyless.Data.Rewired;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UniRx;
 using UnityEngine;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using UnityEngine.Assertions;
 using DG.Tweening;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Candlelight.UI;
 using TMPro;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Candlelight.UI;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using UnityEngine.Assertions;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic

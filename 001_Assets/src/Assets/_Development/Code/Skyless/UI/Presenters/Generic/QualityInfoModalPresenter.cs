@@ -2,7 +2,6 @@ using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UnityEngine;
 using Candlelight.UI;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using UnityEngine.Assertions;
 using Candlelight;
 using UnityEngine.UI;

@@ -3,12 +3,9 @@ using UnityEngine;
 using Candlelight.UI;
 using Priderel.Interfaces.Enums;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using UnityEngine.Assertions;
 using Candlelight;
 using TMPro;
-using Skyless.Assets.Code.Unity.Extensions.TMPro;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
 {

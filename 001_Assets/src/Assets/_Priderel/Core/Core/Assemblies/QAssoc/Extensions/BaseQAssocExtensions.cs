@@ -3,7 +3,6 @@ using System.Linq;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Core.QAssoc.Interfaces;
-using Priderel.Interfaces.QualityDefinition;
 
 namespace Priderel.Core.QAssocExtensions
 {

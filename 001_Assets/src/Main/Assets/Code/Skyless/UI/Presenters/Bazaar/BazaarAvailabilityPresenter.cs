@@ -22,7 +22,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Utility;
 using Zenject;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Bazaar

@@ -1,5 +1,4 @@
 using Priderel.Core;
-using Priderel.Core.Title;
 using Priderel.Interfaces.ResultInterfaces;
 using Priderel.Presentation.Interfaces;
 

@@ -1,4 +1,3 @@
-using Priderel.Presentation.Presenters;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using TMPro;
 using UnityEngine.Events;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Assertions;
 using UniRx;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms
 {

@@ -1,7 +1,6 @@
 using Candlelight.UI;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

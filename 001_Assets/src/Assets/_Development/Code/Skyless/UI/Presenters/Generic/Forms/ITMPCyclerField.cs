@@ -6,22 +6,11 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Assertions;
 using UniRx;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using Priderel.Core;
-using Platform.Exceptions;
-using Platform.Properties;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Button = UnityEngine.UI.Button;
-using Skyless.Assets.Code.Skyless.Data.Banks;
-using KaosTheory.Services.Bindings;
-using Skyless.Assets.Code.Skyless.PSEMenus;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
 using Skyless.Assets.Code.Unity.Extensions.UI;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using TCPTags.KeyClasses.Attributes;
-using Skyless.Assets.Code.Skyless.UI.Services;
-using Platform.Utilities.HighResolution;
 using Skyless.Assets.Code.Skyless.Utilities;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms

@@ -5,11 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Assertions;
-using Skyless.Assets.Code.Skyless.UI.Services.Audio;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using Skyless.Assets.Code.Skyless.UI.Services.TitleScreen;
-using Skyless.Assets.Code.Unity.Availability;
-using Skyless.Assets.Code.Skyless.UI.Services.Debug;
 using UniRx;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms

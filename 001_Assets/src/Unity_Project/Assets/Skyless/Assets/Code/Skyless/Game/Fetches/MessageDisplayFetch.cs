@@ -6,7 +6,6 @@ using Skyless.Assets.Code.Priderel.Core.Interfaces;
 using Priderel.Interfaces.ResultInterfaces;
 using Priderel.Core;
 using Priderel.Core.Result.DifficultyMessages;
-using Priderel.Core.Result.GameChangingMessages;
 
 namespace Skyless.Assets.Code.Skyless.Game.Fetches
 {

@@ -5,7 +5,6 @@ using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Priderel.Interfaces.Enums;
 using Priderel.Presentation.PresentationData;
-using Priderel.Unity.Game.Presentation;
 using Skyless.Assets.Code.Priderel.Presentation.Constants;
 using Skyless.Assets.Code.Skyless.Game.Enums;
 using Skyless.Assets.Code.Skyless.Game.Handlers;

@@ -1,6 +1,5 @@
 using System;
 using Priderel.Core;
-using Priderel.Core.DataExtensions;
 using Priderel.Interfaces.Enums;
 using Priderel.Presentation.PresentationData;
 using Rewired;
@@ -12,7 +11,6 @@ using Skyless.Assets.Code.Skyless.Game.PlayerInput;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using Skyless.Assets.Code.Skyless.UI.Panels;
 using Skyless.Assets.Code.Skyless.Utilities;
 using TMPro;
 using UnityEngine;

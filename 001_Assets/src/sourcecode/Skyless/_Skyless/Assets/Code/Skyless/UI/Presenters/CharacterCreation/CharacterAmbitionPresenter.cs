@@ -12,7 +12,6 @@ using UnityEngine.UI;
 using Zenject;
 using System.Collections.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
-using Skyless.Assets.Code.Skyless.Game.Entities;
 using System.Linq;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation

@@ -11,7 +11,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
 using Priderel.Presentation.PresentationData;
-using Skyless.Assets.Code.Skyless.Game.Managers;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 {

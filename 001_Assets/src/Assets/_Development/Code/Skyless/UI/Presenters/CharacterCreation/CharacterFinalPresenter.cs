@@ -20,8 +20,6 @@ using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
 using System;
 using TMPro;
 using DG.Tweening;
-using Assets.Candlelight.Karma.Core.Legacy;
-using Candlelight.UI.Inks.Components;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 {

@@ -11,7 +11,6 @@ using Candlelight;
 using Candlelight.UI;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.UI.Providers;
-using Candlelight.UI.Inks.StoryEvents.Rendering;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 using Priderel.Core;
 using Priderel.Interfaces.Enums;

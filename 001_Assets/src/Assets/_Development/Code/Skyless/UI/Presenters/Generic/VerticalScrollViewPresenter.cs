@@ -13,7 +13,6 @@ using UnityEngine.AssetBundles;
 using Skyless.Assets.Code.Unity.Extensions.UI;
 using Skyless.Assets.Code.Skyless.Utilities;
 using Skyless.Assets.Code.Skyless.UI.Controllers;
-using Candlelight.UI.Inks.StoryEvents.Rendering;
 using TMPro;
 using UnityEngine.UI;
 

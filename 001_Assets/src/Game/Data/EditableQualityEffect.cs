@@ -43,9 +43,9 @@ namespace Skyless.Assets.Code.Skyless.Game.Data
             }
         }
 
-        public Priderel.Core.QAssoc.BaseClasses.BaseQEffect AsQEffect(Priderel.Core.DataInterfaces.IQualityRepository qualityRepository)
+        public global::Priderel.Core.QAssoc.BaseClasses.BaseQEffect AsQEffect(global::Priderel.Core.DataInterfaces.IQualityRepository qualityRepository)
         {
-            var returned = new Priderel.Core.QAssoc.BaseClasses.BaseQEffect()
+            var returned = new global::Priderel.Core.QAssoc.BaseClasses.BaseQEffect()
             {
                 AssociatedQuality = qualityRepository.Get(QualityId),
             };

@@ -19,10 +19,11 @@ using Priderel.Interfaces.PresentationInterfaces;
 using Priderel.Presentation.Enums;
 using Priderel.Presentation.ExtensionMethods;
 using Priderel.Presentation.Interfaces;
+using EventType = Priderel.Presentation.Enums.EventType;
 
 namespace Priderel.Presentation.Formatters
 {
-    public abstract class BaseStoryFormatter : IStoryFormatter
+    public abstract partial class BaseStoryFormatter : IStoryFormatter
     {
         protected readonly IQualityRepository _qualityRepository;
         protected readonly IAreaRepository _areaRepository;

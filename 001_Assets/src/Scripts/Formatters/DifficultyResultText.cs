@@ -1,5 +1,6 @@
 namespace Priderel.Presentation.Formatters
 {
+    using Priderel.Core;
     using Priderel.Interfaces.Enums;
     using Priderel.Interfaces.ResultInterfaces;
 

@@ -1,6 +1,8 @@
 namespace Priderel.Presentation.Formatters
 {
     using System.Text;
+    using Priderel.Core;
+    using Priderel.Presentation.Enums;
 
     public static class DifficultyTextFormatter
     {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Interfaces;
 using Priderel.Core.Provider;
@@ -49,7 +50,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Zenject;
 using ILogger = Skyless.Assets.Code.Skyless.Utilities.Logging.ILogger;
-using Time = Skyless.Assets.Code.Skyless.Game.Services.Time;
+using Time = Skyless.Assets.Code.Skyless.Game.Services.GameClock.Time;
 using IInstantiator = Skyless.Assets.Code.Skyless.Game.Services.IInstantiator;
 using Controller = Skyless.Assets.Code.Skyless.UI.BaseClasses.Controller;
 
@@ -264,7 +265,7 @@ namespace Skyless.Assets.Scenes
 
         private static Type GetImplementedInterfaceThatImplements(Type type, Type baseInterface)
         {
-            return type.GetInterfaces().Where(baseInterface.IsAssignableFrom).First();
+            return type.GetInterfaces().Where(baseInterface.IsAssignableFrom).OrderBy(i => i.IsAssignableFrom(type.BaseType)).First();
         }
     }
 }

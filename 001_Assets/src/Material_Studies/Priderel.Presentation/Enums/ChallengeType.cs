@@ -3,7 +3,8 @@ namespace Priderel.Presentation.Enums
     public enum ChallengeType
             {
                 Challenge,
-                Luck
+                Luck,
+                Standard = Challenge
 
             };
 }

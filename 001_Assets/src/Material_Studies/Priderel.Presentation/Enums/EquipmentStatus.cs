@@ -4,6 +4,7 @@ namespace Priderel.Presentation.Enums
     {
         Unequippable,
         Equippable,
-        Equipped
+        Equipped,
+        NeverEquippable = Unequippable
     }
 }

@@ -4,6 +4,8 @@ namespace Priderel.Presentation.Enums
     {
         Unlocked,
         Locked,
-        NeedsAspect
+        NeedsAspect,
+        Possessed = Unlocked,
+        Missing = Locked
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Skyless.Assets.Code.Skyless.Audio.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using UniRx;

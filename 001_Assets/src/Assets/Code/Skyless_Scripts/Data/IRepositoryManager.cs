@@ -15,7 +15,7 @@ namespace Skyless.Assets.Code.Priderel.Data {
         void InitialiseForResources(Action whenReady, Dictionary<string, BinaryReader> loadedResourceRequests);
         List<string> ReturnRespositorySlugs();
         void Clear();
-        UniRx.IObservable<object> WhenReady { get; }
+        System.IObservable<object> WhenReady { get; }
         bool Ready { get; }
     }
 }

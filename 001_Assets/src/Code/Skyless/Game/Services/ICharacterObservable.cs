@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Priderel.Core;
-using Priderel.Core.Interfaces.Observer;
+using ICharacterObserver = Priderel.Core.Interfaces.Observer.ICharacterObserver;
 using Priderel.Core.QAssoc;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Player;

@@ -5,6 +5,6 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
 {
     public interface ITime
     {
-        UniRx.IObservable<long> WhenTicks { get; }
+        System.IObservable<long> WhenTicks { get; }
     }
 }

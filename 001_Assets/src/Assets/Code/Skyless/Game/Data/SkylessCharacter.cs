@@ -12,7 +12,6 @@ using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Helpers;
-using Skyless.Assets.Code.Skyless.Procgen.NodeZone;
 using UnityEngine;
 
 namespace Skyless.Game.Data

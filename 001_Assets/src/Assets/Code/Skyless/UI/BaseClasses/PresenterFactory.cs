@@ -5,7 +5,7 @@ using Zenject;
 
 namespace Skyless.Assets.Code.Skyless.UI.BaseClasses
 {
-	public class PresenterFactory<T, TInterface>:IPresenterFactory<TInterface> where T : MonoBehaviour, IPresenterFactory<T>, TInterface, new()
+	public class PresenterFactory<T, TInterface>:IPresenterFactory<TInterface> where T : MonoBehaviour, TInterface, new()
 		where TInterface : IPresenter
 	{
 		private readonly DiContainer _diContainer;

@@ -2,7 +2,6 @@ using Priderel.Core;
 using Priderel.Core.Result;
 using Skyless.Assets.Code.Skyless.Utilities.Logging;
 using UnityEngine;
-using Debug=Skyless.Assets.Code.Skyless.Utilities.Logging.Debug;
 
 namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 {

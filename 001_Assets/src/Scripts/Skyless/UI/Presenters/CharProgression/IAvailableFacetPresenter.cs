@@ -23,7 +23,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression
 
         void OnScreenCheck();
 
-        UniRx.IObservable<Unit> ViewFacet { get; }
+        System.IObservable<Unit> ViewFacet { get; }
 
         Button Button { get; set; }
         bool CurrentlySelected { get; }

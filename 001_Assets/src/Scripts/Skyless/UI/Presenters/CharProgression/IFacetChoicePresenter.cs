@@ -18,7 +18,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression
     public interface IFacetChoicePresenter : IPresenter
     {
         void Initialize(BranchPresentation parentBranch, EventPresentation resultEvent);
-        UniRx.IObservable<Unit> OnCloseClick { get; }
+        System.IObservable<Unit> OnCloseClick { get; }
         RectTransform BranchesContainer { get; }
         void FadeAndDestroy(Action callback);
         void StorePanel(IFacetTwistPresenter facet);

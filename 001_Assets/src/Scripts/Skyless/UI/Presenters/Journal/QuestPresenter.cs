@@ -1,3 +1,4 @@
+using System;
 using Priderel.Core;
 using Priderel.Presentation.Interfaces;
 using Priderel.Presentation.PresentationData;

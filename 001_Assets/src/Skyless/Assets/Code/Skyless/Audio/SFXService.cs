@@ -16,7 +16,7 @@ using Zenject;
 
 namespace Skyless.Assets.Code.Skyless.Audio.Services
 {
-    public class SFXService: ISFXService, IAffectsVolume
+    public partial class SFXService: ISFXService, IAffectsVolume
     {
         #region CONSTANTS
         private static readonly string AUDIO_DIR = "Audio/";

@@ -58,7 +58,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
         bool IShopPresenter.Buying => _buy;
         bool IShopPresenter.ToHold => _toHold;
         IAvailabilityPresenter IShopPresenter.CurrentlySelected { get => _currentlySelected; set => _currentlySelected = value; }
-        UniRx.IObservable<Unit> IShopPresenter.OnCloseClick => CloseButton.OnClickAsObservable();
+        System.IObservable<Unit> IShopPresenter.OnCloseClick => CloseButton.OnClickAsObservable();
         #endregion
 
         #region Fields

@@ -1,3 +1,4 @@
+using System;
 using Priderel.Core;
 using Priderel.Presentation.PresentationData;
 using Priderel.Presentation.Interfaces;

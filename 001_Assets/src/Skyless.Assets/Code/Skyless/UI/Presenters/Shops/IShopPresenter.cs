@@ -12,7 +12,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
     {
         void Initialize(Shop shop, int currency, int occupiedHold, int maxHold, Action  onBuyClick, Action onSellClick, Func<bool, bool> validTransactionCheck, Action transactionCallback, bool bankAvailable, Action resetItems);
         void UpdateStats(int currency, int occupiedHold, int maxHold, bool bankAvailable);
-        UniRx.IObservable<Unit> OnCloseClick { get; }
+        System.IObservable<Unit> OnCloseClick { get; }
         RectTransform AvailabilitiesContainer { get; }
         ChromelessScrollRect ScrollRect { get; }
         RectTransform FooterContainer { get; set; }

@@ -1,7 +1,8 @@
+using System;
 using UniRx;
 using UnityEngine;
 
-namespace Skyless.Assets.Code.Skyless.Game.Services
+namespace Skyless.Assets.Code.Skyless.Game.Services.GameClock
 {
     public class Time : ITime
     {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rewired;
@@ -18,7 +19,7 @@ namespace Skyless.Assets.Code.Skyless.Game.PlayerInput
         private const float VELOCITY_BUTTON_PRESS = 0.5f;
         private const int RE_WIRED_PLAYER_ID = 0;
 
-        private readonly Player _player;
+        private readonly Rewired.Player _player;
         private readonly Subject<ControlVelocity> _whenUpdate;
         private readonly Subject<ControlVelocity> _whenKeyHeldDown;
         private readonly Subject<ControlVelocity> _whenKeyDown;

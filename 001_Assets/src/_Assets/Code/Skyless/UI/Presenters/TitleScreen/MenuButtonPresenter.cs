@@ -42,7 +42,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen
 
         public override string PrefabPath => "Prefabs/UI/Views/Generic/Button";
 
-        UniRx.IObservable<UniRx.Unit> IMenuButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
+        System.IObservable<UniRx.Unit> IMenuButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
         
         public void DeactivateButton()
         {

@@ -50,7 +50,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 
         bool IAvatarFeaturePresenter.Expanded => _qualitiesExpanded;
 
-        UniRx.IObservable<UniRx.Unit> IAvatarFeaturePresenter.OnClickHeader =>
+        System.IObservable<UniRx.Unit> IAvatarFeaturePresenter.OnClickHeader =>
             HeaderButton.OnClickAsObservable();
 
         private void Awake()

@@ -18,6 +18,6 @@ namespace Skyless.Assets.Code.Skyless.Game.Data
     {
         [UnityEngine.Range(1f, 100f)]
         public float ChanceToApplyEffect;
-        public System.Collections.Generic.List<global::Priderel.Core.EditableQualityEffect> QualityEffects;
+        public System.Collections.Generic.List<EditableQualityEffect> QualityEffects;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using UnityEngine.UI;

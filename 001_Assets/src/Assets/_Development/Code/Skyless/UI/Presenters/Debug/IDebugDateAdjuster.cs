@@ -13,8 +13,8 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug
     {
         int GetLevelWanted();
         void Initialize();
-        UniRx.IObservable<Unit> Set { get; }
-        UniRx.IObservable<Unit> Plus { get; }
-        UniRx.IObservable<Unit> Minus { get; }
+        System.IObservable<Unit> Set { get; }
+        System.IObservable<Unit> Plus { get; }
+        System.IObservable<Unit> Minus { get; }
     }
 }

@@ -27,15 +27,15 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug
         RectTransform GetQPosList();
         RectTransform GetTimerQPosList();
         RectTransform GetWarpList();
-        UniRx.IObservable<Unit> UpdateRepositories { get; }
-        UniRx.IObservable<Unit> Refresh { get; }
-        UniRx.IObservable<Unit> SpawnWorld { get; }
-        UniRx.IObservable<Unit> RefreshWarp { get; }
+        System.IObservable<Unit> UpdateRepositories { get; }
+        System.IObservable<Unit> Refresh { get; }
+        System.IObservable<Unit> SpawnWorld { get; }
+        System.IObservable<Unit> RefreshWarp { get; }
         Toggle SwitchLegacy { get; }
         Toggle ToggleAgentDebugText { get; }
         Button CloseButton { get; set; }
         int GoToEventId { get; }
-        UniRx.IObservable<Unit> SetAtEvent { get; }  
+        System.IObservable<Unit> SetAtEvent { get; }  
         void SetupDetails(Setting setting, Area area, Priderel.Core.Event theEvent);
         void DetailRecentHiddenEvents(List<RecentEvents> recentEvents);
         void UpdateDate(int date);

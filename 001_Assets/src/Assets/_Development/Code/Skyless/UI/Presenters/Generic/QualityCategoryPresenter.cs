@@ -1,3 +1,4 @@
+using System;
 using Candlelight.UI;
 using DG.Tweening;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;

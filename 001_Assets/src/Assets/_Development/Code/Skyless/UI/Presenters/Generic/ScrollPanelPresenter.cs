@@ -25,7 +25,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
         void SetHasSecondary(bool hasSecondary);   
         void ClearContents();
         void SetAlpha(float a);
-        UniRx.IObservable<Unit> OnCloseClick { get; }
+        System.IObservable<Unit> OnCloseClick { get; }
         void CloseDisabled(bool disabled);
         ChromelessScrollRect ScrollRect { get; set; }
         RectTransform FooterButtonContainer { get; set; }

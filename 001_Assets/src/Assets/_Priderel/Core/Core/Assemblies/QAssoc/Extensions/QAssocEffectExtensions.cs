@@ -4,7 +4,6 @@ using Priderel.Core;
 using Priderel.Core.Interfaces;
 using Priderel.Core.QAssoc.Interfaces;
 using Priderel.Core.Result;
-using Sirenix.Utilities;
 
 namespace Priderel.Core.QAssocExtensions
 {

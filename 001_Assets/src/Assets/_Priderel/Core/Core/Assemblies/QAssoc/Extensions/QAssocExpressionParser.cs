@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using Priderel.Core.Arbiters;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Interfaces;
-using UnityEngine.Assertions;
 using Assets.Plugins.MathosParser;
 using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Core.QAssoc.Interfaces;

@@ -86,7 +86,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
             }
         }
 
-        UniRx.IObservable<Unit> IScrollPanelPresenter.OnCloseClick => CloseButton.OnClickAsObservable();
+        System.IObservable<Unit> IScrollPanelPresenter.OnCloseClick => CloseButton.OnClickAsObservable();
 
         public void CloseDisabled(bool disabled)
         {

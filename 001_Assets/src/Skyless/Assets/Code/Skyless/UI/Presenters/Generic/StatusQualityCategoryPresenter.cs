@@ -63,7 +63,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
         string IStatusQualityCategoryPresenter.Name => _groupName;
         bool IStatusQualityCategoryPresenter.Expanded => _qualitiesExpanded;
 
-        UniRx.IObservable<Unit> IStatusQualityCategoryPresenter.OnClickHeader => HeaderButton.OnClickAsObservable();
+        System.IObservable<Unit> IStatusQualityCategoryPresenter.OnClickHeader => HeaderButton.OnClickAsObservable();
 
         public void Toggle()
         {

@@ -20,7 +20,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug
 
         public override string PrefabPath => "Prefabs/UI/Views/Debug/DebugButton";
 
-        IObservable<Unit> IDebugButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
+        System.IObservable<Unit> IDebugButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
 
         public void SetInteractable(bool interactable)
         {

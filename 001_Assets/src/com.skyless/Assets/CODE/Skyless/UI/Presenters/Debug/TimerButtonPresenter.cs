@@ -28,7 +28,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug
 
         public override string PrefabPath => "Prefabs/UI/Views/Debug/TimerQButton";
 
-        IObservable<Unit> ITimerButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
+        System.IObservable<Unit> ITimerButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
 
         public void SetInteractable(bool interactable)
         {

@@ -32,7 +32,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Buttons
 
         public override string PrefabPath => "Prefabs/UI/Views/Generic/Buttons/CarrosselButton";
 
-        IObservable<Unit> ICarrosselButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
+        System.IObservable<Unit> ICarrosselButtonPresenter.WhenClickButton => Button.OnClickAsObservable();
 
         public void MarkSelected(bool isSelected)
         {

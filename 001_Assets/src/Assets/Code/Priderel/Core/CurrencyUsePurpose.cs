@@ -1,0 +1,6 @@
+namespace Priderel.Core
+{
+	public class CurrencyUsePurpose : EntityWithName
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Priderel.Core.DataInterfaces
+{
+    public interface IAreaRepository : IRepository<Area>, IRepositoryWithNameGet<Area>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Priderel.Core.DataInterfaces
+{
+    public interface IBargainRepository : IRepository<Bargain>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Priderel.Core.DataInterfaces
+{
+    public interface IExchangeRepository : IRepository<Exchange>
+    {
+    }
+}

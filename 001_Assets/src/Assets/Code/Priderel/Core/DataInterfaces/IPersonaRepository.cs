@@ -1,0 +1,6 @@
+namespace Priderel.Core.DataInterfaces
+{
+    public interface IPersonaRepository : IRepository<Persona>
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using Priderel.Interfaces.Entities;
+
+namespace Priderel.Core
+{
+	public abstract class Entity : IHasId
+	{
+		public virtual int Id { get; set; }
+
+		public override bool Equals(object obj)
+		{
+			if (ReferenceEquals(this, obj))
+				return true;
+			var other = obj as Entity;
+			if (other == null || other.GetType() != GetType())
+				return false;
+			return Id != 0 && Id == other.Id;
+		}
+
+		public override int GetHashCode()
+		{
+			return Id != 0 ? GetType().GetHashCode() ^ Id : base.GetHashCode();
+		}
+	}
+}

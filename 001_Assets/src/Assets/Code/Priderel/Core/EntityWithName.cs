@@ -1,0 +1,7 @@
+namespace Priderel.Core
+{
+	public abstract class EntityWithName : Entity
+	{
+		public virtual string Name { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Priderel.Core
+{
+	public enum ForceCapped
+	{
+		False = 0,
+		TrueBecauseTooHigh = 1,
+		TrueBecauseTooLow = 2
+	}
+}

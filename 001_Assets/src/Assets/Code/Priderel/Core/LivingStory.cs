@@ -1,0 +1,7 @@
+namespace Priderel.Core
+{
+	public class LivingStory : EntityWithName
+	{
+		public virtual string SubscriptionMessage { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Priderel.Core
+{
+	public enum LoggedInVia
+	{
+		Web = 0
+	}
+}

@@ -1,0 +1,6 @@
+namespace Priderel.Core.PaymentObjects
+{
+	public class Currency : EntityWithName
+	{
+	}
+}

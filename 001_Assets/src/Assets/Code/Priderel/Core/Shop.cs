@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+
+namespace Priderel.Core
+{
+	public class Shop : EntityWithName
+	{
+		private List<Availability> _availabilities;
+
+		public virtual string Image { get; set; }
+
+		public virtual string Description { get; set; }
+
+		public virtual int Ordering { get; set; }
+
+		public virtual Exchange Exchange { get; set; }
+
+		public virtual List<Availability> Availabilities
+		{
+			get { return _availabilities ?? (_availabilities = new List<Availability>()); }
+			set { _availabilities = value; }
+		}
+
+		/// <returns>The image to show behind a shop that has none of its own: its exchange's</returns>
+		public virtual string GetAmbientShopIcon()
+		{
+			return Exchange == null || string.IsNullOrEmpty(Exchange.Image) ? string.Empty : Exchange.Image;
+		}
+	}
+}

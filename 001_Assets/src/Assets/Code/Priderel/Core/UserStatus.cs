@@ -1,0 +1,8 @@
+namespace Priderel.Core
+{
+	public enum UserStatus
+	{
+		AwaitingEmailConfirmation = 0,
+		Active = 1
+	}
+}

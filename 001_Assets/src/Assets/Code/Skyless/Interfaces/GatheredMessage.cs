@@ -1,0 +1,6 @@
+namespace Priderel.Core.Interfaces
+{
+	public class GatheredMessage
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Priderel.Core.Interfaces.Observer
+{
+	public interface IObserver
+	{
+	}
+}

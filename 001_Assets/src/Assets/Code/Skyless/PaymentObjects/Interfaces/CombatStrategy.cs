@@ -1,0 +1,9 @@
+namespace Priderel.Core.Strategies
+{
+	/// <summary>
+	/// The way a character has chosen to fight.
+	/// </summary>
+	public class CombatStrategy : Entity
+	{
+	}
+}

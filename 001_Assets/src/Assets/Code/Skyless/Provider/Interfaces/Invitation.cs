@@ -1,0 +1,7 @@
+namespace Priderel.Core.Provider
+{
+	public class Invitation : Entity
+	{
+		public virtual InvitationState State { get; set; }
+	}
+}

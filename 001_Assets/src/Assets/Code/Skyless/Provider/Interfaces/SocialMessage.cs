@@ -1,0 +1,6 @@
+namespace Priderel.Core.Provider
+{
+	public class SocialMessage
+	{
+	}
+}

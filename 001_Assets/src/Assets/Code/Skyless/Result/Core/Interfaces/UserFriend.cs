@@ -1,0 +1,9 @@
+namespace Priderel.Core.Result
+{
+	/// <summary>
+	/// A user's friendship with another user.
+	/// </summary>
+	public class UserFriend
+	{
+	}
+}

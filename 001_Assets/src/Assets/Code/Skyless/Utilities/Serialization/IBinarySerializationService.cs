@@ -1,0 +1,6 @@
+namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
+{
+    public interface IBinarySerializationService : ISerializationService, IDeserializationService
+    {
+    }
+}

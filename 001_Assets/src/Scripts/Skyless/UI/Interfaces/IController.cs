@@ -1,0 +1,6 @@
+namespace Skyless.Assets.Code.Skyless.UI.Interfaces
+{
+    public interface IController
+    {
+    }
+}

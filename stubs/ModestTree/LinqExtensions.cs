@@ -1,0 +1,14 @@
+// Stand-in for ModestTree.LinqExtensions (Zenject's helper library): the enumerable helpers the game calls.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ModestTree
+{
+    public static class LinqExtensions
+    {
+        public static bool IsEmpty<T>(this IEnumerable<T> enumerable)
+        {
+            return !enumerable.Any();
+        }
+    }
+}

@@ -1,0 +1,352 @@
+// Stand-in for UnityEngine.Resources (and ResourceRequest): assets are made from the files under EngineLoop.ResourcesPath:
+// - a ScriptableObject: CreateInstance, filled from <path>.json where one is shipped;
+// - a component (a prefab): a GameObject holding it; its serialized component/GameObject fields get child objects named after
+//   the field (recursively), its sprites/textures/clips/materials blank placeholders, and <path>.json (if any) fills its fields;
+//   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "components": [ { "type", "fields" } ], "children": [ ... ] };
+// - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips, materials: blank ones named after the path.
+// Untyped Load gives the .prefab.json prefab, else a TextAsset, else a blank GameObject. Loaded assets are kept (one per path and type).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public static class Resources
+    {
+        private static readonly string[] s_textExtensions = { ".txt", ".bytes", ".json", ".csv", ".xml", ".html", ".yaml" };
+        private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+
+        internal static void ClearCache() { s_cache.Clear(); }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string key = systemTypeInstance.FullName + ":" + path;
+            Object asset;
+            if (s_cache.TryGetValue(key, out asset) && asset != null) return asset;
+            asset = Make(path, systemTypeInstance);
+            if (asset != null) s_cache[key] = asset;
+            return asset;
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            var request = new ResourceRequest { asset = Load<T>(path) };
+            request.Complete();
+            return request;
+        }
+
+        private static string FileFor(string path, string extension)
+        {
+            string file = Path.Combine(EngineLoop.ResourcesPath, path.Replace('\\', '/')) + extension;
+            return File.Exists(file) ? file : null;
+        }
+
+        private static Object Make(string path, Type type)
+        {
+            string name = Path.GetFileName(path);
+            if (typeof(TextAsset).IsAssignableFrom(type)) return MakeText(path);
+            if (typeof(ScriptableObject).IsAssignableFrom(type)) return MakeScriptableObject(path, type);
+            if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) || type == typeof(Object))
+            {
+                string description = FileFor(path, ".prefab.json");
+                if (description != null)
+                {
+                    GameObject described = Prefabs.FromDescription(JObject.Parse(File.ReadAllText(description)), name);
+                    if (typeof(Component).IsAssignableFrom(type)) return described.GetComponent(type);
+                    return described;
+                }
+                if (type == typeof(Object))
+                {
+                    TextAsset text = MakeText(path);
+                    if (text != null) return text;
+                }
+                if (type == typeof(GameObject) || type == typeof(Object)) return Prefabs.Blank(name, null);
+                if (type.IsAbstract || type.IsInterface) return null;
+                GameObject prefab = Prefabs.Blank(name, type);
+                Component component = prefab.GetComponent(type);
+                string json = FileFor(path, ".json");
+                if (json != null) Json.Populate(File.ReadAllText(json), component);
+                return component;
+            }
+            return Prefabs.BlankAsset(type, name);
+        }
+
+        private static TextAsset MakeText(string path)
+        {
+            foreach (string ext in s_textExtensions)
+            {
+                string file = FileFor(path, ext);
+                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
+
+        private static ScriptableObject MakeScriptableObject(string path, Type type)
+        {
+            if (type.IsAbstract) return null;
+            var instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            instance.name = Path.GetFileName(path);
+            Prefabs.FillDefaults(instance, false, 0);
+            string json = FileFor(path, ".json");
+            if (json != null) Json.Populate(File.ReadAllText(json), instance);
+            instance.CallMessage("Awake");
+            instance.CallMessage("OnEnable");
+            return instance;
+        }
+
+        // ---- JSON into objects: serialized fields (public or [SerializeField]); a string where an engine object is expected names a resource path ----
+
+        internal static class Json
+        {
+            private static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings
+            {
+                ContractResolver = new SerializedFieldsResolver(),
+                Converters = { new AssetReferenceConverter() },
+                ObjectCreationHandling = ObjectCreationHandling.Replace
+            };
+
+            internal static void Populate(string json, object target)
+            {
+                JsonConvert.PopulateObject(json, target, s_settings);
+            }
+
+            internal static void Populate(JToken json, object target)
+            {
+                using (JsonReader reader = json.CreateReader())
+                {
+                    JsonSerializer.Create(s_settings).Populate(reader, target);
+                }
+            }
+
+            private sealed class SerializedFieldsResolver : DefaultContractResolver
+            {
+                protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+                {
+                    List<MemberInfo> members = base.GetSerializableMembers(objectType);
+                    for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                    {
+                        foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        {
+                            if (f.IsDefined(typeof(SerializeField), true) && !members.Contains(f)) members.Add(f);
+                        }
+                    }
+                    return members;
+                }
+
+                protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+                {
+                    JsonProperty property = base.CreateProperty(member, memberSerialization);
+                    if (member is FieldInfo && member.IsDefined(typeof(SerializeField), true))
+                    {
+                        property.Readable = true;
+                        property.Writable = true;
+                    }
+                    return property;
+                }
+            }
+
+            private sealed class AssetReferenceConverter : JsonConverter
+            {
+                public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+
+                public override bool CanWrite { get { return false; } }
+
+                public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+                {
+                    if (reader.TokenType == JsonToken.Null) return null;
+                    if (reader.TokenType == JsonToken.String) return Load((string)reader.Value, objectType);
+                    JObject obj = JObject.Load(reader);
+                    if (typeof(ScriptableObject).IsAssignableFrom(objectType) && !objectType.IsAbstract)
+                    {
+                        var instance = (ScriptableObject)Activator.CreateInstance(objectType, true);
+                        Prefabs.FillDefaults(instance, false, 0);
+                        Populate(obj, instance);
+                        return instance;
+                    }
+                    return existingValue;
+                }
+
+                public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
+            }
+        }
+
+        // ---- prefabs: asset GameObjects that get no messages until instantiated ----
+
+        internal static class Prefabs
+        {
+            private const int MaxDepth = 3;
+
+            internal static GameObject Blank(string name, Type componentType)
+            {
+                bool was = GameObject.s_creatingAsset;
+                GameObject.s_creatingAsset = true;
+                try
+                {
+                    var go = new GameObject(name, typeof(RectTransform));
+                    if (componentType != null)
+                    {
+                        Component c = componentType == typeof(Transform) || componentType == typeof(RectTransform) ? go.transform : go.AddComponent(componentType);
+                        FillDefaults(c, true, 0);
+                    }
+                    return go;
+                }
+                finally
+                {
+                    GameObject.s_creatingAsset = was;
+                }
+            }
+
+            internal static Object BlankAsset(Type type, string name)
+            {
+                if (type == typeof(Sprite)) return Sprite.Blank(name);
+                if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1) { name = name };
+                if (type == typeof(AudioClip)) return new AudioClip { name = name };
+                if (type == typeof(Material)) return new Material { name = name };
+                if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+                var asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = name;
+                return asset;
+            }
+
+            internal static GameObject FromDescription(JObject description, string defaultName)
+            {
+                bool was = GameObject.s_creatingAsset;
+                GameObject.s_creatingAsset = true;
+                try
+                {
+                    return Build(description, defaultName, null);
+                }
+                finally
+                {
+                    GameObject.s_creatingAsset = was;
+                }
+            }
+
+            private static GameObject Build(JObject description, string defaultName, Transform parent)
+            {
+                var go = new GameObject((string)description["name"] ?? defaultName, typeof(RectTransform));
+                if (parent != null) go.transform.SetParent(parent, false);
+                if (description["active"] != null) go.SetActiveSilently((bool)description["active"]);
+                var children = description["children"] as JArray;
+                if (children != null)
+                {
+                    foreach (JObject child in children.OfType<JObject>()) Build(child, "Child", go.transform);
+                }
+                var components = description["components"] as JArray;
+                if (components != null)
+                {
+                    foreach (JToken entry in components)
+                    {
+                        string typeName = entry.Type == JTokenType.String ? (string)entry : (string)entry["type"];
+                        Type type = FindType(typeName);
+                        if (type == null) throw new InvalidOperationException("Prefab component type not found: " + typeName);
+                        Component c = go.GetComponent(type) ?? go.AddComponent(type);
+                        var fields = entry.Type == JTokenType.Object ? entry["fields"] as JObject : null;
+                        if (fields != null) Json.Populate(fields, c);
+                        FillDefaults(c, true, 0);
+                    }
+                }
+                return go;
+            }
+
+            private static Type FindType(string name)
+            {
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type t = assembly.GetType(name, false);
+                    if (t != null) return t;
+                }
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        types = e.Types.Where(t => t != null).ToArray();
+                    }
+                    Type found = types.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+                    if (found != null) return found;
+                }
+                return null;
+            }
+
+            // As Unity's serializer leaves them: no null strings, arrays, lists or serializable class values; in a prefab,
+            // component and GameObject fields point at child objects named after the field; asset fields at blank assets.
+            internal static void FillDefaults(object target, bool inPrefab, int depth)
+            {
+                var component = target as Component;
+                for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                {
+                    if (t.Assembly == typeof(Object).Assembly) continue;
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!ObjectCloner.IsSerialized(field) || field.IsInitOnly) continue;
+                        object value = field.GetValue(target);
+                        if (value is Object ? value as Object != null : value != null) continue;
+                        object filled = DefaultFor(field, inPrefab ? component : null, depth);
+                        if (filled != null) field.SetValue(target, filled);
+                    }
+                }
+            }
+
+            private static object DefaultFor(FieldInfo field, Component owner, int depth)
+            {
+                Type type = field.FieldType;
+                if (type == typeof(string)) return "";
+                if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+                if (typeof(Object).IsAssignableFrom(type))
+                {
+                    if (owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+                    {
+                        if (depth >= MaxDepth || type.IsAbstract || type.IsInterface || type == typeof(Component)) return null;
+                        var child = new GameObject(field.Name, typeof(RectTransform));
+                        child.transform.SetParent(owner.transform, false);
+                        if (type == typeof(GameObject)) return child;
+                        Component c = typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
+                        if (!typeof(Transform).IsAssignableFrom(type)) FillDefaults(c, true, depth + 1);
+                        return c;
+                    }
+                    if (type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type) || type == typeof(AudioClip) || type == typeof(Material))
+                    {
+                        return BlankAsset(type == typeof(Texture) ? typeof(Texture2D) : type, field.Name);
+                    }
+                    return null;
+                }
+                if (type.IsClass && type.IsSerializable && !type.IsAbstract && type.Assembly != typeof(Object).Assembly && !typeof(Delegate).IsAssignableFrom(type) && depth < MaxDepth)
+                {
+                    ConstructorInfo ctor = type.GetConstructor(Type.EmptyTypes);
+                    if (ctor == null) return null;
+                    object instance = ctor.Invoke(null);
+                    FillDefaults(instance, false, depth + 1);
+                    return instance;
+                }
+                return null;
+            }
+        }
+    }
+}

@@ -1,4 +1,5 @@
 // Stand-in for ModestTree.LinqExtensions (Zenject's helper library): the enumerable helpers the game calls.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,6 +10,14 @@ namespace ModestTree
         public static bool IsEmpty<T>(this IEnumerable<T> enumerable)
         {
             return !enumerable.Any();
+        }
+
+        public static void ForEach<T>(this IEnumerable<T> enumerable, Action<T> action)
+        {
+            foreach (var item in enumerable)
+            {
+                action(item);
+            }
         }
     }
 }

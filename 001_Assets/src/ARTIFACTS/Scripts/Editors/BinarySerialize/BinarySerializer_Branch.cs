@@ -50,6 +50,15 @@ namespace BinarySerializer
             o.RareSuccessEventChance = bs.ReadInt32();
             if(bs.ReadBoolean())
             {
+                o.QualitiesRequired = new List<Priderel.Core.QAssoc.BranchQRequirement>();
+                int QualitiesRequired__Count = bs.ReadInt32();
+                for(int i = 0; i < QualitiesRequired__Count ; ++i)
+                {
+                    o.QualitiesRequired.Add(BinarySerializer_BranchQRequirement.Deserialize(bs));
+                }
+            }
+            if(bs.ReadBoolean())
+            {
                 o.Name = bs.ReadString();
             }
             o.Id = bs.ReadInt32();
@@ -120,6 +129,17 @@ namespace BinarySerializer
             else
             bs.Write(false);
             bs.Write(o.RareSuccessEventChance);
+            if(o.QualitiesRequired != null)
+            {
+                bs.Write(true);
+                bs.Write((Int32)o.QualitiesRequired.Count);
+                foreach(var QualitiesRequired__Element in o.QualitiesRequired)
+                {
+                    BinarySerializer_BranchQRequirement.Serialize(bs,QualitiesRequired__Element);
+                }
+            }
+            else
+            bs.Write(false);
             if(o.Name != null)
             {
                 bs.Write(true);

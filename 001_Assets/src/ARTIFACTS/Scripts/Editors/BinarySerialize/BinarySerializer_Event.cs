@@ -78,6 +78,24 @@ namespace BinarySerializer
             }
             if(bs.ReadBoolean())
             {
+                o.QualitiesRequired = new List<Priderel.Core.QAssoc.EventQRequirement>();
+                int QualitiesRequired__Count = bs.ReadInt32();
+                for(int i = 0; i < QualitiesRequired__Count ; ++i)
+                {
+                    o.QualitiesRequired.Add(BinarySerializer_EventQRequirement.Deserialize(bs));
+                }
+            }
+            if(bs.ReadBoolean())
+            {
+                o.QualitiesAffected = new List<Priderel.Core.QAssoc.EventQEffect>();
+                int QualitiesAffected__Count = bs.ReadInt32();
+                for(int i = 0; i < QualitiesAffected__Count ; ++i)
+                {
+                    o.QualitiesAffected.Add(BinarySerializer_EventQEffect.Deserialize(bs));
+                }
+            }
+            if(bs.ReadBoolean())
+            {
                 o.ChildBranches = new List<Priderel.Core.Branch>();
                 int ChildBranches__Count = bs.ReadInt32();
                 for(int i = 0; i < ChildBranches__Count ; ++i)
@@ -200,6 +218,28 @@ namespace BinarySerializer
             {
                 bs.Write(true);
                 BinarySerializer_Branch.Serialize(bs, o.ParentBranch);
+            }
+            else
+            bs.Write(false);
+            if(o.QualitiesRequired != null)
+            {
+                bs.Write(true);
+                bs.Write((Int32)o.QualitiesRequired.Count);
+                foreach(var QualitiesRequired__Element in o.QualitiesRequired)
+                {
+                    BinarySerializer_EventQRequirement.Serialize(bs,QualitiesRequired__Element);
+                }
+            }
+            else
+            bs.Write(false);
+            if(o.QualitiesAffected != null)
+            {
+                bs.Write(true);
+                bs.Write((Int32)o.QualitiesAffected.Count);
+                foreach(var QualitiesAffected__Element in o.QualitiesAffected)
+                {
+                    BinarySerializer_EventQEffect.Serialize(bs,QualitiesAffected__Element);
+                }
             }
             else
             bs.Write(false);

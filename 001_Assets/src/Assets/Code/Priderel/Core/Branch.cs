@@ -35,6 +35,8 @@ namespace Priderel.Core
 		/// <summary>Percent chance of RareSuccessEvent in place of SuccessEvent</summary>
 		public virtual int RareSuccessEventChance { get; set; }
 
+		public virtual List<QAssoc.BranchQRequirement> QualitiesRequired { get; set; } = new List<QAssoc.BranchQRequirement>();
+
 		public virtual IEnumerable<Event> ResultEvents
 		{
 			get

@@ -66,6 +66,10 @@ namespace Priderel.Core
 
 		public virtual Branch ParentBranch { get; set; }
 
+		public virtual List<QAssoc.EventQRequirement> QualitiesRequired { get; set; } = new List<QAssoc.EventQRequirement>();
+
+		public virtual List<QAssoc.EventQEffect> QualitiesAffected { get; set; } = new List<QAssoc.EventQEffect>();
+
 		public virtual IList<Branch> ChildBranches
 		{
 			get { return _childBranches ?? (_childBranches = new List<Branch>()); }

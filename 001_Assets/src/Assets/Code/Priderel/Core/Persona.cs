@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Priderel.Core
 {
@@ -11,5 +12,9 @@ namespace Priderel.Core
 		public virtual DateTime DateTimeCreated { get; set; }
 
 		public virtual Setting Setting { get; set; }
+
+		public virtual List<QAssoc.PersonaQEffect> QualitiesAffected { get; set; } = new List<QAssoc.PersonaQEffect>();
+
+		public virtual List<QAssoc.PersonaQRequirement> QualitiesRequired { get; set; } = new List<QAssoc.PersonaQRequirement>();
 	}
 }

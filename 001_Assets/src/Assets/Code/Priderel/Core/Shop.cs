@@ -14,6 +14,8 @@ namespace Priderel.Core
 
 		public virtual Exchange Exchange { get; set; }
 
+		public virtual List<QAssoc.ShopQRequirement> QualitiesRequired { get; set; } = new List<QAssoc.ShopQRequirement>();
+
 		public virtual List<Availability> Availabilities
 		{
 			get { return _availabilities ?? (_availabilities = new List<Availability>()); }

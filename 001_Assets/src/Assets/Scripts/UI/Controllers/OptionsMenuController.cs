@@ -181,7 +181,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
         void CreateGamepadNavInfo()
         {
             _navButton = _gamepadNavPresenterFactory.Create(_overview.ButtonContainer, string.Empty);
-            _navButton.Init(highlight: false, click: false, back: false, open: true, close: false, apply: true, equip: false, drop: false);
+            _navButton.Init(updown: false, leftright: false, alldirections: false, select: true, moreinfo: false, back: false, jettison: false, titleScreen: false);
             SetGamepadNavActivity();
 
             _disposables.Add(_gameState.GamepadActive.Where(x => x).Subscribe(y => SetGamepadNavActivity()));

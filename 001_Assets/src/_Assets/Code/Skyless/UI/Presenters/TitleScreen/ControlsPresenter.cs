@@ -13,6 +13,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Zenject;
 using Screen = UnityEngine.Screen;
+using Debug = UnityEngine.Debug;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen
 {

@@ -17,7 +17,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms
 {
     public interface ITMPCyclerField : Interfaces.IPresenter
     {
-        void Init(string label, string[] values, int currentIndex, UnityAction<int> changeCallback);
+        void Init(string label, string[] values, int currentIndex, UnityAction<int> changeCallback = null);
         void UpdateValueIndex(int newIndex);
         void SetIndexByValue(string value);
         string ReturnTitle();

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+
+namespace BinarySerializer
+{
+    public class BinarySerializer_BranchQRequirement
+    {
+        public static Priderel.Core.QAssoc.BranchQRequirement Deserialize(BinaryReader bs)
+        {
+            Priderel.Core.QAssoc.BranchQRequirement o = new Priderel.Core.QAssoc.BranchQRequirement();
+            if(!bs.ReadBoolean()) return null;
+            if(bs.ReadBoolean())
+            {
+                o.DifficultyLevel = bs.ReadInt32();
+            }
+            if(bs.ReadBoolean())
+            {
+                o.DifficultyAdvanced = bs.ReadString();
+            }
+            o.IsCostRequirement = bs.ReadBoolean();
+            o.VisibleWhenRequirementFailed = bs.ReadBoolean();
+            if(bs.ReadBoolean())
+            {
+                o.CustomLockedMessage = bs.ReadString();
+            }
+            if(bs.ReadBoolean())
+            {
+                o.CustomUnlockedMessage = bs.ReadString();
+            }
+            if(bs.ReadBoolean())
+            {
+                o.AssociatedQuality = BinarySerializer_Quality.Deserialize(bs);
+            }
+            if(bs.ReadBoolean())
+            {
+                o.MinLevel = bs.ReadInt32();
+            }
+            if(bs.ReadBoolean())
+            {
+                o.MaxLevel = bs.ReadInt32();
+            }
+            if(bs.ReadBoolean())
+            {
+                o.MinAdvanced = bs.ReadString();
+            }
+            if(bs.ReadBoolean())
+            {
+                o.MaxAdvanced = bs.ReadString();
+            }
+            o.Id = bs.ReadInt32();
+            return o;
+        }
+
+        public static void Serialize(BinaryWriter bs, Priderel.Core.QAssoc.BranchQRequirement o)
+        {
+            if(o == null) { bs.Write(false); return; } else { bs.Write(true); }
+            if(o.DifficultyLevel != null)
+            {
+                bs.Write(true);
+                bs.Write(o.DifficultyLevel.Value);
+            }
+            else
+            bs.Write(false);
+            if(o.DifficultyAdvanced != null)
+            {
+                bs.Write(true);
+                bs.Write(o.DifficultyAdvanced);
+            }
+            else
+            bs.Write(false);
+            bs.Write(o.IsCostRequirement);
+            bs.Write(o.VisibleWhenRequirementFailed);
+            if(o.CustomLockedMessage != null)
+            {
+                bs.Write(true);
+                bs.Write(o.CustomLockedMessage);
+            }
+            else
+            bs.Write(false);
+            if(o.CustomUnlockedMessage != null)
+            {
+                bs.Write(true);
+                bs.Write(o.CustomUnlockedMessage);
+            }
+            else
+            bs.Write(false);
+            if(o.AssociatedQuality != null)
+            {
+                bs.Write(true);
+                BinarySerializer_Quality.Serialize(bs, o.AssociatedQuality);
+            }
+            else
+            bs.Write(false);
+            if(o.MinLevel != null)
+            {
+                bs.Write(true);
+                bs.Write(o.MinLevel.Value);
+            }
+            else
+            bs.Write(false);
+            if(o.MaxLevel != null)
+            {
+                bs.Write(true);
+                bs.Write(o.MaxLevel.Value);
+            }
+            else
+            bs.Write(false);
+            if(o.MinAdvanced != null)
+            {
+                bs.Write(true);
+                bs.Write(o.MinAdvanced);
+            }
+            else
+            bs.Write(false);
+            if(o.MaxAdvanced != null)
+            {
+                bs.Write(true);
+                bs.Write(o.MaxAdvanced);
+            }
+            else
+            bs.Write(false);
+            bs.Write(o.Id);
+        }
+    }
+}
+

@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Rewired;
+using Skyless.Assets.Code.Skyless.Game.PlayerInput;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Skyless.Player
+{
+    // The player's devices and screen: one command a line (frames N, click TEXT, press ACTION, hold ACTION N,
+    // axis ACTION VALUE N, type TEXT, screen, quit). Input commands run a frame after feeding, so the game sees it.
+    public class Commands
+    {
+        private readonly TextWriter _out;
+        private HashSet<GameObject> _labels = new HashSet<GameObject>();
+
+        public Commands(TextWriter output)
+        {
+            _out = output;
+        }
+
+        // Runs one command line; false once it is `quit`.
+        public bool Run(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) return true;
+            string rest = words.Length > 1 ? words[1].Trim() : "";
+            string[] args = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            switch (words[0])
+            {
+                case "quit":
+                    return false;
+                case "frames":
+                    EngineLoop.RunFrames(int.Parse(rest));
+                    break;
+                case "click":
+                    Click(rest);
+                    break;
+                case "press":
+                    Drive(args[0], 1f, 1, true);
+                    break;
+                case "hold":
+                    Drive(args[0], 1f, int.Parse(args[1]), true);
+                    break;
+                case "axis":
+                    Drive(args[0], float.Parse(args[1], CultureInfo.InvariantCulture), int.Parse(args[2]), false);
+                    break;
+                case "type":
+                    TypeInto(rest);
+                    break;
+                case "screen":
+                    _labels = new HashSet<GameObject>(Roots().SelectMany(Active).Where(go => go.GetComponent<Button>() != null || go.GetComponent<Toggle>() != null).Select(LabelObject).Where(l => l != null));
+                    foreach (GameObject root in Roots()) Print(root, 0);
+                    break;
+                default:
+                    _out.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+            return true;
+        }
+
+        private void Drive(string action, float value, int frames, bool button)
+        {
+            ControlOption option;
+            if (!Enum.TryParse(action, true, out option))
+            {
+                _out.WriteLine("unknown action: " + action + " (one of " + string.Join(", ", Enum.GetNames(typeof(ControlOption))) + ")");
+                return;
+            }
+            if (button) ReInput.SetButton((int)option, true);
+            else ReInput.SetAxis((int)option, value);
+            EngineLoop.RunFrames(frames);
+            if (button) ReInput.SetButton((int)option, false);
+            else ReInput.SetAxis((int)option, 0f);
+            EngineLoop.RunFrames(1);
+        }
+
+        private void Click(string text)
+        {
+            List<GameObject> clickable = Roots().SelectMany(Active)
+                .Where(go => go.GetComponents<IPointerClickHandler>().Any(h => !(h is Selectable s) || s.IsInteractable())).ToList();
+            GameObject target = clickable.FirstOrDefault(go => string.Equals(Label(go), text, StringComparison.OrdinalIgnoreCase))
+                ?? clickable.FirstOrDefault(go => Contains(Label(go), text) || Contains(go.name, text));
+            if (target == null)
+            {
+                _out.WriteLine("nothing to click: " + text);
+                return;
+            }
+            ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineLoop.RunFrames(1);
+        }
+
+        private void TypeInto(string text)
+        {
+            GameObject selected = EventSystem.current.currentSelectedGameObject;
+            Component field = Field(selected) ?? Roots().SelectMany(Active).Select(Field).FirstOrDefault(f => f != null);
+            if (field is InputField input)
+            {
+                input.text = text;
+                input.onEndEdit.Invoke(text);
+            }
+            else if (field is TMP_InputField tmp)
+            {
+                tmp.text = text;
+            }
+            else
+            {
+                _out.WriteLine("no input field to type into");
+                return;
+            }
+            EngineLoop.RunFrames(1);
+        }
+
+        private static Component Field(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) return null;
+            return (Component)go.GetComponent<InputField>() ?? go.GetComponent<TMP_InputField>();
+        }
+
+        // The screen: each active text, button (with its label), toggle, slider and input field, indented under the ones above it.
+        private void Print(GameObject go, int indent)
+        {
+            if (!go.activeInHierarchy) return;
+            string shown = _labels.Contains(go) && go.GetComponent<Selectable>() == null ? null : Describe(go);
+            if (shown != null)
+            {
+                foreach (string line in shown.Split('\n').Where(l => l.Trim().Length > 0)) _out.WriteLine(new string(' ', indent * 2) + line.Trim());
+                if (go.GetComponent<Selectable>() != null) return;
+                indent++;
+            }
+            for (int i = 0; i < go.transform.childCount; i++) Print(go.transform.GetChild(i).gameObject, indent);
+        }
+
+        private static string Describe(GameObject go)
+        {
+            string state = go.GetComponent<Selectable>() is Selectable s && !s.IsInteractable() ? " (disabled)" : "";
+            if (go.GetComponent<Button>() != null) return "[" + Label(go) + "]" + state;
+            if (go.GetComponent<Toggle>() is Toggle toggle) return (toggle.isOn ? "[x] " : "[ ] ") + Label(go) + state;
+            if (go.GetComponent<Slider>() is Slider slider)
+            {
+                return "<" + go.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + " of "
+                    + slider.minValue.ToString(CultureInfo.InvariantCulture) + ".." + slider.maxValue.ToString(CultureInfo.InvariantCulture) + ">" + state;
+            }
+            if (go.GetComponent<InputField>() is InputField input) return "{" + go.name + ": " + input.text + "}" + state;
+            if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp) return "{" + go.name + ": " + tmp.text + "}" + state;
+            string text = TextOf(go);
+            return string.IsNullOrWhiteSpace(text) ? null : text;
+        }
+
+        private static string TextOf(GameObject go)
+        {
+            var text = go.GetComponent<Text>();
+            if (text != null && text.enabled) return Plain(text.text);
+            var tmp = go.GetComponent<TMP_Text>();
+            return tmp != null && tmp.enabled ? Plain(tmp.text) : null;
+        }
+
+        // A button's label: the first text inside it, else (as a presenter may hold them side by side) beside it.
+        private static string Label(GameObject go)
+        {
+            GameObject label = LabelObject(go);
+            return label == null ? go.name : TextOf(label).Trim();
+        }
+
+        private static GameObject LabelObject(GameObject go)
+        {
+            GameObject own = Active(go).FirstOrDefault(HasText);
+            if (own != null || go.transform.parent == null) return own;
+            return Active(go.transform.parent.gameObject).FirstOrDefault(g => HasText(g) && g.GetComponentInParent<Selectable>() == null);
+        }
+
+        private static bool HasText(GameObject go)
+        {
+            return !string.IsNullOrWhiteSpace(TextOf(go));
+        }
+
+        private static string Plain(string rich)
+        {
+            return Regex.Replace(rich ?? "", "<[^>]*>", "");
+        }
+
+        private static bool Contains(string text, string part)
+        {
+            return text != null && text.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
+        private static IEnumerable<GameObject> Roots()
+        {
+            for (int i = 0; i < SceneManager.sceneCount; i++)
+            {
+                foreach (GameObject root in SceneManager.GetSceneAt(i).GetRootGameObjects()) yield return root;
+            }
+        }
+
+        // The object and its active descendants, in hierarchy order.
+        private static IEnumerable<GameObject> Active(GameObject go)
+        {
+            if (!go.activeInHierarchy) yield break;
+            yield return go;
+            for (int i = 0; i < go.transform.childCount; i++)
+            {
+                foreach (GameObject child in Active(go.transform.GetChild(i).gameObject)) yield return child;
+            }
+        }
+    }
+}

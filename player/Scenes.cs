@@ -1,0 +1,174 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Skyless.Player
+{
+    // What each scene that the game loads by name holds, as its Unity scene file would: objects, their components and
+    // serialized fields. Components are named, not referenced, so that the player builds while game files are still left
+    // out of the build; a component whose type isn't built is reported on stderr and skipped. As Unity's serializer leaves
+    // them, a component's null serialized fields hold "" / empty collections, a child object named after the field (for
+    // GameObject and component fields) or a new instance (ScriptableObject fields).
+    public static class Scenes
+    {
+        private static readonly Assembly Game = Assembly.Load("Assembly-CSharp");
+        private static readonly Assembly Engine = typeof(Object).Assembly;
+
+        public static void Register()
+        {
+            EngineLoop.RegisterScene("Title Screen", () =>
+            {
+                Add(new GameObject("Startup"), "Startup", "UISceneName", "UI");
+                Add(new GameObject("Title Screen"), "TitleScreen");
+            });
+            EngineLoop.RegisterScene("UI", () =>
+            {
+                var ui = new GameObject("UI");
+                Add(ui, "MasterInstaller", "Music", Asset("Audio/Music Tracks"), "SFX", Asset("Audio/SFX List"), "Snapshots", Asset("Audio/Snapshot List"));
+                ui.AddComponent<SceneContext>();
+                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+                camera.AddComponent<Camera>();
+                Add(camera, "PlayerCamera");
+                new GameObject("EventSystem").AddComponent<EventSystem>();
+            });
+            EngineLoop.RegisterScene("Init Game", () =>
+            {
+                var init = new GameObject("Init Game");
+                init.AddComponent<SceneContext>();
+                Add(init, "InitGame");
+            });
+            EngineLoop.RegisterScene("CharacterCreation", () => new GameObject("Character Creation Backdrop"));
+            RegisterRegions();
+        }
+
+        // The region scenes: each SceneData that the shipped Configuration's regions name, with its landmarks as recorded.
+        private static void RegisterRegions()
+        {
+            Type configurationType = Find("Configuration");
+            if (configurationType == null)
+            {
+                Console.Error.WriteLine("player: region scenes: Configuration is not in the game build yet");
+                return;
+            }
+            object configuration = Resources.Load("Configuration/Skyless Configuration", configurationType);
+            foreach (object region in (IEnumerable)Get(configuration, "BaseGameRegions") ?? new object[0])
+            {
+                var sceneDatas = new List<object> { Get(region, "CenterSceneData") };
+                sceneDatas.AddRange(((IEnumerable)Get(region, "InnerSceneData") ?? new object[0]).Cast<object>());
+                sceneDatas.AddRange(((IEnumerable)Get(region, "OuterSceneData") ?? new object[0]).Cast<object>());
+                foreach (object sceneData in sceneDatas.Where(s => s != null && !string.IsNullOrEmpty((string)Get(s, "SceneName"))))
+                {
+                    EngineLoop.RegisterScene((string)Get(sceneData, "SceneName"), () => BuildRegionScene(sceneData));
+                }
+                string skybox = (string)Get(region, "SkyboxScene");
+                if (!string.IsNullOrEmpty(skybox)) EngineLoop.RegisterScene(skybox, () => Add(new GameObject("Skybox"), "SkyboxSceneBehaviour"));
+            }
+        }
+
+        private static void BuildRegionScene(object sceneData)
+        {
+            var root = new GameObject((string)Get(sceneData, "SceneName"));
+            root.AddComponent<SceneContext>();
+            var landmarks = new List<Component>();
+            foreach (object data in (IEnumerable)Get(sceneData, "LandmarkDatas") ?? new object[0])
+            {
+                string type = Get(data, "Type").ToString();
+                var go = new GameObject((string)Get(data, "Name"));
+                go.transform.SetParent(root.transform, false);
+                go.transform.position = (Vector2)Get(data, "LocalPosition");
+                Component landmark = Add(go, type == "Label" ? "LabelBehavior" : type + "Behaviour",
+                    "LandmarkName", Get(data, "Name"), "LandmarkDescription", Get(data, "Description"), "InstanceId", Get(data, "ID"), "IconType", Get(data, "IconType"));
+                if (landmark == null) continue;
+                if (type == "Port") Set(landmark, "ExportQualityId", Get(data, "ExportQualityId"), "SettingId", Get(data, "SettingId"), "IsMajorPort", Get(data, "MajorPort"));
+                if (type == "Discovery") Set(landmark, "WarpGateTo", Get(data, "WarpTo") ?? "");
+                landmarks.Add(landmark);
+            }
+            Component behaviour = Add(root, "SceneBehaviour", "ScenesData", sceneData);
+            if (behaviour == null) return;
+            FieldInfo field = behaviour.GetType().GetField("Landmarks");
+            Array array = Array.CreateInstance(field.FieldType.GetElementType(), landmarks.Count);
+            for (int i = 0; i < landmarks.Count; i++) array.SetValue(landmarks[i], i);
+            field.SetValue(behaviour, array);
+        }
+
+        // Adds the component named typeName (a game type) with the given field/value pairs, the rest filled.
+        private static Component Add(GameObject go, string typeName, params object[] fields)
+        {
+            Type type = Find(typeName);
+            if (type == null)
+            {
+                Console.Error.WriteLine("player: scene object '" + go.name + "': " + typeName + " is not in the game build yet");
+                return null;
+            }
+            Component component = go.AddComponent(type);
+            Set(component, fields);
+            Fill(component, 0);
+            return component;
+        }
+
+        private static void Set(object target, params object[] fields)
+        {
+            for (int i = 0; i + 1 < fields.Length; i += 2)
+            {
+                FieldInfo field = target.GetType().GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                object value = fields[i + 1] is Func<Type, object> asset ? asset(field.FieldType) : fields[i + 1];
+                if (value != null && field.FieldType.IsEnum && !field.FieldType.IsInstanceOfType(value)) value = Enum.Parse(field.FieldType, value.ToString());
+                field.SetValue(target, value);
+            }
+        }
+
+        private static Func<Type, object> Asset(string path)
+        {
+            return type => Resources.Load(path, type);
+        }
+
+        private static void Fill(Component component, int depth)
+        {
+            for (Type t = component.GetType(); t != null && t.Assembly != Engine; t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsNotSerialized;
+                    object value = field.GetValue(component);
+                    if (!serialized || (value is Object ? value as Object != null : value != null)) continue;
+                    object filled = DefaultFor(field.FieldType, field.Name, component, depth);
+                    if (filled != null) field.SetValue(component, filled);
+                }
+            }
+        }
+
+        private static object DefaultFor(Type type, string name, Component owner, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);
+            if (depth > 1 || type.IsAbstract || !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) || type == typeof(Component)) return null;
+            var child = new GameObject(name);
+            child.transform.SetParent(owner.transform, false);
+            if (type == typeof(GameObject)) return child;
+            if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
+            Component component = child.AddComponent(type);
+            Fill(component, depth + 1);
+            return component;
+        }
+
+        private static object Get(object target, string member)
+        {
+            Type type = target.GetType();
+            PropertyInfo property = type.GetProperty(member);
+            return property != null ? property.GetValue(target) : type.GetField(member)?.GetValue(target);
+        }
+
+        private static Type Find(string name)
+        {
+            return Game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Object).IsAssignableFrom(t));
+        }
+    }
+}

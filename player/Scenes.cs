@@ -134,7 +134,7 @@ namespace Skyless.Player
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsNotSerialized;
+                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false);
                     object value = field.GetValue(component);
                     if (!serialized || (value is Object ? value as Object != null : value != null)) continue;
                     object filled = DefaultFor(field.FieldType, field.Name, component, depth);

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Priderel.Core
 {
+    using Priderel.Core.Interfaces;
     using Priderel.Core.QAssoc.BaseClasses;
     using Priderel.Core.QAssoc.Interfaces;
     using Priderel.Core.QAssocExtensions;

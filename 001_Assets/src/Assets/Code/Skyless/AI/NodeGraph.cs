@@ -279,7 +279,7 @@ namespace Skyless.Assets.Code.Skyless.AI
         }
     }
 
-    [Priderel.Core.Attributes.Serializable]
+    [global::Priderel.Core.Attributes.Serializable]
     [CreateAssetMenu(fileName = "Passion", menuName = "Skyless Objects/AI/Passion", order = 3)]
     public class Passion : ScriptableObject
     {
@@ -299,7 +299,7 @@ namespace Skyless.Assets.Code.Skyless.AI
         public float HomeLimitDistance = 1000;
 
         [Header("Completion")]
-        [Priderel.Core.Attributes.Serializable]
+        [global::Priderel.Core.Attributes.Serializable]
         public Test CompletionCondition;
         public bool DespawnOnFinish;
         bool LocusIsNotZone()

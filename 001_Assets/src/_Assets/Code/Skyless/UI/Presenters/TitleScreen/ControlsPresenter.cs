@@ -13,7 +13,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Zenject;
 using Screen = UnityEngine.Screen;
-using Debug = UnityEngine.Debug;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen
 {
@@ -366,7 +365,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen
             {
                 if (child.gameObject.name == "ControllerColumn")
                 {
-                    Debug.Log("Found column");
+                    UnityEngine.Debug.Log("Found column");
                     foreach (Transform buttonParent in child.transform)
                     {
                         CustomToggle toggle = buttonParent.GetComponentInChildren<CustomToggle>();

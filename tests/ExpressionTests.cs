@@ -1,4 +1,7 @@
+using Priderel.Core;
+using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Core.QAssocExtensions;
+using Priderel.Interfaces.Enums;
 using Xunit;
 
 namespace Skyless.Tests
@@ -12,6 +15,18 @@ namespace Skyless.Tests
             Assert.Equal(2, QAssocExpressionParser.Evaluate("2^3/4"));
             Assert.Equal(-4, QAssocExpressionParser.Evaluate("-7/2"));
             Assert.Equal(3, QAssocExpressionParser.Evaluate("10 % 7"));
+        }
+
+        [Fact]
+        public void ExpressionsReadThePossessorsLevelsAndRollDice()
+        {
+            var hull = new Quality(4) { Name = "Hull", Nature = Nature.Status, AllowedOn = QualityAllowedOn.User };
+            var possessor = new User("Captain");
+            possessor.EnactQEffect(new BaseQEffect { AssociatedQuality = hull, Level = 6 });
+
+            Assert.Equal(13, possessor.TryGetExpressionResultForQualityPossessor("[q:4] * 2 + [d:1]"));
+            Assert.Equal(0, possessor.TryGetExpressionResultForQualityPossessor("[qb:99]"));
+            Assert.Null(possessor.TryGetExpressionResultForQualityPossessor("[q:4] +"));
         }
     }
 }

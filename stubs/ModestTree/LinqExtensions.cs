@@ -12,6 +12,11 @@ namespace ModestTree
             return !enumerable.Any();
         }
 
+        public static IEnumerable<T> Reversed<T>(this IEnumerable<T> enumerable)
+        {
+            return enumerable.Reverse();
+        }
+
         public static void ForEach<T>(this IEnumerable<T> enumerable, Action<T> action)
         {
             foreach (var item in enumerable)

@@ -9,6 +9,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class PropertyAttribute : Attribute { }
 
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : PropertyAttribute
     {
         public readonly string header;

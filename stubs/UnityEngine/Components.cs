@@ -338,6 +338,24 @@ namespace UnityEngine
         public bool isStopped { get { return !_playing; } }
 
         public void Play() { _playing = true; }
+
+        public void Play(bool withChildren) { SetPlaying(true, withChildren); }
+
+        public void Stop(bool withChildren) { SetPlaying(false, withChildren); }
+
+        private void SetPlaying(bool playing, bool withChildren)
+        {
+            if (!withChildren)
+            {
+                _playing = playing;
+                return;
+            }
+
+            foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
+            {
+                system._playing = playing;
+            }
+        }
     }
 
     public class TextMesh : Component

@@ -13,6 +13,7 @@ namespace Zenject
     public abstract class MemoryPoolBase<TContract> : IMemoryPoolSetup
     {
         private readonly Stack<TContract> _inactive = new Stack<TContract>();
+        private readonly List<TContract> _active = new List<TContract>();
         private Func<object> _create;
 
         void IMemoryPoolSetup.Setup(Func<object> create, int initialSize)
@@ -31,6 +32,7 @@ namespace Zenject
                 throw new ZenjectException(GetType().Name + " was not bound with BindMemoryPool");
             }
             TContract item = _inactive.Count > 0 ? _inactive.Pop() : CreateItem();
+            _active.Add(item);
             OnSpawned(item);
             return item;
         }
@@ -41,8 +43,17 @@ namespace Zenject
             {
                 throw new ZenjectException("Tried to despawn an item of " + GetType().Name + " that is already in the pool");
             }
+            _active.Remove(item);
             OnDespawned(item);
             _inactive.Push(item);
+        }
+
+        public void DespawnAll()
+        {
+            foreach (var item in _active.ToArray())
+            {
+                Despawn(item);
+            }
         }
 
         private TContract CreateItem()

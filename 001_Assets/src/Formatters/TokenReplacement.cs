@@ -4,7 +4,7 @@ namespace Priderel.Presentation.Formatters
 {
 	public static class TokenReplacement
 	{
-		public static string ReplaceTokens(string textToReplaceTokensIn, Character c)
+		public static string ReplaceTokens(this string textToReplaceTokensIn, Character c)
 		{
 			if (textToReplaceTokensIn == null)
 			{

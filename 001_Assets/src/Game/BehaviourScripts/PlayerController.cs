@@ -969,7 +969,7 @@ public class PlayerController : Actor
         Skybox.material.mainTextureOffset = new Vector2(Trans.position.x / TraversalSpeed, Trans.position.y / TraversalSpeed);
     }
 
-    public override void ReceivedDamage(int damage, Vector2 force, Actor firingActor)
+    public override void ReceivedDamage(int damage, Vector2 force, Actor firingActor = null)
     {
         base.ReceivedDamage(damage, force, firingActor);
         _characterService.CurrentCharacter.AcquireQuality(_wellKnownQualityProvider.Hull(), -damage);
@@ -1591,7 +1591,7 @@ public class PlayerController : Actor
         }
     }
 
-    public void SetAsUndocked(PortBehaviour dock)
+    public void SetAsUndocked(PortBehaviour dock = null)
     {
         _dockingState = DockingState.Undocked;
         if (dock != null)

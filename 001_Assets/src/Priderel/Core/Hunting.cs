@@ -29,7 +29,7 @@ namespace Priderel.Core
             var setPosition = qualityLevel/50;
 
             var plusToCurrent = rounded*setPosition;
-            var plusRounded = (int)Math.Ceiling(plusToCurrent);
+            var plusRounded = (int)Math.Ceiling((double)plusToCurrent);
 
             if (plusRounded > qualityLevel)
             {

@@ -10,7 +10,7 @@ namespace Skyless.Assets.Code.Skyless.Game.BehaviourScripts
 
         private bool _alwaysOn;
 
-        public void Init(bool glowing, bool alwaysOn)
+        public void Init(bool glowing, bool alwaysOn = false)
         {
             _alwaysOn = alwaysOn;
             SetGlow(glowing || alwaysOn);

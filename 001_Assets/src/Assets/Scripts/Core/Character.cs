@@ -20,7 +20,7 @@ using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 
 namespace Priderel.Core
 {
-	public class Character : EntityWithName, IPossessesRelationshipQualities, Interfaces.Observer.IObservable<ICharacterObserver>, IWorldContained
+	public partial class Character : EntityWithName, IPossessesRelationshipQualities, Interfaces.Observer.IObservable<ICharacterObserver>, IWorldContained
 	{
 
 		public static object StoryletCardsReadWriteLock = new object();

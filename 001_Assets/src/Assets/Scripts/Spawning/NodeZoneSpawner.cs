@@ -21,7 +21,7 @@ using Zenject;
 
 namespace Skyless.Assets.Code.Skyless.Game.Spawning
 {
-    public abstract class NodeZoneSpawner : MonoBehaviour
+    public abstract partial class NodeZoneSpawner : MonoBehaviour
     {
         public const int SPAWN_GROUP_DESPAWN_CHECK_SECONDS = 60;
         
@@ -160,7 +160,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Spawning
         }
 
         [Serializable]
-        public class SpawnGroup : IRequiresQualities, IWeighted<SpawnGroup>
+        public partial class SpawnGroup : IRequiresQualities, IWeighted<SpawnGroup>
         {
             [Range(1, 50)] public int Weighting = 1;
             public List<GameObject> ToSpawn;

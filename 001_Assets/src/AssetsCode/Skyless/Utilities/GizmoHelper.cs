@@ -25,7 +25,7 @@ namespace Skyless.Assets.Code.Skyless.Utilities
         public static void DrawSegmentGizmo(Transform centre, float innerRadius, float outerRadius, float arc)
         {
             float startDegrees = 90f + centre.eulerAngles.z - arc / 2f;
-            int steps = Mathf.Max(1, Mathf.CeilToInt(arc / 360f * CircleSteps));
+            int steps = Mathf.Max(1, (int)Mathf.Ceil(arc / 360f * CircleSteps));
             for (int i = 0; i < steps; i++)
             {
                 float from = (startDegrees + arc * i / steps) * Mathf.Deg2Rad;

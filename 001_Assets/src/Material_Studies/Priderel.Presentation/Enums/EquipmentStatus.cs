@@ -5,6 +5,7 @@ namespace Priderel.Presentation.Enums
         Unequippable,
         Equippable,
         Equipped,
-        NeverEquippable = Unequippable
+        NeverEquippable = Unequippable,
+        None = Unequippable
     }
 }

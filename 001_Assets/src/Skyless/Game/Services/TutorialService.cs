@@ -3,7 +3,7 @@ using Priderel.Core;
 using System.Collections.Generic;
 using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Data;
-using Skyless.Assets.Code.Skyless.Procgen.NodeZone;
+using static Skyless.Assets.Code.Skyless.Procgen.NodeZone;
 using Skyless.Assets.Code.Skyless.UI;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using UniRx;

@@ -124,7 +124,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Loading
                 if (VideoPlayer.isPlaying && VideoPlayer.time >= 30)
                 {
                     _triggeredSfx = true;
-                    bck.Play(GateSfx);
+                    SfxService.Play(GateSfx);
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Loading
                 }
                 yield return null;
             }
-            bck.Play(GateSfx);
+            SfxService.Play(GateSfx);
         }
 
 

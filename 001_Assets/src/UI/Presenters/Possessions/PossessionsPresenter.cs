@@ -47,7 +47,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Possessions
         {
             SwitchButton.onClick.AddListener(() =>
             {
-                bck.Play(bck.SFXList.ButtonClick);
+                SfxService.Play(SfxService.SFXList.ButtonClick);
             });
         }
 

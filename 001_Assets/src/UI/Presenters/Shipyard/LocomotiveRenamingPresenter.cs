@@ -56,7 +56,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shipyard
 
         public void RandomName(string locoName)
         {
-            Debug.Log(Input.text);
+            UnityEngine.Debug.Log(Input.text);
         }
 
         public override void Dispose()

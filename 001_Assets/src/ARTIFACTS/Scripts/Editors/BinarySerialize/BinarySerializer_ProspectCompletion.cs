@@ -13,7 +13,7 @@ namespace BinarySerializer
             if(!bs.ReadBoolean()) return null;
             if(bs.ReadBoolean())
             {
-                o.Description = bs.ReadString();
+                o.SatisfactionMessage = bs.ReadString();
             }
             if(bs.ReadBoolean())
             {
@@ -44,10 +44,10 @@ namespace BinarySerializer
         public static void Serialize(BinaryWriter bs, Priderel.Core.ProspectCompletion o)
         {
             if(o == null) { bs.Write(false); return; } else { bs.Write(true); }
-            if(o.Description != null)
+            if(o.SatisfactionMessage != null)
             {
                 bs.Write(true);
-                bs.Write(o.Description);
+                bs.Write(o.SatisfactionMessage);
             }
             else
             bs.Write(false);

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Priderel.Core.Interfaces;
+using Priderel.Core.QAssoc;
+using Priderel.Core.QAssocExtensions;
+using Priderel.Core.Result;
 using Priderel.Interfaces.Enums;
 
 namespace Priderel.Core
@@ -10,6 +13,8 @@ namespace Priderel.Core
 		public const int TEASER_LENGTH = 200;
 
 		private IList<Branch> _childBranches;
+		private List<EventQRequirement> _qualitiesRequired;
+		private List<EventQEffect> _qualitiesAffected;
 
 		public Event()
 		{
@@ -66,14 +71,22 @@ namespace Priderel.Core
 
 		public virtual Branch ParentBranch { get; set; }
 
-		public virtual List<QAssoc.EventQRequirement> QualitiesRequired { get; set; } = new List<QAssoc.EventQRequirement>();
-
-		public virtual List<QAssoc.EventQEffect> QualitiesAffected { get; set; } = new List<QAssoc.EventQEffect>();
-
 		public virtual IList<Branch> ChildBranches
 		{
 			get { return _childBranches ?? (_childBranches = new List<Branch>()); }
 			set { _childBranches = value; }
+		}
+
+		public virtual List<EventQRequirement> QualitiesRequired
+		{
+			get { return _qualitiesRequired ?? (_qualitiesRequired = new List<EventQRequirement>()); }
+			set { _qualitiesRequired = value; }
+		}
+
+		public virtual List<EventQEffect> QualitiesAffected
+		{
+			get { return _qualitiesAffected ?? (_qualitiesAffected = new List<EventQEffect>()); }
+			set { _qualitiesAffected = value; }
 		}
 
 		/// <summary>A storylet: an event reached from a deck or a card, not as the result of a branch</summary>
@@ -96,6 +109,44 @@ namespace Priderel.Core
 					return true;
 				return ParentBranch != null && ParentBranch.ParentEvent != null && ParentBranch.ParentEvent.IsInItemUseTree;
 			}
+		}
+
+		/// <returns>True when the possessor meets all the event's requirements</returns>
+		public virtual bool OpenFor(IPossessesQualities ipq)
+		{
+			return QualitiesRequired.OpenFor(ipq);
+		}
+
+		/// <summary>Enacts the event's quality effects that may be had by the possessor</summary>
+		public virtual CoreResultInfo BestowQualityEffects(IPossessesQualities ipq)
+		{
+			if (ipq == null)
+				return new CoreResultInfo(true);
+			return QualitiesAffected.EnactQualityEffects(ipq);
+		}
+
+		/// <summary>Takes the character to the setting, area and domicile the event moves to</summary>
+		public virtual CoreResultInfo MoveCharacterIfNecessary(Character character)
+		{
+			if (SwitchToSetting != null && character.SettingId != SwitchToSetting.Id)
+				character.EnterSetting(SwitchToSetting);
+
+			if (MoveToArea != null && character.CurrentArea != MoveToArea)
+				character.MoveToArea(MoveToArea);
+
+			if (MoveToDomicile != null)
+				character.CurrentDomicile = MoveToDomicile;
+
+			return new CoreResultInfo(true);
+		}
+
+		/// <summary>
+		/// The effects of entering the event besides qualities and moves: none are held on the event itself
+		/// (exotic effects are carried out by the ExoticEffectService)
+		/// </summary>
+		public virtual CoreResultInfo ApplyOtherEffects(Character character)
+		{
+			return new CoreResultInfo(true);
 		}
 
 		/// <returns>True when this event has no branches and sends the character straight on to another</returns>

@@ -9,7 +9,7 @@ namespace Priderel.Core
 		private List<BaseQRequirement> _qualitiesRequired;
 		private List<BaseQEffect> _qualitiesAffected;
 
-		public virtual string Description { get; set; }
+		public virtual string SatisfactionMessage { get; set; }
 
 		public virtual Prospect Prospect { get; set; }
 

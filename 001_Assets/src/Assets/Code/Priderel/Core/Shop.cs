@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using Priderel.Core.QAssoc;
 
 namespace Priderel.Core
 {
 	public class Shop : EntityWithName
 	{
 		private List<Availability> _availabilities;
+		private List<ShopQRequirement> _qualitiesRequired;
 
 		public virtual string Image { get; set; }
 
@@ -14,12 +16,16 @@ namespace Priderel.Core
 
 		public virtual Exchange Exchange { get; set; }
 
-		public virtual List<QAssoc.ShopQRequirement> QualitiesRequired { get; set; } = new List<QAssoc.ShopQRequirement>();
-
 		public virtual List<Availability> Availabilities
 		{
 			get { return _availabilities ?? (_availabilities = new List<Availability>()); }
 			set { _availabilities = value; }
+		}
+
+		public virtual List<ShopQRequirement> QualitiesRequired
+		{
+			get { return _qualitiesRequired ?? (_qualitiesRequired = new List<ShopQRequirement>()); }
+			set { _qualitiesRequired = value; }
 		}
 
 		/// <returns>The image to show behind a shop that has none of its own: its exchange's</returns>

@@ -4,7 +4,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
 {
     public interface IGamepadNavService
     {
-        void CreateGamepadNavInfo(Transform container, bool updown, bool leftright, bool alldirections, bool select, bool moreinfo, bool back, bool jettison, bool titleScreen);
+        void CreateGamepadNavInfo(Transform container, bool updown, bool leftright = false, bool alldirections = false, bool select = false, bool moreinfo = false, bool back = false, bool jettison = false, bool titleScreen = false);
         void CreateDpadNavInfo(RectTransform container);
         void DestroyDpadNavInfo();
 

@@ -10,7 +10,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
 		PlayerController PlayerActor { get; }
         Transform PlayerTransform { get; }
         PlayerMomentum PlayerMomentum { get; }
-        void CreateLocomotive(Vector3 startingPos, float zRot);
+        void CreateLocomotive(Vector3 startingPos, float zRot = 0f);
         void ResetLocomotive();
         NodeGraph GetCurrentNodeGraph();
         PathNode GetNearestNode();

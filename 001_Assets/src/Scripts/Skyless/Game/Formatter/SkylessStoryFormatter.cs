@@ -132,7 +132,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Formatters
             return questObjective.Image;
         }
 
-        public override string GetRequirementTooltip(BaseQRequirement qRequirement, Priderel.Core.Interfaces.IPossessesQualities ipq, bool isCost)
+        public override string GetRequirementTooltip(BaseQRequirement qRequirement, global::Priderel.Core.Interfaces.IPossessesQualities ipq, bool isCost)
         {
             if (qRequirement.AssociatedQuality.Category == Category.Quest || qRequirement.AssociatedQuality.Category == Category.Objective)
             {

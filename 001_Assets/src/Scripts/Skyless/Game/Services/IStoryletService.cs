@@ -21,8 +21,6 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
         Result<EventPresentation> TryToBeginEvent(int eventId);
         Result<IEnumerable<IResultPresentation>> TryGoToBranch(int branchId);
         IEnumerable<IResultPresentation> GetMessages();
-        EventPresentation Twist(int BranchId);
-        EventPresentation GoToBranch(int BranchId);
         Area GetCurrentArea();
         Result<EventPresentation> CheckForMustEvent();
         Result<EventPresentation> CheckForPendingMustEvent();

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourScripts;
-using Skyless.Assets.Code.Skyless.Procgen.NodeZone;
+using static Skyless.Assets.Code.Skyless.Procgen.NodeZone;
 
 namespace Skyless.Assets.Code.Skyless.Game.Services
 {

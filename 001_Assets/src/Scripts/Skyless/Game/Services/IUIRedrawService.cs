@@ -21,7 +21,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
         void AssignJournalController(IJournalController journalController);
         void AssignOfficersController(IOfficersController officersController);
         void AssignProfileController(IProfileController profileController);
-        void PortIndexOpened(bool area, bool shop, bool shipyard, bool bank, bool bazaar);
+        void PortIndexOpened(bool area = false, bool shop = false, bool shipyard = false, bool bank = false, bool bazaar = false);
         IList<IEquipment> ReturnUnslottedEquipment();
     }
 }

@@ -6,6 +6,8 @@ namespace Skyless.Assets.Code.Skyless.Game.Weapons
         Melee,
         Ramming,
         Rocket,
-        Mine
+        Mine,
+        Gun = Ranged,
+        Gunfire = Ranged
     }
 }

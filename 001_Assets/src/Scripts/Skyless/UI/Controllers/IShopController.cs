@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Skyless.Assets.Code.Skyless.Game.Settings;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using UniRx;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Priderel.Core;
-using Common = Priderel.StoryEngine.Loader.Providers.Common;
 
 namespace Skyless.Assets.Code.Skyless.UI.Interfaces
 {

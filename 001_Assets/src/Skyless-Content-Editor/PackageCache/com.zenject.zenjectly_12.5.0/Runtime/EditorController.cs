@@ -95,7 +95,7 @@ public static class EditorController
         var resourceRequest = Resources.LoadAsync<TextAsset>("Content/events");
         Stream stream = new MemoryStream(((TextAsset) resourceRequest.asset).bytes);
         var reader = new BinaryReader(stream);
-        var events = Priderel.Core.BinarySerializer.BinarySerializer_Event.DeserializeCollection(reader);
+        var events = BinarySerializer.BinarySerializer_Event.DeserializeCollection(reader);
 
         foreach (var event_ in events)
         {

@@ -52,7 +52,7 @@ namespace Skyless.Assets.Code.Skyless.AI
             return AStar(nodes, start, end, tactic, agentContext);
         }
 
-        public static List<PathNode> AStar(List<PathNode> nodes, PathNode start, PathNode end, Tactic currentTactic, IAgentContext agentContext)
+        public static List<PathNode> AStar(List<PathNode> nodes, PathNode start, PathNode end, Tactic currentTactic = null, IAgentContext agentContext = null)
         {
             if (start == null || end == null)
             {

@@ -18,6 +18,10 @@ namespace Skyless.Assets.Code.Skyless.AI
         NodeAngleRelativeToAgent,
         NodeDistanceRelativeToAgent,
         OpponentsHullRemaining,
+        CanAttack,
+        CanSeeOpponent,
+        HasAttacked = HasMeleeAttacked,
+        PlayerHeadlight = PlayersHeadlightOn,
         None = -1
     }
 }

@@ -32,7 +32,7 @@ namespace Priderel.Presentation.PresentationData
                 TwistLinkToEventId = branch.ParentEvent.LinkToEvent.Id;
 
             Challenges = branch.QualitiesRequired
-                .Where(qb => qb.DifficultyLevel.HasValue || !qb.DifficultyAdvanced.IsNullOrWhiteSpace())
+                .Where(qb => qb.DifficultyLevel.HasValue || !string.IsNullOrWhiteSpace(qb.DifficultyAdvanced))
                 .OrderBy(qa => qa.AssociatedQuality.Name == "Luck" ? "zzzzzzzzzzzzzz" : qa.AssociatedQuality.Name)
                 .Select(x => new ChallengePresentation(x, character, formatter, character.GetSecondChanceCostForBranch(branch)))
                 .ToList();

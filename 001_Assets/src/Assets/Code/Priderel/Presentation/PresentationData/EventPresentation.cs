@@ -6,6 +6,7 @@ using Priderel.Interfaces.Enums;
 using System.Collections.Generic;
 using Skyless.Assets.Code.Priderel.Presentation.PresentationData;
 using Skyless.Game.Data;
+using EventType = Priderel.Presentation.Enums.EventType;
 
 namespace Priderel.Presentation.PresentationData
 {
@@ -76,13 +77,13 @@ namespace Priderel.Presentation.PresentationData
                 ).ToList();
             }
             
-            QualityFacetEffects = theEvent.QualitiesAffected.Where(qb => qb.AssociatedQuality.Category != Category.Hidden)
+            QualityFacetEffects = theEvent.QualitiesAffected.Where(qb => qb.AssociatedQuality.Category != Priderel.Interfaces.Enums.Category.Hidden)
                 .Select(x => new QFacetEffectsPresentation(x, character, formatter))
                 .ToList();
 
             QualityRequirements = theEvent.QualitiesRequired
                 .Where(qb => qb.GetMinLevelForQualityPossessor(character).HasValue || qb.GetMaxLevelForQualityPossessor(character).HasValue)
-                .Where(qb => qb.AssociatedQuality.Category != Category.Hidden)
+                .Where(qb => qb.AssociatedQuality.Category != Priderel.Interfaces.Enums.Category.Hidden)
                 .Select(x => new QRequirementPresentation(x, character, formatter))
                 .ToList();
         }

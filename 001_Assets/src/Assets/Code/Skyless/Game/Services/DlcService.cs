@@ -96,7 +96,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
             }
             foreach (var dlc in DlcOwnership)
             {
-                if (dlc.Key == DlcItems.OwlMascot
+                if (dlc.Key == DlcItems.OwlScout
                     && dlc.Value == true)
                 {
                     log += dlc.Key + "\n";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Priderel.Core.Result;
@@ -244,7 +245,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
                     {
                         foreach (LandmarkData landmark in sceneData.LandmarkDatas
                             .Where(x =>
-                                       (x.Type != eLandmarkType.Secret || x.IconType == eIconType.Horror || x.IconType == eIconType.Wonder)
+                                       (x.Type != LandmarkType.Secret || x.IconType == eIconType.Horror || x.IconType == eIconType.Wonder)
                                         && x.IconType != eIconType.Weather
                                         && Vector2.Distance(_locomotiveService.PlayerTransform.position, (Vector2)(Quaternion.Euler(0,0,segment.GetRotation()) * x.LocalPosition) + regionPosition) <= searchRadius)
                             .OrderBy(x => Vector2.Distance(_locomotiveService.PlayerTransform.position, (Vector2)(Quaternion.Euler(0, 0, segment.GetRotation()) * x.LocalPosition) + regionPosition) <= searchRadius))

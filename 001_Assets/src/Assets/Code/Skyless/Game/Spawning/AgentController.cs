@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Priderel.Core;
 using Sirenix.OdinInspector;
 using Skyless.Assets.Code.Skyless.AI;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation;
@@ -65,6 +66,7 @@ public class AgentController : Actor
         
     [Inject]
     private IVesselNameService _vesselNameService;
+    private IGameState ain => _gameState;
 
     #endregion
 
@@ -89,7 +91,7 @@ public class AgentController : Actor
     [Space(10)]
     public VesselNameBehaviour VesselNameScript;
     [BoxGroup("External refs")]
-    public NamedVesselType VesselNameType = NamedVesselType.None;
+    public NamedVesselType VesselNameType = NamedVesselType.Unnamed;
     
     /// <summary>
     /// Private variables
@@ -437,7 +439,7 @@ public class AgentController : Actor
                     PlayerTooFarAway = false;
                 }
             }
-            if(_withinPlayerHeadlight && !_hasDisplayedName && VesselNameType != NamedVesselType.None)
+            if(_withinPlayerHeadlight && !_hasDisplayedName && VesselNameType != NamedVesselType.Unnamed)
             {
                 if (VesselNameScript != null)
                 {

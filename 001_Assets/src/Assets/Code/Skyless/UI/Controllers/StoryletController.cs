@@ -1296,7 +1296,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
                 .Subscribe();
         }
 
-        private IEnumerator ScrollToRect(float delay, float speed, RectTransform rect, float additionalHeight, float target)
+        private IEnumerator ScrollToRect(float delay, float speed, RectTransform rect, float additionalHeight = 0f, float target = 0f)
         {
             //Wait Until after any layout changes have happened
             var cur = 0f;
@@ -1529,7 +1529,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
                     SetBackAction(DeactivateThenDispose);
                 }
             }
-            Director.StorePanel(_storyletPanel);
+            Director.StorePanel(_storyletPanel, PanelOrder.MainPanel);
 			_gameState.GamePaused.SetValueAndForceNotify(true);
 
             _gamepadNavService.CreateGamepadNavInfo(StoryletPanel.OldContainer, true, false, false, true, false, true, false, false);

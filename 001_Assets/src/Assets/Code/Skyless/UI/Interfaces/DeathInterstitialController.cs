@@ -161,11 +161,11 @@ namespace Skyless.Assets.Code.Skyless.UI.Interfaces
 
             if (creationSceneExists)
             {
-                _legacyScreenController.Show(CreateNewCharacter: false);
+                _legacyScreenController.Show(victory: false);
             }   
             else
             {
-                _legacyScreenController.CreationScene(CreateNewCharacter: false);
+                _legacyScreenController.CreationScene(victory: false);
             }
         }
 

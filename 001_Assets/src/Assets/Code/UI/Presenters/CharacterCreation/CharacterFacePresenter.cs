@@ -9,7 +9,8 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 	using global::Skyless.Assets.Code.Skyless.UI.Interfaces;
 	using global::Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms;
 	using global::Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
-	using global::Skyless.Assets.Code.Skyless.UI.User_Input.Interfaces;
+	using global::Skyless.Assets.Code.Skyless.Game.Handlers;
+	using global::Skyless.Assets.Code.Skyless.Game.Services;
 	using global::Skyless.Assets.Code.Skyless.Utilities.Randomisation;
 	using TMPro;
 	using UnityEngine;
@@ -153,7 +154,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 		{
 			_characterCreationPresenter = characterPres;
 			_titles = titles;
-			TitleCycler.Init(String.Empty, _titles.Keys.ToArray());
+			TitleCycler.Init(String.Empty, _titles.Keys.ToArray(), 0, null);
 			RandomButton.onClick.AddListener(() =>
 			                                 {
 			                                 	RandomNameAndTitle();

@@ -4,12 +4,12 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 	using System.Collections.Generic;
 	using System.Linq;
 	using Candlelight.UI;
-	using Priderel.Core.Provider;
-	using Priderel.Presentation.PresentationData;
+	using global::Priderel.Core.Provider;
+	using global::Priderel.Presentation.PresentationData;
 	using global::Skyless.Assets.Code.Skyless.UI.BaseClasses;
 	using global::Skyless.Assets.Code.Skyless.UI.Interfaces;
 	using global::Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities;
-	using global::Skyless.Assets.Code.Skyless.UI.User_Input.Interfaces;
+	using global::Skyless.Assets.Code.Skyless.Game.Handlers;
 	using TMPro;
 	using UnityEngine;
 	using Zenject;

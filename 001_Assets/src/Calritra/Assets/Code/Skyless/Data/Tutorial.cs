@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 using Sirenix.OdinInspector;
 using Skyless.Assets.Code.Skyless.Game.Enums;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Procgen.NodeZone;
+using static Skyless.Assets.Code.Skyless.Procgen.NodeZone;
 using UnityEngine;
 
 namespace Skyless.Assets.Code.Skyless.Game.Data
@@ -107,7 +107,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Data
 
 		public bool TerrorCheck(ETerrorEffect terrorEffect)
 		{
-			if (TerrorEffectRequirement == ETerrorEffect.NONE) return true;
+			if (TerrorEffectRequirement == ETerrorEffect.None) return true;
 
 			return terrorEffect == TerrorEffectRequirement;
 		}

@@ -5,7 +5,8 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes
         Label,
         Port,
         Discovery,
-        Spectacle
+        Spectacle,
+        Secret
     }
 
 }

@@ -14,7 +14,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Interfaces
         IEnumerable<SegmentPosition> ShownSegments { get; }
         GeneratedWorld GenerateNewWorld();
         void ValidateWorldData(GeneratedWorld world);
-        void LoadRegion(Region region, Action beginCallback, Action endCallback, bool inTutorial = false);
+        void LoadRegion(Region region, Action beginCallback = null, Action endCallback = null, bool inTutorial = false);
         void UnloadTutorialScene();
         void Reset();
         void ClearRegion();

@@ -7,7 +7,6 @@ using Skyless.Assets.Code.Skyless.UI.Providers;
 using UniRx;
 using UnityEngine;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Game.Settings;
 using UnityEngine.UI;
 using Priderel.Core;
 

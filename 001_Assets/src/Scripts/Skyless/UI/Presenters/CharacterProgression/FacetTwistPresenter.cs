@@ -69,7 +69,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression
         {
             Button.onClick.AddListener(() =>
             {
-                bck.Play(SelectSFX);
+                SfxService.Play(SelectSFX);
             });
         }
 

@@ -154,17 +154,17 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Chart
                         
             ZoomOutButton.onClick.AddListener(() =>
             {
-                bck.Play(Zoom);                
+                SfxService.Play(Zoom);                
             });
 
             ZoomInButton.onClick.AddListener(() =>
             {
-                bck.Play(Zoom);                
+                SfxService.Play(Zoom);                
             });
 
             CloseButton.onClick.AddListener(() =>
             {
-                bck.Play(bck.SFXList.ChartClose);
+                SfxService.Play(SfxService.SFXList.ChartClose);
             });
             
             LegendExpand.SetOnClick(Expanded);

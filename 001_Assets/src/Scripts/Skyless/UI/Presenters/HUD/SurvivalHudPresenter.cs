@@ -7,7 +7,6 @@ using Skyless.Assets.Code.Skyless.Game.BehaviourScripts;
 using Skyless.Assets.Code.Skyless.Game.Messages;
 using Skyless.Assets.Code.Skyless.Game.Player;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Assets.Code.Skyless.Game.Settings;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Utility_Scripts;
@@ -100,7 +99,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.HUD
             set
             {
                 if(value < _fuel && !_gameState.FullScreenPanelOpen) 
-                    bck.Play(bck.SFXList.UseSupplies);
+                    SfxService.Play(SfxService.SFXList.UseSupplies);
                 _fuel = value;
                 FuelValueText.text = value.ToString();
                 SurvivalHudAnimator.SetBool("LowFuel", _fuel <= 1 );
@@ -114,7 +113,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.HUD
             set
             {
                 if(value < _supplies ) 
-                    bck.Play(bck.SFXList.UseSupplies);
+                    SfxService.Play(SfxService.SFXList.UseSupplies);
                 _supplies = value;
                 SuppliesValueText.text = value.ToString();
                 SurvivalHudAnimator.SetBool("LowSupplies", _supplies <= 1);

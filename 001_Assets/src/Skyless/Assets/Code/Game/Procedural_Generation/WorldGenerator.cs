@@ -28,7 +28,7 @@ using ILogger = Skyless.Assets.Code.Skyless.Utilities.Logging.ILogger;
 
 namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation
 {
-    public class WorldGenerator : Controller, IWorldGenerator
+    public partial class WorldGenerator : Controller, IWorldGenerator
     {
         private readonly IWorldDataRepository _worldDataRepository;
         private readonly ISceneLoader _sceneLoader;

@@ -15,7 +15,6 @@ using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Bazaar;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
-using Skyless.Assets.Code.Skyless.UI.Presenters.Stations;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Storylets;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
 using Skyless.Assets.Code.Skyless.Utilities;
@@ -487,10 +486,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
             DisplayBazaarArtwork();
 
-            _gamepadNavService.CreateGamepadNavInfo(_bazaarPanel.GetButtonContainer(), interactable: false,
-                containerIsVerticalLayout: false, uiHorizontalNavigation: true, outerSelectableHasHorizontalNav: true,
-                outerSelectableHasVerticalNav: false, innerSelectableHasVerticalNav: true,
-                innerSelectableHasHorizontalNav: false);
+            _gamepadNavService.CreateGamepadNavInfo(_bazaarPanel.GetButtonContainer(), updown: false, leftright: true, select: true, back: true);
             _runtimeInputHandler.SetBackAction(HideAndDipose);
 
             _controllerService.StoreFirstSelectable(PanelType.Bazaar, _firstSelectable);
@@ -883,7 +879,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
         private void DisplayMessages(Prospect prospect, IBazaarAvailabilityPresenter itemPres)
         {
-            Completion completion =
+            ProspectCompletion completion =
                 prospect.Completions.FirstOrDefault(x =>
                     x.QualitiesRequired.OpenFor(_characterService.CurrentCharacter));
 

@@ -102,11 +102,11 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
 
         private void Start()
         {
-            BuyButton.onClick.AddListener(() => Tones.Play(Tones.SFXList.ButtonClick));
-            SellButton.onClick.AddListener(() => Tones.Play(Tones.SFXList.ButtonClick));
-            HoldButton.onClick.AddListener(() => Tones.Play(Tones.SFXList.ButtonClick));
-            BankButton.onClick.AddListener(() => Tones.Play(Tones.SFXList.ButtonClick));
-            CloseButton.onClick.AddListener(() => Tones.Play(Tones.SFXList.ButtonClick));
+            BuyButton.onClick.AddListener(() => SfxService.Play(SfxService.SFXList.ButtonClick));
+            SellButton.onClick.AddListener(() => SfxService.Play(SfxService.SFXList.ButtonClick));
+            HoldButton.onClick.AddListener(() => SfxService.Play(SfxService.SFXList.ButtonClick));
+            BankButton.onClick.AddListener(() => SfxService.Play(SfxService.SFXList.ButtonClick));
+            CloseButton.onClick.AddListener(() => SfxService.Play(SfxService.SFXList.ButtonClick));
         }
 
         public void Initialize(Shop shop, int currency, int occupiedHold, int maxHold, Action onBuyClick, Action onSellClick, Func<bool, bool> validTransactionCheck, Action transactionCallback, bool bankAvailable, Action resetItems)
@@ -213,7 +213,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
 
         public void SwitchBuyingSelling(bool buying)
         {
-            Debug.Log("Switching");
+            UnityEngine.Debug.Log("Switching");
             _buy = buying;
             if (_buy)
             {

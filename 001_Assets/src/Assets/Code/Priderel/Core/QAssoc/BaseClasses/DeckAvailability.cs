@@ -1,11 +1,12 @@
+using Priderel.Interfaces.Enums;
+
 namespace Priderel.Core.QAssoc.BaseClasses
 {
 	/// <summary>
-	/// Whether a deck's storylets are drawn as usual or are unique (playable without spending actions in StoryNexus worlds).
+	/// The deck availabilities that the rules name: a deck's Availability is a Frequency.
 	/// </summary>
-	public enum DeckAvailability
+	public static class DeckAvailability
 	{
-		Standard = 0,
-		Unique = 1
+		public const Frequency Unique = Frequency.Unique;
 	}
 }

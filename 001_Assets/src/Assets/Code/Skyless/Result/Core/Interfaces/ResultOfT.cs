@@ -34,5 +34,11 @@ namespace Priderel.Core.Result
 		{
 			return new Result<T> { IsSuccess = false, Message = message };
 		}
+
+		/// <summary>A result stands for its success: if (result) ...</summary>
+		public static implicit operator bool(Result<T> result)
+		{
+			return result != null && result.IsSuccess;
+		}
 	}
 }

@@ -174,7 +174,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
                 HandleButtonPress(stage);
             }, x =>
             {
-                Debug.LogError(x.Message);
+                UnityEngine.Debug.LogError(x.Message);
             });
 
             var navigation = button.Button.navigation;

@@ -56,14 +56,14 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.HUD
 
         public void SetupTooltips()
         {
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(HoldButton.gameObject, "Hold [" + _playerInput.ReturnReadableKeyname(ControlOption.HoldToggle) + "]");
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(PossessionsButton.gameObject, "Possessions [" + _playerInput.ReturnReadableKeyname(ControlOption.PossessionsToggle) + "]");
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(ProfileButton.gameObject, "Profile [" + _playerInput.ReturnReadableKeyname(ControlOption.ProfileToggle) + "]");
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(JournalButton.gameObject, "Journal [" + _playerInput.ReturnReadableKeyname(ControlOption.JournalToggle) + "]");
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(ChartButton.gameObject, "Chart [" + _playerInput.ReturnReadableKeyname(ControlOption.Chart) + "]");
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(OfficersButton.gameObject, "Officers [" + _playerInput.ReturnReadableKeyname(ControlOption.OfficersToggle) + "]");
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(TutorialButton.gameObject, "Tutorial");
-            global::Skyless.Assets.Code.Skyless.UI.BaseClasses.Tooltip.Bind(MenuButton.gameObject, "Options");
+            Tooltip.Bind(HoldButton.gameObject, "Hold [" + _playerInput.ReturnReadableKeyname(ControlOption.HoldToggle) + "]");
+            Tooltip.Bind(PossessionsButton.gameObject, "Possessions [" + _playerInput.ReturnReadableKeyname(ControlOption.PossessionsToggle) + "]");
+            Tooltip.Bind(ProfileButton.gameObject, "Profile [" + _playerInput.ReturnReadableKeyname(ControlOption.ProfileToggle) + "]");
+            Tooltip.Bind(JournalButton.gameObject, "Journal [" + _playerInput.ReturnReadableKeyname(ControlOption.JournalToggle) + "]");
+            Tooltip.Bind(ChartButton.gameObject, "Chart [" + _playerInput.ReturnReadableKeyname(ControlOption.Chart) + "]");
+            Tooltip.Bind(OfficersButton.gameObject, "Officers [" + _playerInput.ReturnReadableKeyname(ControlOption.OfficersToggle) + "]");
+            Tooltip.Bind(TutorialButton.gameObject, "Tutorial");
+            Tooltip.Bind(MenuButton.gameObject, "Options");
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Hold
 		public Button MoveItem;
 		public GameObject IneligibleIcon;
 		private IEquipment _equipment;
-		private Priderel.Presentation.PresentationData.PossessionPresentation _qualityPresentation;
+		private global::Priderel.Presentation.PresentationData.PossessionPresentation _qualityPresentation;
 		Color color;
 		const string DEFAULT_FRAME_COLOUR = "#DFD2B4FF";
 		const string INELIGIBLE_FRAME_COLOUR = "#AE2F3DFF";
@@ -40,7 +40,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Hold
 			Tooltip.Bind(gameObject, _qualityPresentation.Name, TooltipHelper.GetTooltipDescription(_qualityPresentation) + tooltipSuffix);
 		}
 
-		public void Init(IEquipment equipment, Priderel.Presentation.PresentationData.PossessionPresentation quality,bool ineligibleEquipment)
+		public void Init(IEquipment equipment, global::Priderel.Presentation.PresentationData.PossessionPresentation quality,bool ineligibleEquipment)
 		{
 			_equipment = equipment;
 			Icon.sprite = ImageHelper.GetIcon(quality.ImageName, IconSize.Small);

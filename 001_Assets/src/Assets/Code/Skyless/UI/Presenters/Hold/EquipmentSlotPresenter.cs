@@ -75,7 +75,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Hold
 			else
 			{
 				Tooltip.Bind(gameObject, slot.EquippedItem.AssociatedQuality.Name,
-					CommandFactory.GetTooltipDescription(slot.EquippedItem.AssociatedQuality), slot.Category);
+					TooltipHelper.GetTooltipDescription(slot.EquippedItem.AssociatedQuality), slot.Category);
 			}
 		}
 

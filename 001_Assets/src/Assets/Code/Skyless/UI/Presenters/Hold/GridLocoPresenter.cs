@@ -16,7 +16,7 @@ using UnityEngine.UI;
 using Zenject;
 using Object = UnityEngine.Object;
 
-public interface IGridLocoPresenter
+public interface IGridLocoPresenter : IPresenter
 {
 	void Setup(PossessionPresentation possessionPresentation, HoldController holdController = null);
 	List<EquipmentSlotPresenter> GetSlots();

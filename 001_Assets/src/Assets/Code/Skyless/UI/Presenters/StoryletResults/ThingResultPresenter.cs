@@ -1,9 +1,9 @@
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets 
 {
-    using Priderel.Presentation.PresentationData.ResultMessages;
+    using global::Priderel.Presentation.PresentationData.ResultMessages;
 
-    using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-    using Skyless.Assets.Code.Skyless.Utilities;
+    using global::Skyless.Assets.Code.Skyless.UI.BaseClasses;
+    using global::Skyless.Assets.Code.Skyless.Utilities;
 
     using UnityEngine.UI;
 

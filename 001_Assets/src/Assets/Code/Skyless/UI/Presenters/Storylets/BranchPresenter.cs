@@ -303,7 +303,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets
             {
                 return;
             }
-            Debug.Log("Store back action");
+            UnityEngine.Debug.Log("Store back action");
             _previousBackAction = _runtimeInputHandler.ReturnBackAction();
             var modalPresenter = _qualityInfoFactory.Create(_director.Modal, String.Empty);
 

@@ -124,7 +124,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets
             _ySpeed = Mathf.Lerp(_ySpeed, 0, .1f);
 
             //clamping at the borders
-            if (ScrollRect.movementType == ScrollRect.MovementType.Clamped)
+            if (ScrollRect.movementType == UnityEngine.UI.ScrollRect.MovementType.Clamped)
             {
                 _hPos = Mathf.Clamp01(_hPos);
                 _vPos = Mathf.Clamp01(_vPos);

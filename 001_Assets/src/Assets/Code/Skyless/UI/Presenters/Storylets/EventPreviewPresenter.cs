@@ -1,6 +1,7 @@
 using System;
 using Priderel.Presentation.PresentationData;
 using Skyless.Assets.Code.Skyless.Game.BehaviourScripts;
+using Skyless.Assets.Code.Skyless.Game.Handlers;
 using Skyless.Assets.Code.Skyless.UI.BaseClasses;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;

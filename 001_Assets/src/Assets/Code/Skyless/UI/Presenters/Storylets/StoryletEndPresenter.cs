@@ -4,17 +4,17 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets {
 
     using Candlelight.UI;
 
-    using Priderel.Core.DataInterfaces;
-    using Priderel.Interfaces.Enums;
-    using Priderel.Interfaces.PresentationInterfaces;
-    using Priderel.Presentation.Enums;
-    using Priderel.Presentation.Interfaces;
-    using Priderel.Presentation.PresentationData;
-    using Priderel.Presentation.PresentationData.ResultMessages;
+    using global::Priderel.Core.DataInterfaces;
+    using global::Priderel.Interfaces.Enums;
+    using global::Priderel.Interfaces.PresentationInterfaces;
+    using global::Priderel.Presentation.Enums;
+    using global::Priderel.Presentation.Interfaces;
+    using global::Priderel.Presentation.PresentationData;
+    using global::Priderel.Presentation.PresentationData.ResultMessages;
 
-    using Skyless.Assets.Code.Skyless.Game.Services;
-    using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-    using Skyless.Assets.Code.Skyless.UI.Interfaces;
+    using global::Skyless.Assets.Code.Skyless.Game.Services;
+    using global::Skyless.Assets.Code.Skyless.UI.BaseClasses;
+    using global::Skyless.Assets.Code.Skyless.UI.Interfaces;
 
     using TMPro;
 

@@ -6,10 +6,10 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets {
 
     using Candlelight.UI;
 
-    using Skyless.Assets.Code.Skyless.Game.PlayerInput;
-    using Skyless.Assets.Code.Skyless.Game.Services;
-    using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-    using Skyless.Assets.Code.Unity.Extensions.UI;
+    using global::Skyless.Assets.Code.Skyless.Game.PlayerInput;
+    using global::Skyless.Assets.Code.Skyless.Game.Services;
+    using global::Skyless.Assets.Code.Skyless.UI.BaseClasses;
+    using global::Skyless.Assets.Code.Unity.Extensions.UI;
 
     using TMPro;
 
@@ -19,7 +19,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets {
     using UnityEngine.UI;
 
     using Zenject;
-    using Priderel.Presentation.PresentationData;
+    using global::Priderel.Presentation.PresentationData;
 
     public class StoryletInPresenter : Presenter, IStoryletInPresenter {
         #region Injected Dependencies

@@ -4,15 +4,15 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets {
 
     using Candlelight.UI;
 
-    using Skyless.Assets.Code.Skyless.UI.BaseClasses;
-    using Skyless.Assets.Code.Skyless.UI.Interfaces;
-    using Skyless.Assets.Code.Skyless.Utilities;
+    using global::Skyless.Assets.Code.Skyless.UI.BaseClasses;
+    using global::Skyless.Assets.Code.Skyless.UI.Interfaces;
+    using global::Skyless.Assets.Code.Skyless.Utilities;
 
     using UnityEngine;
     using UnityEngine.UI;
 
     using Zenject;
-    using Priderel.Presentation.PresentationData;
+    using global::Priderel.Presentation.PresentationData;
 
     public class StoryletTwistPresenter : Presenter, IStoryletTwistPresenter {
         #region Injected Dependencies

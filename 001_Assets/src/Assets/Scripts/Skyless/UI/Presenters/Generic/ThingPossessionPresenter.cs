@@ -48,7 +48,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
             Possession = presentation;
 
             Icon.sprite = ImageHelper.GetIcon(presentation.ImageName, IconSize.Small);
-            Tooltip.Bind(gameObject, presentation.Name, presentation.GetTooltipDescription());
+            Tooltip.Bind(gameObject, presentation.Name, TooltipHelper.GetTooltipDescription(presentation));
 
             GlowScript.Init(jettison, false);
         }

@@ -120,7 +120,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Helpers
             return (RingPosition)lastRingPosition;
         }
 
-        public static IEnumerable<SegmentPosition> GetNeighbours(SegmentPosition segment, RegionData region)
+        public static IEnumerable<SegmentPosition> GetNeighbours(this SegmentPosition segment, RegionData region)
         {
             HashSet<SegmentPosition> segments = new HashSet<SegmentPosition>(new SegmentPositionComparer());
             if (segment.Ring == 0)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ModestTree;
+using Priderel.Core;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Data;
@@ -213,7 +214,7 @@ namespace Skyless.Assets.Code.Skyless.AI {
 
             Armament primaryWeapon = TurretArmament;
 
-            if (primaryWeapon != null && primaryWeapon.Category == Test.WeaponRanges.Primary && primaryWeapon.TestConditions(context)) {
+            if (primaryWeapon != null && primaryWeapon.Category == ArmamentCategory.Ranged && primaryWeapon.TestConditions(context)) {
                 FireWeapon();
             }
 

@@ -71,7 +71,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
 			_characterService.CurrentCharacter.UpdateEquipList();
 		}
 
-		public void QualityLevelChange(Priderel.Core.QAssoc.CharacterQPossession characterQPossession)
+		public void QualityLevelChange(global::Priderel.Core.QAssoc.CharacterQPossession characterQPossession)
 		{
 			if (_characterService.CurrentCharacter == null) return;
 			_characterService.CurrentCharacter.FuelEfficiency = CalculateFuelEfficiency(_characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Weight()));

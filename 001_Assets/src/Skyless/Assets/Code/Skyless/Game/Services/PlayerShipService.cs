@@ -16,6 +16,7 @@ using ILogger = Skyless.Assets.Code.Skyless.Utilities.Logging.ILogger;
 using UnityEngine;
 
 namespace Skyless.Assets.Code.Skyless.Game.Services {
+    using Priderel = global::Priderel;
     public class PlayerShipService : IPlayerShipService {
         private readonly IPlayerShipLibrary _shipLibrary;
         private readonly IGameState _gameState;

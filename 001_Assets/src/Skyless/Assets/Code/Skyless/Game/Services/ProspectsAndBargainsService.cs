@@ -1,13 +1,13 @@
 namespace Skyless.Assets.Code.Skyless.Game.Services
 {
-    using Priderel.Core;
-    using Priderel.Core.DataInterfaces;
-    using Priderel.Core.Provider;
-    using Skyless.Assets.Code.Skyless.Game.Config;
-    using Skyless.Assets.Code.Skyless.Game.Data;
-    using Skyless.Assets.Code.Skyless.UI.Controllers;
-    using Skyless.Assets.Code.Skyless.Utilities;
-    using Skyless.Assets.Code.Skyless.Utilities.Logging;
+    using global::Priderel.Core;
+    using global::Priderel.Core.DataInterfaces;
+    using global::Priderel.Core.Provider;
+    using global::Skyless.Assets.Code.Skyless.Game.Config;
+    using global::Skyless.Assets.Code.Skyless.Game.Data;
+    using global::Skyless.Assets.Code.Skyless.UI.Controllers;
+    using global::Skyless.Assets.Code.Skyless.Utilities;
+    using global::Skyless.Assets.Code.Skyless.Utilities.Logging;
     using System.Collections.Generic;
     using System.Linq;
     using System.Text.RegularExpressions;

@@ -6,6 +6,7 @@ using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Priderel.Interfaces.Enums;
 using Priderel.Presentation.PresentationData;
+using Priderel.Presentation.Enums;
 using Skyless.Assets.Code.Skyless.Game.Data.Achievements;
 using Skyless.Assets.Code.Skyless.Game.Enums;
 using Skyless.Assets.Code.Skyless.Game.Handlers;
@@ -224,7 +225,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
                     var officerQual = possession;
                     var pre = _officersPosFactory.Create(cat.ContainerGrid);
                     pre.Init(possession, this, officerQual.UsableStoryId);
-                    if (possession.ItemUseStatus != ItemUseStatus.Inactive)
+                    if (possession.ItemUseStatus != ItemUseStatus.NeverUsable)
                     {
                         pre.WhenClicked.Subscribe(x => { CloseAndOpenStorylet(officerQual.UsableStoryId); });
                     }

@@ -5,7 +5,6 @@ using Skyless.Assets.Code.Skyless.Utilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using PresenterState = Skyless.Assets.Code.Skyless.UI.BaseClasses.Presenter.PresenterState;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Storylets
 {

@@ -477,11 +477,11 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
                 newPresenter.Init(
                     _characterService.GetQuality(equip.AssociatedQuality), // fake quality possession
-                    unslotted: true,
-                    hasJettison: false,
+                    hideCount: true,
+                    jettison: false,
                     tooltip: _tooltip,
-                    description: _tooltipHelper.GetTooltipDescription(equip.AssociatedQuality),
-                    drawer: this,
+                    tooltipText: _tooltipHelper.GetTooltipDescription(equip.AssociatedQuality),
+                    holdController: this,
                     gameState: _gameState);
 
                 newPresenter.Equip = equip;
@@ -500,11 +500,11 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
 				newPresenter.Init(
                     possession,
-                    unslotted: false,
-                    hasJettison: false,
+                    hideCount: false,
+                    jettison: false,
                     tooltip: _tooltip,
-                    description: _tooltipHelper.GetTooltipDescription(possession),
-                    drawer: this, gameState: _gameState);
+                    tooltipText: _tooltipHelper.GetTooltipDescription(possession),
+                    holdController: this, gameState: _gameState);
             }
 
 

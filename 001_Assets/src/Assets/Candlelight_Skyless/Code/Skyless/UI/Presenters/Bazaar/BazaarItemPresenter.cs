@@ -162,7 +162,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Bazaar
             SlideInAnimator.SetBool("BazaarItemVisible", true);
             Button.onClick.AddListener(() =>
             {
-                SfxPlayer.PlaySelectSfx(ClickSFX, false);
+                SfxService.PlaySelectSfx(ClickSFX, false);
             });
         }
 

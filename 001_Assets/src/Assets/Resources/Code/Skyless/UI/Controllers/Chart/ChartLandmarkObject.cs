@@ -84,7 +84,7 @@ public class ChartLandmarkObject : SerializedMonoBehaviour
         LabelObject.SetActive(landmarkData.Type == LandmarkType.Label);
         LandmarkGameObject.SetActive(!(landmarkData.Type == LandmarkType.Label));
 
-        if (landmarkData.Type == LandmarkType.Landmark)
+        if (landmarkData.Type == LandmarkType.Label)
         {
             MajorLabelMesh.gameObject.SetActive(landmarkData.LabelType == LabelBehavior.LabelType.Major);
             MinorLabelMesh.gameObject.SetActive(landmarkData.LabelType == LabelBehavior.LabelType.Minor);

@@ -15,7 +15,7 @@ using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using DG.Tweening;
 using Button = UnityEngine.UI.Button;
-using Skyless.Game.Data.SkylessCharacter;
+using static Skyless.Game.Data.SkylessCharacter;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug
 {
@@ -36,7 +36,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug
         Button CloseButton { get; set; }
         int GoToEventId { get; }
         System.IObservable<Unit> SetAtEvent { get; }  
-        void SetupDetails(Setting setting, Area area, Priderel.Core.Event theEvent);
+        void SetupDetails(Setting setting, Area area, global::Priderel.Core.Event theEvent);
         void DetailRecentHiddenEvents(List<RecentEvents> recentEvents);
         void UpdateDate(int date);
     }

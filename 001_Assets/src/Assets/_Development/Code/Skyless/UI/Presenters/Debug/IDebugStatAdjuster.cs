@@ -9,7 +9,6 @@ using Candlelight.UI;
 using Priderel.Presentation.PresentationData;
 using Priderel.Core;
 using TMPro;
-using static Skyless.Game.Data.SkylessCharacter.SkylessCharacterXListener.QualitiesQuery.QualitiesQueryState;
 using Skyless.Game.Data;
 
 namespace Skyless.Assets.Code.Skyless.UI.Presenters.Debug

@@ -5,7 +5,6 @@ using Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Buttons;
 using Skyless.Assets.Code.Skyless.Utilities;
 using Skyless.Assets.Code.Skyless.UI.Providers;
 using Skyless.Assets.Code.Unity.Extensions.UI;
-using Skyless.Game.Data.SkylessCharacter;
 
 using UniRx;
 using UnityEngine;

@@ -6,7 +6,6 @@ using UnityEngine;
 using System;
 using UnityEngine.Assertions;
 using Priderel.Core;
-using Skyless.Game.Data.SkylessCharacter;
 using Candlelight.UI;
 using TMPro;
 using DG.Tweening;

@@ -13,7 +13,6 @@ using Priderel.Core;
 using Priderel.Interfaces.Enums;
 using UnityEngine.EventSystems;
 using Candlelight;
-using Skyless.Game.Data.SkylessCharacter;
 using UnityEngine.UI;
 using UnityEngine.Extensions;
 

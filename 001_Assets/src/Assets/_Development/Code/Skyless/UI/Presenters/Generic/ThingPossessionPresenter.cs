@@ -28,7 +28,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
     {
         void SetButton(Action onClick);
         PossessionPresentation Possession { get; set; }    
-        void Init(PossessionPresentation presentation, bool hideCount, bool jettison);
+        void Init(PossessionPresentation presentation, bool hideCount, bool jettison = false);
         Button Button { get; set; }
     }
 }

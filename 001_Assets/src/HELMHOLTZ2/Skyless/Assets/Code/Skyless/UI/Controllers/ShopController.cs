@@ -767,7 +767,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
         {
             foreach (var item in _shopItemCollections)
             {
-                if (item.Availability == qualityChanged && _equipmentService.IsSlotCategory(qualityChanged.Category))
+                if (item.Availability.Quality == qualityChanged && _equipmentService.IsSlotCategory(qualityChanged.Category))
                 {
                     newAmount -= _equipmentService.CurrentlySlottedQuantityGivenCharacterAndId(
                         _characterService.CurrentCharacter,

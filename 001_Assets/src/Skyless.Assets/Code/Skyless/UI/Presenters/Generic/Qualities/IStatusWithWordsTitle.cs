@@ -7,7 +7,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
 {
     public interface IStatusWithWordsTitle : IPresenter
     {
-        void Setup(PossessionPresentation presentation, bool forceLevelDescription);
+        void Setup(PossessionPresentation presentation, bool forceLevelDescription = false);
         Button Button { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Player
 
 		public QualityRequirement[] QualityRequirements;
 
-		public enum ManifestEffect { ThrusterOff, ThrusterOverdrive, PrimaryWeaponOff, SecondaryWeaponOff }
+		public enum ManifestEffect { ThrusterOff, ThrusterOverdrive, PrimaryWeaponOff, SecondaryWeaponOff, SingleStuckThruster = ThrusterOff }
 
 		//this is done this way because we can then manipulate multiple effects on the player (or activate them in sequence) while
 		//having a neat interface to activate things elsewhere, rather than just a call to TurnOffWeapon

@@ -41,7 +41,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
             {
                 CloseButton.onClick.AddListener(() =>
                 {
-                    AudioManager.Play(AudioManager.SFXList.ButtonClick);
+                    SfxService.Play(SfxService.SFXList.ButtonClick);
                     return;
                 });
             }
@@ -122,7 +122,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
             }
             else
             {
-                Debug.Log("Null canvas!");
+                UnityEngine.Debug.Log("Null canvas!");
             }
         }
 

@@ -37,7 +37,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
             {
                 CloseButton.onClick.AddListener(() =>
                 {
-                    AudioManager.PlaySelectSfx(CloseSfx, false);
+                    SfxService.PlaySelectSfx(CloseSfx, false);
                     return;
                 });
             }

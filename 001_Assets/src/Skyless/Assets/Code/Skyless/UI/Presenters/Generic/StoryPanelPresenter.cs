@@ -103,7 +103,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
             _vPos = ScrollRect.verticalNormalizedPosition + _ySpeed;
             _xSpeed = Mathf.Lerp(_xSpeed, 0.0f, 0.1f);
             _ySpeed = Mathf.Lerp(_ySpeed, 0.0f, 0.1f);
-            if (ScrollRect.movementType == ScrollRect.MovementType.Clamped)
+            if (ScrollRect.movementType == UnityEngine.UI.ScrollRect.MovementType.Clamped)
             {
                 _hPos = Mathf.Clamp01(_hPos);
                 _vPos = Mathf.Clamp01(_vPos);

@@ -1,4 +1,3 @@
-using Radishmouse;
 using Priderel.Core;
 using Priderel.Interfaces.Enums;
 using Skyless.Assets.Code.Skyless.Game.BehaviourScripts;
@@ -75,19 +74,19 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
         {
             MoreButton.onClick.AddListener(() =>
             {
-                Audio.Play(Audio.SFXList.ButtonClick);
+                SfxService.Play(SfxService.SFXList.ButtonClick);
             });
             LessButton.onClick.AddListener(() =>
             {
-                Audio.Play(Audio.SFXList.ButtonClick);
+                SfxService.Play(SfxService.SFXList.ButtonClick);
             });
             MoreSellButton.onClick.AddListener(() =>
             {
-                Audio.Play(Audio.SFXList.ButtonClick);
+                SfxService.Play(SfxService.SFXList.ButtonClick);
             });
             LessSellButton.onClick.AddListener(() =>
             {
-                Audio.Play(Audio.SFXList.ButtonClick);
+                SfxService.Play(SfxService.SFXList.ButtonClick);
             });
         }
 
@@ -172,12 +171,12 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
             if (_gameState.GamepadActive.Value)
             {
                 Tooltip.Bind(ShopItemButton.gameObject, availability.Quality.Name,
-                   Formatting.GetTooltipDescription(availability.Quality), availability.Quality.Category);
+                   TooltipHelper.GetTooltipDescription(availability.Quality), availability.Quality.Category);
             }
             else
             {
                 Tooltip.Bind(Icon.gameObject, availability.Quality.Name,
-                    Formatting.GetTooltipDescription(availability.Quality), availability.Quality.Category);
+                    TooltipHelper.GetTooltipDescription(availability.Quality), availability.Quality.Category);
             }
         }
 
@@ -208,12 +207,12 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
             if (_gameState.GamepadActive.Value)
             {
                 Tooltip.Bind(Icon.gameObject, availability.Quality.Name,
-                   Formatting.GetTooltipDescription(availability.Quality), 2f);
+                   TooltipHelper.GetTooltipDescription(availability.Quality), 2f);
             }
             else
             {
                 Tooltip.Bind(Icon.gameObject, availability.Quality.Name,
-                    Formatting.GetTooltipDescription(availability.Quality));
+                    TooltipHelper.GetTooltipDescription(availability.Quality));
             }
         }
         private void SellItemUpdateChecks(int holdQuantity, int bankQuantity)
@@ -248,12 +247,12 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
             if (_gameState.GamepadActive.Value)
             {
                 Tooltip.Bind(Icon.gameObject, _availability.Quality.Name,
-               Formatting.GetTooltipDescription(_availability.Quality), 2f);
+               TooltipHelper.GetTooltipDescription(_availability.Quality), 2f);
             }
             else
             {
                 Tooltip.Bind(Icon.gameObject, _availability.Quality.Name,
-                  Formatting.GetTooltipDescription(_availability.Quality));
+                  TooltipHelper.GetTooltipDescription(_availability.Quality));
             }
 
             _holdQuantity = holdQuantity;

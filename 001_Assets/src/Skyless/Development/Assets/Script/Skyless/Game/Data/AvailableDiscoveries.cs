@@ -142,7 +142,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Data
 
         public bool CheckDiscoveryEventExists(int storyletId, DiscoveryBehaviour discBehaviour)
         {
-            Priderel.Core.Event eventCheck = _eventRepository.Get(storyletId);
+            global::Priderel.Core.Event eventCheck = _eventRepository.Get(storyletId);
 
             if (eventCheck == null)
             {

@@ -165,7 +165,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Hold
         {
             SwitchButton.onClick.AddListener(() =>
             {
-                bck.Play(bck.SFXList.ButtonClick);
+                SfxService.Play(SfxService.SFXList.ButtonClick);
 
             });
 
@@ -226,7 +226,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Hold
             _ySpeed = Mathf.Lerp(_ySpeed, 0, 0.1f);
 
             
-            if (ScrollRect.movementType == ScrollRect.MovementType.Clamped)
+            if (ScrollRect.movementType == UnityEngine.UI.ScrollRect.MovementType.Clamped)
             {
                 _hPos = Mathf.Clamp01(_hPos);
                 _vPos = Mathf.Clamp01(_vPos);

@@ -53,12 +53,12 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
         }
 
         private int _officerId;
-        private Priderel.Presentation.PresentationData.PossessionPresentation _possPres;
+        private global::Priderel.Presentation.PresentationData.PossessionPresentation _possPres;
         public int StoryletId;
 
         int IOfficerPossessionPresenter.OfficerId => _officerId;
 
-        public void Init(Priderel.Presentation.PresentationData.PossessionPresentation presentation,
+        public void Init(global::Priderel.Presentation.PresentationData.PossessionPresentation presentation,
                             OfficersController controller,
                             int storyletId)
         {
@@ -68,7 +68,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
             _officerId = presentation.Id;
             Icon.sprite = ImageHelper.GetIcon(presentation.ImageName, IconSize.Normal);
             ResizeImage();
-            if (presentation.EquipmentStatus == Priderel.Presentation.Enums.EquipmentStatus.Equipped)
+            if (presentation.EquipmentStatus == global::Priderel.Presentation.Enums.EquipmentStatus.Equipped)
             {
                 Assign();
             }
@@ -90,7 +90,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
         {
             if (_possPres != null)
             {
-                if (_possPres.EquipmentStatus == Priderel.Presentation.Enums.EquipmentStatus.Equipped)
+                if (_possPres.EquipmentStatus == global::Priderel.Presentation.Enums.EquipmentStatus.Equipped)
                 {
                     Assign();
                 }
@@ -101,11 +101,11 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
             }
         }
 
-        string GetTooltip(Priderel.Presentation.PresentationData.PossessionPresentation presentation)
+        string GetTooltip(global::Priderel.Presentation.PresentationData.PossessionPresentation presentation)
         {
             string description = string.Empty;
 
-            description += TooltipDescriptionHelper.GetTooltipDescription(presentation);
+            description += TooltipHelper.GetTooltipDescription(presentation);
 
             return description;
         }

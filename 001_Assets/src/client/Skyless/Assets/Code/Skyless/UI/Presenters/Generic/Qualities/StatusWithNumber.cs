@@ -20,7 +20,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
 
         Button IStatusWithNumber.IconButton { get => IconButton; set => IconButton = value; }
 
-        public void Setup(Priderel.Presentation.PresentationData.PossessionPresentation presentation)
+        public void Setup(global::Priderel.Presentation.PresentationData.PossessionPresentation presentation)
         {
             Icon.sprite = ImageHelper.GetIcon(presentation.ImageName, IconSize.Small);
             if (Number != null)

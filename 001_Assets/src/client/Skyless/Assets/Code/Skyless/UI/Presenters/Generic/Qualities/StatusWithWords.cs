@@ -29,11 +29,11 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
             GlowScript.Init(false, false);
         }
 
-        public void Setup(Priderel.Presentation.PresentationData.PossessionPresentation presentation,
+        public void Setup(global::Priderel.Presentation.PresentationData.PossessionPresentation presentation,
                             bool forceLevelDescription)
         {
-            if (presentation.Nature == Priderel.Interfaces.Enums.Nature.Thing
-                && presentation.Category == Priderel.Interfaces.Enums.Category.Goods)
+            if (presentation.Nature == global::Priderel.Interfaces.Enums.Nature.Thing
+                && presentation.Category == global::Priderel.Interfaces.Enums.Category.Goods)
             {
                 Mask.enabled = false;
                 Frame.sprite = SquareFrame;

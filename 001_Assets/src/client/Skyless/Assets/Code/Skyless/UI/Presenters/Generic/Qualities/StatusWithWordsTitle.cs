@@ -30,7 +30,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Qualities
 
         Button IStatusWithWordsTitle.Button { get => Button; set => Button = value; }
 
-        public void Setup(Priderel.Presentation.PresentationData.PossessionPresentation presentation,
+        public void Setup(global::Priderel.Presentation.PresentationData.PossessionPresentation presentation,
                             bool forceLevelDescription)
         {
             Icon.sprite = ImageHelper.GetIcon(presentation.ImageName, IconSize.Small);

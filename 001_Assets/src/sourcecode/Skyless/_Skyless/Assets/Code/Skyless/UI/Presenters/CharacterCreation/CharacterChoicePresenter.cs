@@ -120,7 +120,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation
 
             Button.onClick.AddListener(() =>
             {
-               AudioManager.Instance.Play(AudioManager.Instance.SFXList.ButtonClick);
+               SfxService.Play(SfxService.SFXList.ButtonClick);
             });
             
             _theBranch = theBranch;

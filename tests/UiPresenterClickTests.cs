@@ -1,0 +1,35 @@
+// Pending (helper G2): issue 6's click test through a first-commit presenter. It needs the Presenter base in the build
+// (blocked on Character -> PossessionPresentation/BranchPresentation -> ITooltipHelper/ICharacterChoicePresenter -> IPresenter);
+// move this fact into tests/UiTests.cs once AvatarFeaturePresenter compiles (`/work/tools/sync.sh --report
+// 001_Assets/src/Assets/Candlelight_Skyless/Code/Skyless/UI/Presenters/CharacterCreation/AvatarFeaturePresenter.cs`).
+using System.Collections.Generic;
+using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation;
+using UniRx;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Skyless.Tests
+{
+    [Collection("Engine")]
+    public class UiPresenterClickTests
+    {
+        [Fact]
+        public void AvatarFeatureHeaderClickThroughTheEventSystemRaisesItsObservableOnlyWhileInteractable()
+        {
+            EngineLoop.Reset();
+            var prefab = Resources.Load<AvatarFeaturePresenter>(new GameObject().AddComponent<AvatarFeaturePresenter>().PrefabPath);
+            IAvatarFeaturePresenter feature = Object.Instantiate(prefab);
+            var clicks = new List<Unit>();
+            feature.OnClickHeader.Subscribe(clicks.Add);
+            EngineLoop.RunFrames(1);
+            var header = ((AvatarFeaturePresenter)feature).HeaderButton;
+
+            ExecuteEvents.ExecuteHierarchy(header.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            header.interactable = false;
+            ExecuteEvents.ExecuteHierarchy(header.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+
+            Assert.Single(clicks);
+        }
+    }
+}

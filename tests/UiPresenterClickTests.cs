@@ -1,7 +1,3 @@
-// Pending (helper G2): issue 6's click test through a first-commit presenter. It needs the Presenter base in the build
-// (blocked on Character -> PossessionPresentation/BranchPresentation -> ITooltipHelper/ICharacterChoicePresenter -> IPresenter);
-// move this fact into tests/UiTests.cs once AvatarFeaturePresenter compiles (`/work/tools/sync.sh --report
-// 001_Assets/src/Assets/Candlelight_Skyless/Code/Skyless/UI/Presenters/CharacterCreation/AvatarFeaturePresenter.cs`).
 using System.Collections.Generic;
 using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation;
 using UniRx;

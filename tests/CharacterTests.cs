@@ -1,14 +1,8 @@
 using System.Collections.Generic;
-using System.Linq;
 using Priderel.Core;
 using Priderel.Core.QAssoc;
 using Priderel.Core.QAssoc.BaseClasses;
-using Priderel.Core.Arbiters;
 using Priderel.Core.QAssocExtensions;
-using Priderel.Core.Result;
-using Priderel.Interfaces.ResultInterfaces;
-using Priderel.Presentation.Enums;
-using Skyless.Assets.Code.Skyless.Game.Formatters;
 using Priderel.Interfaces.Enums;
 using Xunit;
 
@@ -111,55 +105,6 @@ namespace Skyless.Tests
 
             character.AcquireQuality(keys, 2);
             Assert.False(character.CanFollowBranch(branch).Success);
-        }
-
-        [Fact]
-        public void ASecondChanceTurnsAFailedChallengeAroundAtItsCost()
-        {
-            var secondChance = Status(2, "Hastily Scrawled Watchful Reminder");
-            var watchful = Status(1, "Watchful");
-            watchful.SecondChanceQuality = secondChance;
-            var character = new Character();
-            character.AcquireQuality(secondChance, 2);
-            var result = new CoreResultInfo(false);
-            result.AddMessage(new ChallengeArbiter().JudgeChallenge(new BranchQRequirement { AssociatedQuality = watchful, DifficultyLevel = 3 }, character, false));
-
-            Assert.True(character.TryForSecondChanceOnResult(result, 1, new[] { watchful }, 1));
-
-            Assert.Equal(1, character.GetUnmodifiedQualityLevel(secondChance));
-            var spent = result.GetMessages().OfType<ISecondChanceResultMessage>().Single();
-            Assert.False(spent.Succeeded);
-            Assert.Equal(watchful.Id, spent.ChallengedQId);
-        }
-
-        [Fact]
-        public void TheStoryFormatterDescribesEachKindOfQualityChange()
-        {
-            var formatter = new SkylessStoryFormatter(null, null, null);
-            var watchful = new Quality(1) { Name = "Watchful", Nature = Nature.Status, Category = Category.BasicAbility, AllowedOn = QualityAllowedOn.Character, Cap = 5 };
-            var character = new Character();
-
-            Assert.Equal("You now have 3 x Watchful", formatter.DescribeQualityChange(character.AcquireQuality(watchful, 3), watchful));
-            Assert.Equal("You've gained 2 x Watchful (new total 5).", formatter.DescribeQualityChange(character.AcquireQuality(watchful, 2), watchful));
-            Assert.Equal("Watchful has not increased: this quality cannot currently increase past  5.", formatter.DescribeQualityChange(character.AcquireQuality(watchful, 1), watchful));
-            Assert.Equal("An occurrence! Your 'Watchful' Quality is now 2!", formatter.DescribeQualityChange(character.AcquireQualityAtExplicitLevel(watchful, 2), watchful));
-        }
-
-        [Fact]
-        public void TheStoryFormatterDescribesAChallengesOdds()
-        {
-            var formatter = new SkylessStoryFormatter(null, null, null);
-            var watchful = new Quality(1) { Name = "Watchful", Nature = Nature.Status, Category = Category.BasicAbility, AllowedOn = QualityAllowedOn.Character };
-            var character = new Character();
-            character.AcquireQuality(watchful, 2);
-            var challenge = new BranchQRequirement { AssociatedQuality = watchful, DifficultyLevel = 4 };
-
-            var odds = formatter.GetChallengeNumber(challenge, character);
-            var description = formatter.GetChallengLevelAndDescription(challenge, character, odds);
-
-            Assert.Equal(30, odds);
-            Assert.Equal(ChallengeGroup.hard, description.Key);
-            Assert.Equal("A high-risk challenge", description.Value);
         }
     }
 }

@@ -1,5 +1,4 @@
 using Priderel.Core;
-using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Core.QAssocExtensions;
 using Priderel.Interfaces.Enums;
 using Xunit;
@@ -20,13 +19,13 @@ namespace Skyless.Tests
         [Fact]
         public void ExpressionsReadThePossessorsLevelsAndRollDice()
         {
-            var hull = new Quality(4) { Name = "Hull", Nature = Nature.Status, AllowedOn = QualityAllowedOn.User };
-            var possessor = new User("Captain");
-            possessor.EnactQEffect(new BaseQEffect { AssociatedQuality = hull, Level = 6 });
+            var hull = new Quality(4) { Name = "Hull", Nature = Nature.Status, AllowedOn = QualityAllowedOn.Character };
+            var character = new Character();
+            character.AcquireQuality(hull, 6);
 
-            Assert.Equal(13, possessor.TryGetExpressionResultForQualityPossessor("[q:4] * 2 + [d:1]"));
-            Assert.Equal(0, possessor.TryGetExpressionResultForQualityPossessor("[qb:99]"));
-            Assert.Null(possessor.TryGetExpressionResultForQualityPossessor("[q:4] +"));
+            Assert.Equal(13, character.TryGetExpressionResultForQualityPossessor("[q:4] * 2 + [d:1]"));
+            Assert.Equal(0, character.TryGetExpressionResultForQualityPossessor("[qb:99]"));
+            Assert.Null(character.TryGetExpressionResultForQualityPossessor("[q:4] +"));
         }
     }
 }

@@ -1,47 +1,42 @@
 using Priderel.Core;
 using Priderel.Core.QAssoc;
-using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Interfaces.Enums;
 using Priderel.Presentation.Formatters;
-using Priderel.Presentation.Formatters.ResultTextFormatters;
+using Skyless.Assets.Code.Skyless.Game.Formatters;
 using Xunit;
 
 namespace Skyless.Tests
 {
     public class FormatterTests
     {
-        private static BaseQEffect ChangeBy(Quality quality, int level)
-        {
-            return new BaseQEffect { AssociatedQuality = quality, Level = level };
-        }
-
         [Fact]
         public void RequirementTextTellsWhatIsNeededAndWhatUnlockedIt()
         {
-            var jade = new Quality(20) { Name = "Jade Fragment", Nature = Nature.Thing, Category = Category.Curiosity, AllowedOn = QualityAllowedOn.User };
+            var jade = new Quality(20) { Name = "Jade Fragment", Nature = Nature.Thing, Category = Category.Curiosity, AllowedOn = QualityAllowedOn.Character };
             var requirement = new BranchQRequirement { AssociatedQuality = jade, MinLevel = 3 };
-            var possessor = new User("Captain");
-            possessor.EnactQEffect(ChangeBy(jade, 1));
+            var character = new Character();
+            character.AcquireQuality(jade, 1);
 
-            Assert.Equal("You need 3 [q-name]Jade Fragments[/q-name] [em](you have 1)[/em]", requirement.RequirementTextFor(1, possessor, false));
+            Assert.Equal("You need 3 [q-name]Jade Fragments[/q-name] [em](you have 1)[/em]", requirement.RequirementTextFor(1, character, false));
 
-            possessor.EnactQEffect(ChangeBy(jade, 4));
-            Assert.Equal("You unlocked this with 5 [q-name]Jade Fragments[/q-name] [em](you needed 3)[/em]", requirement.RequirementTextFor(5, possessor, false));
+            character.AcquireQuality(jade, 4);
+            Assert.Equal("You unlocked this with 5 [q-name]Jade Fragments[/q-name] [em](you needed 3)[/em]", requirement.RequirementTextFor(5, character, false));
 
             requirement.CustomUnlockedMessage = "The jade glitters.";
-            Assert.Equal("The jade glitters.", requirement.RequirementTextFor(5, possessor, false));
+            Assert.Equal("The jade glitters.", requirement.RequirementTextFor(5, character, false));
         }
 
         [Fact]
-        public void ResultTextDescribesTheChangeAnEffectMade()
+        public void TheStoryFormatterDescribesEachKindOfQualityChange()
         {
-            var watchful = new Quality(1) { Name = "Watchful", Nature = Nature.Status, Category = Category.BasicAbility, AllowedOn = QualityAllowedOn.User, Cap = 5 };
-            var possessor = new User("Captain");
+            var formatter = new SkylessStoryFormatter(null, null, null);
+            var watchful = new Quality(1) { Name = "Watchful", Nature = Nature.Status, Category = Category.BasicAbility, AllowedOn = QualityAllowedOn.Character, Cap = 5 };
+            var character = new Character();
 
-            Assert.Equal("You now have 3 x Watchful", possessor.EnactQEffect(ChangeBy(watchful, 3)).GetStandardQualityChangeText(watchful));
-            Assert.Equal("You've gained 2 x Watchful (new total 5).", possessor.EnactQEffect(ChangeBy(watchful, 2)).GetStandardQualityChangeText(watchful));
-            Assert.Equal("Watchful has not increased: this quality cannot currently increase past  5.", possessor.EnactQEffect(ChangeBy(watchful, 1)).GetQualityAtCapText(watchful));
-            Assert.Equal("Your 'Watchful' Quality has gone!", possessor.EnactQEffect(new BaseQEffect { AssociatedQuality = watchful, SetToExactly = 0 }).GetQualitySetToText(watchful));
+            Assert.Equal("You now have 3 x Watchful", formatter.DescribeQualityChange(character.AcquireQuality(watchful, 3), watchful));
+            Assert.Equal("You've gained 2 x Watchful (new total 5).", formatter.DescribeQualityChange(character.AcquireQuality(watchful, 2), watchful));
+            Assert.Equal("Watchful has not increased: this quality cannot currently increase past  5.", formatter.DescribeQualityChange(character.AcquireQuality(watchful, 1), watchful));
+            Assert.Equal("An occurrence! Your 'Watchful' Quality is now 2!", formatter.DescribeQualityChange(character.AcquireQualityAtExplicitLevel(watchful, 2), watchful));
         }
     }
 }

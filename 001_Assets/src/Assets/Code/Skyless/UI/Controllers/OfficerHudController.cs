@@ -140,7 +140,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
             {
                 var possessions = _characterService.GetPossessionsForSlot(officer);
              
-                if (possessions.All(x => x.EquipmentStatus == EquipmentStatus.Unequippable || x.EquipmentStatus == EquipmentStatus.Equippable))
+                if (possessions.All(x => x.EquipmentStatus == EquipmentStatus.None || x.EquipmentStatus == EquipmentStatus.Equippable))
                     ClearOfficer(officer.Name);
 
                 foreach (var possession in possessions)

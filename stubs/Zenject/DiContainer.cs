@@ -1,6 +1,7 @@
 // Stand-in for Zenject's DiContainer: holds the bindings, builds instances (constructor arguments, then [Inject] fields,
 // properties and methods, public or not, base classes first), shares one instance per concrete type for AsSingle, and
-// asks its parent container for what it doesn't bind itself.
+// asks its parent container for what it doesn't bind itself. A cycle may pass through an [Inject] member, not through
+// constructors alone: a member whose resolution meets a type still being constructed is filled once that construction ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +22,7 @@ namespace Zenject
         private readonly List<Binding> _allBindings = new List<Binding>();
         private readonly Dictionary<Type, object> _singletons = new Dictionary<Type, object>();
         private readonly HashSet<Type> _underConstruction = new HashSet<Type>();
+        private readonly List<KeyValuePair<object, MemberInfo>> _deferred = new List<KeyValuePair<object, MemberInfo>>();
 
         public DiContainer() : this(null)
         {
@@ -131,12 +133,20 @@ namespace Zenject
             }
             if (!_underConstruction.Add(binding.Concrete))
             {
-                throw new ZenjectException("Circular dependency: " + binding.Concrete + " needs itself to be built");
+                throw new CircularDependencyException("Circular dependency: " + binding.Concrete + " needs itself to be built");
             }
             Action afterInject;
             try
             {
                 instance = Create(binding, out afterInject);
+            }
+            catch
+            {
+                if (_underConstruction.Count == 1)
+                {
+                    _deferred.Clear();
+                }
+                throw;
             }
             finally
             {
@@ -155,6 +165,10 @@ namespace Zenject
             if (pool != null && binding.Item != null)
             {
                 pool.Setup(() => Produce(binding.Item), binding.InitialSize);
+            }
+            if (_underConstruction.Count == 0)
+            {
+                InjectDeferred();
             }
             return instance;
         }
@@ -225,27 +239,74 @@ namespace Zenject
             {
                 try
                 {
-                    var field = member as FieldInfo;
-                    var property = member as PropertyInfo;
-                    var method = member as MethodInfo;
-                    if (field != null)
-                    {
-                        field.SetValue(injectable, Resolve(field.FieldType));
-                    }
-                    else if (property != null)
-                    {
-                        SetProperty(injectable, property, Resolve(property.PropertyType));
-                    }
-                    else
-                    {
-                        object[] args = method.GetParameters().Select(p => ResolveParameter(p, type)).ToArray();
-                        method.Invoke(injectable, args);
-                    }
+                    InjectMember(injectable, member);
                 }
                 catch (ZenjectException e)
                 {
+                    if (_underConstruction.Count > 0 && IsCircular(e))
+                    {
+                        _deferred.Add(new KeyValuePair<object, MemberInfo>(injectable, member));
+                        continue;
+                    }
                     throw new ZenjectException(e.Message + "\n  while injecting " + type + "." + member.Name, e);
                 }
+            }
+        }
+
+        private void InjectMember(object injectable, MemberInfo member)
+        {
+            var field = member as FieldInfo;
+            var property = member as PropertyInfo;
+            var method = member as MethodInfo;
+            if (field != null)
+            {
+                field.SetValue(injectable, Resolve(field.FieldType));
+            }
+            else if (property != null)
+            {
+                SetProperty(injectable, property, Resolve(property.PropertyType));
+            }
+            else
+            {
+                object[] args = method.GetParameters().Select(p => ResolveParameter(p, injectable.GetType())).ToArray();
+                method.Invoke(injectable, args);
+            }
+        }
+
+        // Fills the members put off by Inject, once no construction is under way.
+        private void InjectDeferred()
+        {
+            while (_deferred.Count > 0)
+            {
+                KeyValuePair<object, MemberInfo>[] deferred = _deferred.ToArray();
+                _deferred.Clear();
+                foreach (KeyValuePair<object, MemberInfo> entry in deferred)
+                {
+                    try
+                    {
+                        InjectMember(entry.Key, entry.Value);
+                    }
+                    catch (ZenjectException e)
+                    {
+                        throw new ZenjectException(e.Message + "\n  while injecting " + entry.Key.GetType() + "." + entry.Value.Name, e);
+                    }
+                }
+            }
+        }
+
+        private static bool IsCircular(Exception e)
+        {
+            for (; e != null; e = e.InnerException)
+            {
+                if (e is CircularDependencyException) return true;
+            }
+            return false;
+        }
+
+        private sealed class CircularDependencyException : ZenjectException
+        {
+            public CircularDependencyException(string message) : base(message)
+            {
             }
         }
 

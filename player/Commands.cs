@@ -93,6 +93,9 @@ namespace Skyless.Player
                 _out.WriteLine("nothing to click: " + text);
                 return;
             }
+            // As a mouse does: the press selects the button, a frame later the release clicks it.
+            if (target.GetComponent<Selectable>() != null) EventSystem.current.SetSelectedGameObject(target);
+            EngineLoop.RunFrames(1);
             ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
             EngineLoop.RunFrames(1);
         }
@@ -173,7 +176,9 @@ namespace Skyless.Player
         {
             GameObject own = Active(go).FirstOrDefault(HasText);
             if (own != null || go.transform.parent == null) return own;
-            return Active(go.transform.parent.gameObject).FirstOrDefault(g => HasText(g) && g.GetComponentInParent<Selectable>() == null);
+            Transform parent = go.transform.parent;
+            return Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).gameObject)
+                .FirstOrDefault(g => g.activeInHierarchy && HasText(g) && g.GetComponent<Selectable>() == null);
         }
 
         private static bool HasText(GameObject go)

@@ -32,15 +32,15 @@ namespace Skyless.Player
                 var ui = new GameObject("UI");
                 Add(ui, "MasterInstaller", "Music", Asset("Audio/Music Tracks"), "SFX", Asset("Audio/SFX List"), "Snapshots", Asset("Audio/Snapshot List"));
                 ui.AddComponent<SceneContext>();
-                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-                camera.AddComponent<Camera>();
-                Add(camera, "PlayerCamera");
                 new GameObject("EventSystem").AddComponent<EventSystem>();
             });
             EngineLoop.RegisterScene("Init Game", () =>
             {
                 var init = new GameObject("Init Game");
                 init.AddComponent<SceneContext>();
+                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+                camera.AddComponent<Camera>();
+                Add(camera, "PlayerCamera");
                 Add(init, "InitGame");
             });
             EngineLoop.RegisterScene("CharacterCreation", () => new GameObject("Character Creation Backdrop"));

@@ -1,10 +1,17 @@
 using System;
 using System.IO;
 using System.Linq;
+using Priderel.Core;
+using Priderel.Core.Provider;
+using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Data;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Game.Data;
+using Skyless.Player;
 using UnityEngine;
 using Xunit;
+using Zenject;
 
 namespace Skyless.Tests
 {
@@ -47,6 +54,110 @@ namespace Skyless.Tests
             string[] backers = File.ReadAllLines(Path.Combine(EngineLoop.ResourcesPath, "Credits", "Backers.txt"));
             Assert.All(backers, b => Assert.Contains(b, names));
             Assert.Equal("Sunless Skies", groups[1].Title);
+        }
+
+        // The title screen's jobs through the player, as the README's start command runs them.
+        private static Commands Start(string data, StringWriter screen)
+        {
+            EngineLoop.Reset();
+            EngineLoop.DataPath = data;
+            Scenes.Register();
+            EngineLoop.LoadFirstScene("Title Screen");
+            var commands = new Commands(screen);
+            commands.Run("frames 30");
+            return commands;
+        }
+
+        private static string Screen(Commands commands, StringWriter output)
+        {
+            output.GetStringBuilder().Clear();
+            commands.Run("screen");
+            return output.ToString();
+        }
+
+        private static string NewDataPath()
+        {
+            return Path.Combine(Path.GetTempPath(), "skyless-title-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void TheTitleMenuShowsItsSixButtonsWithContinueAndLoadOffWithoutSaves()
+        {
+            var output = new StringWriter();
+            string screen = Screen(Start(NewDataPath(), output), output);
+
+            Assert.Contains("[Continue] (disabled)", screen);
+            Assert.Contains("[New Game]", screen);
+            Assert.Contains("[Load Game] (disabled)", screen);
+            Assert.Contains("[Options]", screen);
+            Assert.Contains("[Credits]", screen);
+            Assert.Contains("[Exit to Desktop]", screen);
+        }
+
+        [Fact]
+        public void AnOptionChangedInTheMenuIsKeptAfterARestart()
+        {
+            string data = NewDataPath();
+            var output = new StringWriter();
+            Commands player = Start(data, output);
+            player.Run("click Options");
+            player.Run("click Graphics");
+            Assert.DoesNotContain("Large", Screen(player, output));
+            player.Run("click Font Size");
+            player.Run("click Back");
+            player.Run("click Back");
+
+            player = Start(data, output);
+            player.Run("click Options");
+            player.Run("click Graphics");
+            Assert.Contains("Large", Screen(player, output));
+        }
+
+        [Fact]
+        public void CreditsScrollToTheLastBackerAndCancelReturnsToTheMenu()
+        {
+            var output = new StringWriter();
+            Commands player = Start(NewDataPath(), output);
+            player.Run("click Credits");
+            Assert.DoesNotContain("[Options]", Screen(player, output));
+            player.Run("hold UISelect 2400");
+            Assert.Contains("Juniper Knollys", Screen(player, output));
+
+            player.Run("press UICancel");
+            Assert.Contains("[Options]", Screen(player, output));
+        }
+
+        [Fact]
+        public void ExitQuitsTheProgram()
+        {
+            var output = new StringWriter();
+            Commands player = Start(NewDataPath(), output);
+            player.Run("click Exit to Desktop");
+            Assert.True(EngineLoop.QuitRequested);
+        }
+
+        [Fact]
+        public void LoadGameListsTheSavesAndDeletesOne()
+        {
+            string data = NewDataPath();
+            var output = new StringWriter();
+            Start(data, output);
+            DiContainer container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+            var characters = container.Resolve<ICharacterRepository>();
+            var captain = new SkylessCharacter { Name = "Ada Ashcombe", User = new User("Ada"), GeneratedWorld = new GeneratedWorld() };
+            captain.CurrentArea = new Area { Id = container.Resolve<IConfiguration>().HighWildernessAreaId };
+            characters.SaveOrUpdate(captain, true, characters.GetNewLineageFolder());
+
+            Commands player = Start(data, output);
+            player.Run("click Load Game");
+            string screen = Screen(player, output);
+            Assert.Contains("Ada Ashcombe", screen);
+            Assert.Contains("[Load]", screen);
+
+            player.Run("click Delete");
+            player.Run("click Yes");
+            Assert.DoesNotContain("Ada Ashcombe", Screen(player, output));
+            Assert.Equal(0, UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterRepository>().SaveFolderCount());
         }
     }
 }

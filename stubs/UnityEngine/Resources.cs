@@ -295,7 +295,8 @@ namespace UnityEngine
             }
 
             // As Unity's serializer leaves them: no null strings, arrays, lists or serializable class values; in a prefab,
-            // component and GameObject fields point at child objects named after the field; asset fields at blank assets.
+            // component fields point at the object's own component of that type (one a description put there), else they and
+            // GameObject fields point at child objects named after the field; asset fields at blank assets.
             internal static void FillDefaults(object target, bool inPrefab, int depth)
             {
                 var component = target as Component;
@@ -324,6 +325,8 @@ namespace UnityEngine
                     if (owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
                     {
                         if (depth >= MaxDepth || type.IsAbstract || type.IsInterface || type == typeof(Component)) return null;
+                        Component own = typeof(Transform).IsAssignableFrom(type) ? null : owner.GetComponent(type);
+                        if (own != null && own != owner) return own;
                         var child = new GameObject(field.Name, typeof(RectTransform));
                         child.transform.SetParent(owner.transform, false);
                         if (type == typeof(GameObject)) return child;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using BinarySerializer;
@@ -25,10 +26,7 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public IList<Quality> DeserializeQualities(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Quality.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Quality.DeserializeCollection);
         }
 
         public IList<Quality> DeserializeQualitiesFromResources(BinaryReader br)
@@ -38,18 +36,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeQualities(string slug, IEnumerable<Quality> qualities)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Quality.SerializeCollection(bw, qualities);
-            }
+            Write(slug, qualities, BinarySerializer_Quality.SerializeCollection);
         }
 
         public IList<Area> DeserializeAreas(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Area.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Area.DeserializeCollection);
         }
 
         public IList<Area> DeserializeAreasFromResources(BinaryReader br)
@@ -59,18 +51,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeAreas(string slug, IEnumerable<Area> areas)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Area.SerializeCollection(bw, areas);
-            }
+            Write(slug, areas, BinarySerializer_Area.SerializeCollection);
         }
 
         public IList<Event> DeserializeEvents(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Event.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Event.DeserializeCollection);
         }
 
         public IList<Event> DeserializeEventsFromResources(BinaryReader br)
@@ -80,18 +66,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeEvents(string slug, IEnumerable<Event> events)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Event.SerializeCollection(bw, events);
-            }
+            Write(slug, events, BinarySerializer_Event.SerializeCollection);
         }
 
         public IList<Exchange> DeserializeExchanges(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Exchange.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Exchange.DeserializeCollection);
         }
 
         public IList<Exchange> DeserializeExchangesFromResources(BinaryReader br)
@@ -101,18 +81,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeExchanges(string slug, IEnumerable<Exchange> exchanges)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Exchange.SerializeCollection(bw, exchanges);
-            }
+            Write(slug, exchanges, BinarySerializer_Exchange.SerializeCollection);
         }
 
         public IList<Persona> DeserializePersonae(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Persona.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Persona.DeserializeCollection);
         }
 
         public IList<Persona> DeserializePersonaeFromResources(BinaryReader br)
@@ -122,18 +96,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializePersonae(string slug, IEnumerable<Persona> personae)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Persona.SerializeCollection(bw, personae);
-            }
+            Write(slug, personae, BinarySerializer_Persona.SerializeCollection);
         }
 
         public IList<Setting> DeserializeSettings(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Setting.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Setting.DeserializeCollection);
         }
 
         public IList<Setting> DeserializeSettingsFromResources(BinaryReader br)
@@ -143,18 +111,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeSettings(string slug, IEnumerable<Setting> settings)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Setting.SerializeCollection(bw, settings);
-            }
+            Write(slug, settings, BinarySerializer_Setting.SerializeCollection);
         }
 
         public IList<Domicile> DeserializeDomiciles(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Domicile.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Domicile.DeserializeCollection);
         }
 
         public IList<Domicile> DeserializeDomicilesFromResources(BinaryReader br)
@@ -164,18 +126,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeDomiciles(string slug, IEnumerable<Domicile> domiciles)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Domicile.SerializeCollection(bw, domiciles);
-            }
+            Write(slug, domiciles, BinarySerializer_Domicile.SerializeCollection);
         }
 
         public IList<Prospect> DeserializeProspects(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Prospect.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Prospect.DeserializeCollection);
         }
 
         public IList<Prospect> DeserializeProspectsFromResources(BinaryReader br)
@@ -185,18 +141,12 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeProspects(string slug, IEnumerable<Prospect> prospects)
         {
-            using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
-            {
-                BinarySerializer_Prospect.SerializeCollection(bw, prospects);
-            }
+            Write(slug, prospects, BinarySerializer_Prospect.SerializeCollection);
         }
 
         public IList<Bargain> DeserializeBargains(string slug)
         {
-            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
-            {
-                return BinarySerializer_Bargain.DeserializeCollection(br);
-            }
+            return Read(slug, BinarySerializer_Bargain.DeserializeCollection);
         }
 
         public IList<Bargain> DeserializeBargainsFromResources(BinaryReader br)
@@ -206,9 +156,22 @@ namespace Skyless.Assets.Code.Skyless.Utilities.Serialization
 
         public void SerializeBargains(string slug, IEnumerable<Bargain> bargains)
         {
+            Write(slug, bargains, BinarySerializer_Bargain.SerializeCollection);
+        }
+
+        private IList<T> Read<T>(string slug, Func<BinaryReader, IList<T>> deserialize)
+        {
+            using (var br = new BinaryReader(_fileHelper.Open(GetPath(slug))))
+            {
+                return deserialize(br);
+            }
+        }
+
+        private void Write<T>(string slug, IEnumerable<T> items, Action<BinaryWriter, IEnumerable<T>> serialize)
+        {
             using (var bw = new BinaryWriter(_fileHelper.Create(GetPath(slug))))
             {
-                BinarySerializer_Bargain.SerializeCollection(bw, bargains);
+                serialize(bw, items);
             }
         }
 

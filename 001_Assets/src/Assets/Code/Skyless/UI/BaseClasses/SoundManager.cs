@@ -1,24 +1,25 @@
 using Skyless.Assets.Code.Skyless.Audio.ScriptableObjects;
-using Skyless.Assets.Code.Skyless.Audio.Services;
+using Skyless.Assets.Code.Skyless.Game.Handlers;
 using UnityEngine;
 
 namespace Skyless.Assets.Code.Skyless.UI.BaseClasses
 {
+    // The presenters' name for the sound effects handler.
     public static class SoundManager
     {
         public static SFXList SFXList
         {
-            get { return SFXService.Instance == null ? null : SFXService.Instance.SFXList; }
+            get { return SoundEffectsHandler.SFXList; }
         }
 
         public static AudioSource Play(SoundDefinition sound)
         {
-            return SFXService.Instance == null ? null : SFXService.Instance.Play(sound);
+            return SoundEffectsHandler.Play(sound);
         }
 
         public static AudioSource PlaySelectSfx(AudioClip clip)
         {
-            return SFXService.Instance == null ? null : SFXService.Instance.PlaySelectSfx(clip);
+            return SoundEffectsHandler.PlaySelectSfx(clip);
         }
     }
 }

@@ -159,5 +159,57 @@ namespace Skyless.Tests
             Assert.DoesNotContain("Ada Ashcombe", Screen(player, output));
             Assert.Equal(0, UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterRepository>().SaveFolderCount());
         }
+
+        // New Game: a Legacy campaign, the difficulty menu accepted, makes and saves the tutorial captain, then "Init Game"
+        // shows the HUD, the footer and the tutorial's first storylet.
+        private static Commands NewGame(string data, StringWriter output)
+        {
+            Commands player = Start(data, output);
+            player.Run("click New Game");
+            player.Run("frames 30");
+            player.Run("click Legacy campaign");
+            player.Run("frames 30");
+            player.Run("click Accept");
+            player.Run("frames 300");
+            return player;
+        }
+
+        [Fact]
+        public void NewGameStartsTheTutorialVoyageInTheGame()
+        {
+            var output = new StringWriter();
+            string screen = Screen(NewGame(NewDataPath(), output), output);
+
+            Assert.DoesNotContain("[New Game]", screen);
+            Assert.Contains("[ChartButton]", screen);
+            Assert.Contains("Your first voyage begins.", screen);
+            Assert.Contains("[Take the helm]", screen);
+            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
+            Assert.True(characters.CurrentCharacter.LegacyMode);
+            Assert.Equal("Perseverance", characters.CurrentCharacter.QualitiesPossessedDictionary()
+                .Single(x => x.Key.Name == "Current Locomotive").Value.EquippedPossession.Name);
+        }
+
+        [Fact]
+        public void ContinueLoadsTheMostRecentSaveIntoTheGame()
+        {
+            string data = NewDataPath();
+            var output = new StringWriter();
+            NewGame(data, output);
+
+            Commands player = Start(data, output);
+            player.Run("click Continue");
+            player.Run("frames 30");
+            player.Run("click Ok");
+            player.Run("frames 300");
+            string screen = Screen(player, output);
+
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Init Game").IsValid());
+            Assert.DoesNotContain("[New Game]", screen);
+            Assert.Contains("[Take the helm]", screen);
+            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
+            Assert.Equal(Path.DirectorySeparatorChar + "Lineage-1", characters.CurrentCharacter.LineageFolderName);
+            Assert.True(characters.CurrentCharacter.LegacyMode);
+        }
     }
 }

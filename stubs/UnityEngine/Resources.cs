@@ -296,7 +296,8 @@ namespace UnityEngine
 
             // As Unity's serializer leaves them: no null strings, arrays, lists or serializable class values; in a prefab,
             // component fields point at the object's own component of that type (one a description put there), else they and
-            // GameObject fields point at child objects named after the field; asset fields at blank assets.
+            // GameObject fields point at the child object named after the field (one a description put there, else a new one);
+            // asset fields at blank assets.
             internal static void FillDefaults(object target, bool inPrefab, int depth)
             {
                 var component = target as Component;
@@ -327,9 +328,11 @@ namespace UnityEngine
                         if (depth >= MaxDepth || type.IsAbstract || type.IsInterface || type == typeof(Component)) return null;
                         Component own = typeof(Transform).IsAssignableFrom(type) ? null : owner.GetComponent(type);
                         if (own != null && own != owner) return own;
-                        var child = new GameObject(field.Name, typeof(RectTransform));
+                        Transform described = owner.transform.Find(field.Name);
+                        GameObject child = described != null ? described.gameObject : new GameObject(field.Name, typeof(RectTransform));
                         child.transform.SetParent(owner.transform, false);
                         if (type == typeof(GameObject)) return child;
+                        if (described != null && !typeof(Transform).IsAssignableFrom(type) && child.GetComponent(type) != null) return child.GetComponent(type);
                         Component c = typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
                         if (!typeof(Transform).IsAssignableFrom(type)) FillDefaults(c, true, depth + 1);
                         return c;

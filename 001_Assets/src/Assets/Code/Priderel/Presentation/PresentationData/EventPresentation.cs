@@ -12,7 +12,7 @@ namespace Priderel.Presentation.PresentationData
 {
     public class EventPresentation : EntityPresentation
     {
-        public EventPresentation(Event theEvent, Character character, IStoryFormatter formatter, bool showBranches = false, bool charCreationOverride = false, SkylessCharacter overrideChar = null) : base(theEvent)
+        public EventPresentation(Event theEvent, Character character, IStoryFormatter formatter, bool showBranches = true, bool charCreationOverride = false, SkylessCharacter overrideChar = null) : base(theEvent)
         {
             Id = theEvent.Id;
             Urgency = theEvent.Urgency;

@@ -71,6 +71,12 @@ namespace Skyless.Player
             }
         }
 
+        // What a port object holds beyond its LandmarkData (set in the scene file): the areas of its index and its bazaar's tags.
+        private static readonly Dictionary<string, object[]> PortFields = new Dictionary<string, object[]>
+        {
+            { "8576ef12-9e4d-4f30-8116-db5eb80f9543", new object[] { "ListofAreas", new List<int> { 109100 }, "BazaarItemTags", "newwinchester" } }
+        };
+
         private static void BuildRegionScene(object sceneData)
         {
             var root = new GameObject((string)Get(sceneData, "SceneName"));
@@ -85,7 +91,14 @@ namespace Skyless.Player
                 Component landmark = Add(go, type == "Label" ? "LabelBehavior" : type + "Behaviour",
                     "LandmarkName", Get(data, "Name"), "LandmarkDescription", Get(data, "Description"), "InstanceId", Get(data, "ID"), "IconType", Get(data, "IconType"));
                 if (landmark == null) continue;
-                if (type == "Port") Set(landmark, "ExportQualityId", Get(data, "ExportQualityId"), "SettingId", Get(data, "SettingId"), "IsMajorPort", Get(data, "MajorPort"));
+                if (type == "Port")
+                {
+                    Set(landmark, "ExportQualityId", Get(data, "ExportQualityId"), "SettingId", Get(data, "SettingId"), "IsMajorPort", Get(data, "MajorPort"));
+                    object[] portFields;
+                    if (PortFields.TryGetValue((string)Get(data, "ID"), out portFields)) Set(landmark, portFields);
+                    go.AddComponent<BoxCollider2D>().isTrigger = true;
+                    go.GetComponent<BoxCollider2D>().size = new Vector2(300f, 300f);
+                }
                 if (type == "Discovery") Set(landmark, "WarpGateTo", Get(data, "WarpTo") ?? "");
                 landmarks.Add(landmark);
             }

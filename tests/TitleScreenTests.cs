@@ -57,7 +57,7 @@ namespace Skyless.Tests
         }
 
         // The title screen's jobs through the player, as the README's start command runs them.
-        private static Commands Start(string data, StringWriter screen)
+        internal static Commands Start(string data, StringWriter screen)
         {
             EngineLoop.Reset();
             EngineLoop.DataPath = data;
@@ -68,14 +68,14 @@ namespace Skyless.Tests
             return commands;
         }
 
-        private static string Screen(Commands commands, StringWriter output)
+        internal static string Screen(Commands commands, StringWriter output)
         {
             output.GetStringBuilder().Clear();
             commands.Run("screen");
             return output.ToString();
         }
 
-        private static string NewDataPath()
+        internal static string NewDataPath()
         {
             return Path.Combine(Path.GetTempPath(), "skyless-title-" + Guid.NewGuid().ToString("N"));
         }
@@ -162,7 +162,7 @@ namespace Skyless.Tests
 
         // New Game: a Legacy campaign, the difficulty menu accepted, makes and saves the tutorial captain, then "Init Game"
         // shows the HUD, the footer and the tutorial's first storylet.
-        private static Commands NewGame(string data, StringWriter output)
+        internal static Commands NewGame(string data, StringWriter output)
         {
             Commands player = Start(data, output);
             player.Run("click New Game");

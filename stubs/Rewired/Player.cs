@@ -60,6 +60,8 @@ namespace Rewired
                 case InputActionEventType.ButtonJustPressed: return now != 0f && before == 0f;
                 case InputActionEventType.ButtonPressed: return now != 0f;
                 case InputActionEventType.ButtonJustReleased: return now == 0f && before != 0f;
+                // As a released key's axis settles through small values to rest, an axis is active on the frame it returns to 0.
+                case InputActionEventType.AxisActive: return now != 0f || before != 0f;
                 default: return now != 0f;
             }
         }

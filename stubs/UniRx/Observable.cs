@@ -45,10 +45,13 @@ namespace UniRx
             return Rx.Select(Rx.Zip(all.Select(s => Rx.LastOrDefaultAsync(s))), values => values.ToArray());
         }
 
-        // There is one thread here, so notifications already arrive on the main thread.
+        // Notifications, from whatever thread, arrive in the frame loop's next Update.
         public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source)
         {
-            return source;
+            return Rx.Create<T>(observer => source.Subscribe(
+                x => MainThreadDispatcher.Post(() => observer.OnNext(x)),
+                e => MainThreadDispatcher.Post(() => observer.OnError(e)),
+                () => MainThreadDispatcher.Post(observer.OnCompleted)));
         }
 
         public static IObservable<long> Timer(TimeSpan dueTime)

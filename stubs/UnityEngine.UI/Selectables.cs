@@ -169,10 +169,18 @@ namespace UnityEngine.UI
         // Raised when editing ends (the player program invokes it after typing).
         public SubmitEvent onEndEdit = new SubmitEvent();
 
+        // The Text that shows the field's text (a prefab description names it).
+        [SerializeField]
+        private Text m_TextComponent;
+
         public string text
         {
             get { return _text; }
-            set { _text = value ?? ""; }
+            set
+            {
+                _text = value ?? "";
+                if (m_TextComponent != null) m_TextComponent.text = _text;
+            }
         }
     }
 

@@ -270,6 +270,10 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
+
+        // Its animation events: the message sent and the time it is sent at (see Animator).
+        [Newtonsoft.Json.JsonProperty("events")]
+        internal Dictionary<string, float> Events = new Dictionary<string, float>();
     }
 
     public class RuntimeAnimatorController : Object

@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.Audio (AudioMixer, AudioMixerGroup, AudioMixerSnapshot) and UnityEngine.Video.VideoPlayer: they hold their values and play nothing.
+// A VideoPlayer whose prefab description gives its clip's "length" (seconds) plays it when enabled, in real time, showing
+// nothing, and raises loopPointReached at its end.
 using System;
 using System.Collections.Generic;
 
@@ -57,5 +59,38 @@ namespace UnityEngine.Video
         public double time { get; set; }
 
         public bool isPlaying { get; private set; }
+
+        [Newtonsoft.Json.JsonProperty("length")]
+        internal double Length;
+
+        private IDisposable _playing;
+
+        internal override void OnHierarchyActivated()
+        {
+            if (!enabled || Length <= 0 || _playing != null) return;
+            time = 0;
+            isPlaying = true;
+            _playing = EngineLoop.Register(EngineLoop.Phase.Update, Advance);
+        }
+
+        private void Advance()
+        {
+            if (this == null || !isActiveAndEnabled)
+            {
+                Stop();
+                return;
+            }
+            time += Time.unscaledDeltaTime;
+            if (time < Length) return;
+            Stop();
+            loopPointReached?.Invoke(this);
+        }
+
+        private void Stop()
+        {
+            isPlaying = false;
+            _playing.Dispose();
+            _playing = null;
+        }
     }
 }

@@ -1,7 +1,11 @@
 // Stand-in for UnityEngine's built-in components that only hold state here (Animator, AudioSource, Camera, renderers,
 // ParticleSystem, TextMesh, Canvas, CanvasGroup, MeshFilter, Collider) and their enums: nothing is drawn or played aloud.
+// An Animator plays its controller's first clip when enabled and the clip Play names, sending the clip's animation events
+// to the object's behaviours as its time reaches them (scaled time, or unscaled where a prefab description says "unscaledTime").
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -62,9 +66,50 @@ namespace UnityEngine
 
         public void ResetTrigger(string name) { _values.Remove(name); }
 
-        public void Play(string stateName) { CurrentState = stateName; }
+        public void Play(string stateName) { Play(stateName, 0, 0f); }
 
-        public void Play(string stateName, int layer, float normalizedTime) { CurrentState = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            CurrentState = stateName;
+            Run(runtimeAnimatorController == null ? null : runtimeAnimatorController.animationClips.FirstOrDefault(c => c.name == stateName));
+        }
+
+        [JsonProperty("unscaledTime")]
+        internal bool UnscaledTime;
+
+        private KeyValuePair<string, float>[] _events = new KeyValuePair<string, float>[0];
+        private int _nextEvent;
+        private float _clipTime;
+        private IDisposable _ticking;
+
+        internal override void OnHierarchyActivated()
+        {
+            if (enabled && runtimeAnimatorController != null) Run(runtimeAnimatorController.animationClips.FirstOrDefault());
+        }
+
+        private void Run(AnimationClip clip)
+        {
+            _events = clip == null ? new KeyValuePair<string, float>[0] : clip.Events.OrderBy(e => e.Value).ToArray();
+            _nextEvent = 0;
+            _clipTime = 0f;
+            if (_events.Length > 0 && _ticking == null) _ticking = EngineLoop.Register(EngineLoop.Phase.Update, Tick);
+        }
+
+        private void Tick()
+        {
+            if (this == null || !isActiveAndEnabled || _nextEvent >= _events.Length)
+            {
+                _ticking.Dispose();
+                _ticking = null;
+                return;
+            }
+            _clipTime += (UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+            while (_nextEvent < _events.Length && _events[_nextEvent].Value <= _clipTime && this != null)
+            {
+                string message = _events[_nextEvent++].Key;
+                foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>()) behaviour.SendMessageInternal(message);
+            }
+        }
 
         public void StopPlayback() { }
 

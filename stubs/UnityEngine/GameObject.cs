@@ -225,14 +225,15 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
+        // As Unity's does, it looks at the object's own components even when the object is inactive.
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
+            return GetComponent(type) ?? GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

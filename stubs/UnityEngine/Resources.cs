@@ -2,7 +2,8 @@
 // - a ScriptableObject: CreateInstance, filled from <path>.json where one is shipped;
 // - a component (a prefab): a GameObject holding it; its serialized component/GameObject fields get child objects named after
 //   the field (recursively), its sprites/textures/clips/materials blank placeholders, and <path>.json (if any) fills its fields;
-//   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "components": [ { "type", "fields" } ], "children": [ ... ] };
+//   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "components": [ { "type", "fields" } ], "children": [ ... ] }
+//   (a field's string value naming a path under that object refers to it, as a prefab's own references do);
 // - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips, materials: blank ones named after the path.
 // Untyped Load gives the .prefab.json prefab, else a TextAsset, else a blank GameObject. Loaded assets are kept (one per path and type).
 using System;
@@ -11,6 +12,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -154,6 +156,14 @@ namespace UnityEngine
                     return members;
                 }
 
+                // As Unity's serializer: a serializable class without a parameterless constructor is made without running one.
+                protected override JsonObjectContract CreateObjectContract(Type objectType)
+                {
+                    JsonObjectContract contract = base.CreateObjectContract(objectType);
+                    if (contract.DefaultCreator == null && objectType.IsClass && !objectType.IsAbstract) contract.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(objectType);
+                    return contract;
+                }
+
                 protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
                 {
                     JsonProperty property = base.CreateProperty(member, memberSerialization);
@@ -175,11 +185,11 @@ namespace UnityEngine
                 public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
                 {
                     if (reader.TokenType == JsonToken.Null) return null;
-                    if (reader.TokenType == JsonToken.String) return Load((string)reader.Value, objectType);
+                    if (reader.TokenType == JsonToken.String) return Own((string)reader.Value, objectType) ?? Load((string)reader.Value, objectType);
                     JObject obj = JObject.Load(reader);
-                    if (typeof(ScriptableObject).IsAssignableFrom(objectType) && !objectType.IsAbstract)
+                    if ((typeof(ScriptableObject).IsAssignableFrom(objectType) || objectType == typeof(RuntimeAnimatorController) || objectType == typeof(AnimationClip)) && !objectType.IsAbstract)
                     {
-                        var instance = (ScriptableObject)Activator.CreateInstance(objectType, true);
+                        var instance = (Object)Activator.CreateInstance(objectType, true);
                         Prefabs.FillDefaults(instance, false, 0);
                         Populate(obj, instance);
                         return instance;
@@ -188,6 +198,14 @@ namespace UnityEngine
                 }
 
                 public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
+
+                // In a prefab description, a string naming a path under the described object refers to that object (or its component).
+                private static Object Own(string path, Type objectType)
+                {
+                    Transform found = Prefabs.Describing == null ? null : Prefabs.Describing.transform.Find(path);
+                    if (found == null) return null;
+                    return objectType == typeof(GameObject) ? (Object)found.gameObject : found.GetComponent(objectType);
+                }
             }
         }
 
@@ -196,6 +214,8 @@ namespace UnityEngine
         internal static class Prefabs
         {
             private const int MaxDepth = 3;
+
+            internal static GameObject Describing;
 
             internal static GameObject Blank(string name, Type componentType)
             {
@@ -248,6 +268,7 @@ namespace UnityEngine
                 var go = new GameObject((string)description["name"] ?? defaultName, typeof(RectTransform));
                 if (parent != null) go.transform.SetParent(parent, false);
                 if (description["active"] != null) go.SetActiveSilently((bool)description["active"]);
+                if (description["tag"] != null) go.tag = (string)description["tag"];
                 var children = description["children"] as JArray;
                 if (children != null)
                 {
@@ -263,7 +284,9 @@ namespace UnityEngine
                         if (type == null) throw new InvalidOperationException("Prefab component type not found: " + typeName);
                         Component c = go.GetComponent(type) ?? go.AddComponent(type);
                         var fields = entry.Type == JTokenType.Object ? entry["fields"] as JObject : null;
+                        Describing = go;
                         if (fields != null) Json.Populate(fields, c);
+                        Describing = null;
                         FillDefaults(c, true, 0);
                     }
                 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Skyless.Assets.Code.Skyless.Audio.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Extensions;
+using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Interfaces;
 using Skyless.Assets.Code.Skyless.UI.Presenters.Generic;
 using TMPro;
@@ -42,11 +43,10 @@ namespace Skyless.Assets.Code.Skyless.UI
         public CanvasGroup Fader;
 
         [Inject] private ISFXService _sfxService;
+        [Inject] private IGameState _gameState;
 
         private readonly Dictionary<PanelOrder, IPanelPresenter> _panels = new Dictionary<PanelOrder, IPanelPresenter>();
         private readonly Dictionary<TMP_Text, float> _baseFontSizes = new Dictionary<TMP_Text, float>();
-        private bool _mainPanelOpen;
-        private bool _sidePanelOpen;
 
         public CanvasGroup MainPanelCanvasGrp { get; set; }
 
@@ -87,6 +87,7 @@ namespace Skyless.Assets.Code.Skyless.UI
                 _panels.Remove(panel);
                 presenter.Destroy();
             }
+            PanelOpened(panel, false);
         }
 
         public void StorePanel(IPanelPresenter presenter, PanelOrder order)
@@ -98,6 +99,14 @@ namespace Skyless.Assets.Code.Skyless.UI
             }
             presenter.CurrentLocation = order;
             _panels[order] = presenter;
+            PanelOpened(order, true);
+        }
+
+        // The game state's record of whether the main and side panels hold a panel.
+        private void PanelOpened(PanelOrder order, bool open)
+        {
+            if (order == PanelOrder.MainPanel) MainPanelOpened(open);
+            if (order == PanelOrder.SidePanel) SidePanelOpened(open);
         }
 
         public void ToggleInteractionOnAllPanels(bool disable)
@@ -147,12 +156,12 @@ namespace Skyless.Assets.Code.Skyless.UI
 
         public void MainPanelOpened(bool open)
         {
-            _mainPanelOpen = open;
+            _gameState.MainPanelOpen = open;
         }
 
         public void SidePanelOpened(bool open)
         {
-            _sidePanelOpen = open;
+            _gameState.SidePanelOpen = open;
         }
 
         public void SetFontScale(float value)

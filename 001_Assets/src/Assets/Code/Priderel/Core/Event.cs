@@ -43,7 +43,7 @@ namespace Priderel.Core
 
 		public virtual int ChallengeLevel { get; set; }
 
-		public virtual string ExoticEffects { get; set; }
+		public virtual string ExoticEffects { get; set; } = string.Empty;
 
 		public virtual bool ShowAsMessage { get; set; }
 

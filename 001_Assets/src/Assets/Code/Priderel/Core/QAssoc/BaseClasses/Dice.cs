@@ -7,12 +7,19 @@ namespace Priderel.Core.QAssoc.BaseClasses
 	/// </summary>
 	public class Dice
 	{
-		private static readonly Dice _instance = new Dice();
-		private readonly Random _random = new Random();
+		private static Dice _instance = new Dice(new Random());
+		private readonly Random _random;
 
+		public Dice(Random random)
+		{
+			_random = random;
+		}
+
+		/// <summary>The dice rolled everywhere; replaced by dice from a seeded Random to make the rolls repeat</summary>
 		public static Dice Instance
 		{
 			get { return _instance; }
+			set { _instance = value; }
 		}
 
 		/// <returns>A number from 1 to sides (0 for a die with no sides)</returns>

@@ -1,0 +1,122 @@
+using System.IO;
+using System.Linq;
+using Priderel.Core.Provider;
+using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Player;
+using Xunit;
+using Zenject;
+
+namespace Skyless.Tests
+{
+    // Docking at New Winchester and the port's menus, through the player.
+    [Collection("Engine")]
+    public class PortTests
+    {
+        private const int Sovereigns = 1023;
+        private const int Fuel = 1006;
+        private const string NewWinchester = "8576ef12-9e4d-4f30-8116-db5eb80f9543";
+
+        // A new captain whose save the game's own code places at New Winchester (as the tutorial's end does), continued:
+        // InitGame's docked branch places the locomotive at the port, which docks it.
+        private static Commands DockedAtNewWinchester(StringWriter output)
+        {
+            string data = TitleScreenTests.NewDataPath();
+            TitleScreenTests.NewGame(data, output);
+            DiContainer container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+            var characters = container.Resolve<ICharacterService>();
+            characters.CurrentCharacter.GeneratedWorld.CurrentPortId = NewWinchester;
+            characters.CurrentCharacter.GeneratedWorld.LocationName = "New Winchester";
+            characters.CurrentCharacter.AcquireQualityAtExplicitLevel(container.Resolve<IWellKnownQualityProvider>().InTutorial(), 0);
+            characters.CurrentCharacter.AtEvent = null;
+            characters.Save(true);
+
+            Commands player = TitleScreenTests.Start(data, output);
+            player.Run("click Continue");
+            player.Run("frames 30");
+            player.Run("click Ok");
+            player.Run("frames 300");
+            return player;
+        }
+
+        private static int Level(int qualityId)
+        {
+            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
+            return characters.CurrentCharacter.GetEffectiveQualityLevel(characters.CurrentCharacter.QualitiesPossessedList.Single(q => q.AssociatedQuality.Id == qualityId).AssociatedQuality);
+        }
+
+        [Fact]
+        public void ContinuingASaveAtAPortDocksThereAndShowsThePortIndex()
+        {
+            var output = new StringWriter();
+            Commands player = DockedAtNewWinchester(output);
+            string stories = TitleScreenTests.Screen(player, output);
+            player.Run("click ShopsBtn");
+            string shops = TitleScreenTests.Screen(player, output);
+
+            Assert.Contains("A port of the Reach, under the Winchester clock.", stories);
+            Assert.Contains("[A Dockside Wager]", stories);
+            Assert.DoesNotContain("[Chandlery]", stories);
+            Assert.Contains("[Bazaar]", shops);
+            Assert.Contains("[Chandlery]", shops);
+            Assert.Contains("[Armoury]", shops);
+            Assert.Contains("[Shipyard]", shops);
+            DiContainer container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+            Assert.True(container.Resolve<IGameState>().IsDocked.Value);
+            Assert.Equal(106900, container.Resolve<ICharacterService>().CurrentCharacter.Setting.Id);
+            Assert.Equal(109100, container.Resolve<ICharacterService>().CurrentCharacter.CurrentArea.Id);
+        }
+
+        [Fact]
+        public void AChandleryItemIsBoughtAndSoldForSovereigns()
+        {
+            var output = new StringWriter();
+            Commands player = DockedAtNewWinchester(output);
+            player.Run("click ShopsBtn");
+            player.Run("click Chandlery");
+            int sovereigns = Level(Sovereigns), fuel = Level(Fuel);
+
+            player.Run("click MoreButton");
+            player.Run("frames 1");
+            player.Run("click TransactionButton");
+            Assert.Equal(sovereigns - 20, Level(Sovereigns));
+            Assert.Equal(fuel + 1, Level(Fuel));
+
+            player.Run("click SellButton");
+            player.Run("click MoreSellButton");
+            player.Run("frames 1");
+            player.Run("click TransactionButton");
+            Assert.Equal(sovereigns - 10, Level(Sovereigns));
+            Assert.Equal(fuel, Level(Fuel));
+        }
+
+        [Fact]
+        public void AProspectIsAcceptedAtTheBazaar()
+        {
+            var output = new StringWriter();
+            Commands player = DockedAtNewWinchester(output);
+            player.Run("click ShopsBtn");
+            player.Run("click Bazaar");
+            Assert.Contains("Carry tea to a port that wants it.", TitleScreenTests.Screen(player, output));
+
+            player.Run("click Tea for the Reach");
+            player.Run("frames 10");
+            var captain = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>().CurrentCharacter;
+            Assert.True(captain.PlayerProspects.Single(p => p.Prospect.Id == 500001).Accepted);
+        }
+
+        [Fact]
+        public void TheShipyardComparesItsLocomotiveWithTheCaptainsOwn()
+        {
+            var output = new StringWriter();
+            Commands player = DockedAtNewWinchester(output);
+            player.Run("click ShopsBtn");
+            player.Run("click Shipyard");
+            string screen = TitleScreenTests.Screen(player, output);
+
+            Assert.Contains("Locomotives bought and traded.", screen);
+            Assert.Contains("A heavy, armoured locomotive.", screen);
+            Assert.Contains("[Blackwell-class Locomotive] (disabled)", screen);
+        }
+
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Priderel.Core.QAssoc.BaseClasses;
+using Skyless.Assets.Code.Skyless.Audio.Services;
+using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Player;
+using Xunit;
+using Zenject;
+
+namespace Skyless.Tests
+{
+    // Storylets through the player: the tutorial's first storylet, the must-event that follows it by itself,
+    // and its Iron challenge judged by the ChallengeArbiter with dice from a seeded Random.
+    [Collection("Engine")]
+    public class StoryletTests
+    {
+        private static int Level(string quality)
+        {
+            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
+            return characters.CurrentCharacter.QualitiesPossessedDictionary().Where(x => x.Key.Name == quality).Select(x => x.Value.Level).SingleOrDefault();
+        }
+
+        // The challenge's sounds play through SFXService.Instance, which the game sets once a program: the tests run many games
+        // in one process, so the last game's service is forgotten first (as a new program starts without one).
+        private static Commands AtTheStowaway(StringWriter output)
+        {
+            typeof(SFXService).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Commands player = TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), output);
+            player.Run("click Take the helm");
+            player.Run("frames 120");
+            player.Run("click Onwards!");
+            player.Run("frames 120");
+            return player;
+        }
+
+        [Fact]
+        public void TakingTheHelmShowsItsResultAndOnwardsReturnsToTheGame()
+        {
+            var output = new StringWriter();
+            Commands player = TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), output);
+            player.Run("click Take the helm");
+            player.Run("frames 120");
+            string result = TitleScreenTests.Screen(player, output);
+            Assert.Contains("Underway", result);
+            Assert.Contains("The engine roars.", result);
+            Assert.Contains("[Onwards!]", result);
+            Assert.Contains("[ChartButton] (disabled)", result);
+            Assert.Equal(2, Level("Tutorial Stage"));
+
+            player.Run("click Onwards!");
+            string game = TitleScreenTests.Screen(player, output);
+            Assert.DoesNotContain("The engine roars.", game);
+            Assert.DoesNotContain("[ChartButton] (disabled)", game);
+            Assert.Contains("[ChartButton]", game);
+        }
+
+        [Fact]
+        public void TheTutorialsTipOnStoryletsShowsOnceWithTheFirstStoryletAndHides()
+        {
+            var output = new StringWriter();
+            Commands player = TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), output);
+            string tip = "Stories unfold in storylets.";
+            Assert.Contains(tip, TitleScreenTests.Screen(player, output));
+
+            player.Run("click Hide");
+            Assert.DoesNotContain(tip, TitleScreenTests.Screen(player, output));
+            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
+            Assert.Contains(1001, characters.CurrentCharacter.TutorialState.TutorialsViewed);
+
+            player.Run("click Take the helm");
+            player.Run("frames 120");
+            player.Run("click Onwards!");
+            player.Run("frames 120");
+            string stowaway = TitleScreenTests.Screen(player, output);
+            Assert.Contains("[Throw him off]", stowaway);
+            Assert.DoesNotContain(tip, stowaway);
+        }
+
+        [Fact]
+        public void TheNextMustEventFiresByItselfAndABranchLeadsToItsResult()
+        {
+            var output = new StringWriter();
+            Commands player = AtTheStowaway(output);
+            string storylet = TitleScreenTests.Screen(player, output);
+            Assert.Contains("A ragged stranger crawls out from behind the coal bunker.", storylet);
+            Assert.Contains("[Throw him off]", storylet);
+            Assert.Contains("[Let him stay]", storylet);
+
+            player.Run("click Let him stay");
+            player.Run("frames 120");
+            string result = TitleScreenTests.Screen(player, output);
+            Assert.Contains("He takes up a shovel without a word.", result);
+            Assert.Equal(3, Level("Tutorial Stage"));
+        }
+
+        [Theory]
+        [InlineData(1, "He leaps onto a passing tender, leaving his purse behind.", 210, 0)]
+        [InlineData(2, "He knocks you flat and slips away into the coal.", 200, 5)]
+        public void TheIronChallengeSucceedsOrFailsOnTheRoll(int seed, string outcome, int sovereigns, int terror)
+        {
+            var output = new StringWriter();
+            Commands player = AtTheStowaway(output);
+            Dice.Instance = new Dice(new Random(seed));
+            player.Run("click Throw him off");
+            player.Run("frames 200");
+            string result = TitleScreenTests.Screen(player, output);
+
+            Assert.Contains(outcome, result);
+            Assert.Equal(sovereigns > 200, result.Contains("You've gained 10 x Sovereigns (new total 210)."));
+            Assert.Equal(sovereigns, Level("Sovereigns"));
+            Assert.Equal(terror, Level("Terror"));
+            Assert.Equal(3, Level("Tutorial Stage"));
+        }
+    }
+}

@@ -77,6 +77,23 @@ namespace Skyless.Player
             { "8576ef12-9e4d-4f30-8116-db5eb80f9543", new object[] { "ListofAreas", new List<int> { 109100 }, "BazaarItemTags", "newwinchester" } }
         };
 
+        // What a discovery object holds beyond its LandmarkData: the storylet it opens, and no harvest animation.
+        private static readonly Dictionary<string, object[]> DiscoveryFields = new Dictionary<string, object[]>
+        {
+            { "3f1c2a9e-5b7d-4e21-9a0c-6d2e8b4f1a07", new object[] { "StoryletId", 290109, "AnimationManager", null, "PreContentEffects", Effects(4100, 1) } }
+        };
+
+        // A list of EditableQualityRequirement (quality at level), as a discovery's pre-content effects hold them.
+        private static Func<Type, object> Effects(int qualityId, int level)
+        {
+            return type =>
+            {
+                var list = (IList)Activator.CreateInstance(type);
+                list.Add(Activator.CreateInstance(type.GetGenericArguments()[0], qualityId, level, level));
+                return list;
+            };
+        }
+
         private static void BuildRegionScene(object sceneData)
         {
             var root = new GameObject((string)Get(sceneData, "SceneName"));
@@ -100,6 +117,11 @@ namespace Skyless.Player
                     go.GetComponent<BoxCollider2D>().size = new Vector2(300f, 300f);
                 }
                 if (type == "Discovery") Set(landmark, "WarpGateTo", Get(data, "WarpTo") ?? "");
+                object[] discoveryFields;
+                if (DiscoveryFields.TryGetValue((string)Get(data, "ID"), out discoveryFields)) Set(landmark, discoveryFields);
+                if (type == "Label") Set(landmark, "LType", Get(data, "LabelType"));
+                if (type == "Discovery" || type == "Label") go.AddComponent<CircleCollider2D>().isTrigger = true;
+                if (type == "Discovery" || type == "Label") go.GetComponent<CircleCollider2D>().radius = 50f;
                 landmarks.Add(landmark);
             }
             Component behaviour = Add(root, "SceneBehaviour", "ScenesData", sceneData);

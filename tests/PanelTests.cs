@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Priderel.Core.Provider;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Services;
@@ -105,11 +106,12 @@ namespace Skyless.Tests
             Commands player = TitleScreenTests.Start(data, _output);
             foreach (string line in new[] { "click Continue", "frames 30", "click Ok", "frames 300", "click HoldButton" }) player.Run(line);
             characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
-            Assert.Contains("[MoveItem]", Screen(player));
+            int items = Regex.Matches(Screen(player), @"\[MoveItem\]").Count;
+            Assert.True(items > 0);
             Assert.Equal("Light Deck Gun", characters.GetArmament(SlotType.Primary).AssociatedQuality.Name);
 
             player.Run("click Button");
-            Assert.DoesNotContain("[MoveItem]", Screen(player));
+            Assert.Equal(items - 1, Regex.Matches(Screen(player), @"\[MoveItem\]").Count);
             Assert.Null(characters.GetArmament(SlotType.Primary));
             Assert.Equal(1, Level("Light Deck Gun"));
         }

@@ -118,5 +118,62 @@ namespace Skyless.Tests
             Assert.Contains("[Blackwell-class Locomotive] (disabled)", screen);
         }
 
+        // The Sparrow trades at its sell price (500) for the Wren (400); the new locomotive is then named.
+        [Fact]
+        public void ALocomotiveIsTradedAndRenamedAtTheShipyard()
+        {
+            var output = new StringWriter();
+            Commands player = DockedAtNewWinchester(output);
+            player.Run("click ShopsBtn");
+            player.Run("click Shipyard");
+            int sovereigns = Level(Sovereigns);
+
+            player.Run("click Wren-class Locomotive");
+            player.Run("frames 1");
+            Assert.Contains("Name your locomotive", TitleScreenTests.Screen(player, output));
+            player.Run("type Kestrel");
+            player.Run("frames 1");
+            player.Run("click Confirm");
+            player.Run("frames 1");
+
+            var captain = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>().CurrentCharacter;
+            var locomotive = captain.QualitiesPossessedDictionary()[UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<IWellKnownQualityProvider>().CurrentLocomotive()].EquippedPossession;
+            Assert.Equal("Wren-class Locomotive", locomotive.AssociatedQuality.Name);
+            Assert.Equal("Kestrel", locomotive.Name);
+            Assert.Equal(sovereigns + 100, Level(Sovereigns));
+            Assert.DoesNotContain("Name your locomotive", TitleScreenTests.Screen(player, output));
+        }
+
+        // The port's storylet opens an account at Hallidges (Bank Storage), which shows the Bank; a hold item's click deposits one, the bank's withdraws it.
+        [Fact]
+        public void AnItemIsDepositedAtTheBankAndWithdrawn()
+        {
+            var output = new StringWriter();
+            Commands player = DockedAtNewWinchester(output);
+            Assert.DoesNotContain("[Bank]", TitleScreenTests.Screen(player, output));
+            player.Run("click A Dockside Wager");
+            player.Run("frames 60");
+            player.Run("click Open an account at Hallidges");
+            player.Run("frames 60");
+            player.Run("click ShopsBtn");
+            player.Run("click Bank");
+            player.Run("frames 10");
+            Assert.Contains("[Hallidges Bank]", TitleScreenTests.Screen(player, output));
+            var captain = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>().CurrentCharacter;
+            Assert.Empty(captain.BankedItems);
+
+            player.Run("click 10");
+            player.Run("frames 10");
+            var banked = captain.BankedItems.Single();
+            Assert.Equal(1, banked.Value);
+            Assert.Equal(9, Level(banked.Key.Id));
+            Assert.Contains("[1]", TitleScreenTests.Screen(player, output));
+
+            player.Run("click 1");
+            player.Run("frames 10");
+            Assert.Empty(captain.BankedItems);
+            Assert.Equal(10, Level(banked.Key.Id));
+        }
+
     }
 }

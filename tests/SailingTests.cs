@@ -13,7 +13,7 @@ namespace Skyless.Tests
     [Collection("Engine")]
     public class SailingTests
     {
-        private static T Resolve<T>()
+        internal static T Resolve<T>()
         {
             return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
         }
@@ -24,7 +24,7 @@ namespace Skyless.Tests
         }
 
         // A captain past the tutorial, at sea: New Game's captain, saved out of the tutorial, continued from the title screen.
-        private static Commands AtSea(StringWriter output)
+        internal static Commands AtSea(StringWriter output)
         {
             string data = TitleScreenTests.NewDataPath();
             TitleScreenTests.NewGame(data, output);

@@ -2,8 +2,9 @@
 // - a ScriptableObject: CreateInstance, filled from <path>.json where one is shipped;
 // - a component (a prefab): a GameObject holding it; its serialized component/GameObject fields get child objects named after
 //   the field (recursively), its sprites/textures/clips/materials blank placeholders, and <path>.json (if any) fills its fields;
-//   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "components": [ { "type", "fields" } ], "children": [ ... ] }
-//   (a field's string value naming a path under that object refers to it, as a prefab's own references do);
+//   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "position": [x, y], "components": [ { "type", "fields" } ], "children": [ ... ] }
+//   (a field's string value naming a path under that object refers to it, as a prefab's own references do; a component's
+//   "calls": { "onClick": "Type.Method" } gives that event a persistent call of the method on the nearest such component up from the object);
 // - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips, materials: blank ones named after the path.
 // Untyped Load gives the .prefab.json prefab, else a TextAsset, else a blank GameObject. Loaded assets are kept (one per path and type).
 using System;
@@ -255,7 +256,10 @@ namespace UnityEngine
                 GameObject.s_creatingAsset = true;
                 try
                 {
-                    return Build(description, defaultName, null);
+                    var calls = new List<Action>();
+                    GameObject built = Build(description, defaultName, null, calls);
+                    foreach (Action call in calls) call();
+                    return built;
                 }
                 finally
                 {
@@ -263,16 +267,17 @@ namespace UnityEngine
                 }
             }
 
-            private static GameObject Build(JObject description, string defaultName, Transform parent)
+            private static GameObject Build(JObject description, string defaultName, Transform parent, List<Action> calls)
             {
                 var go = new GameObject((string)description["name"] ?? defaultName, typeof(RectTransform));
                 if (parent != null) go.transform.SetParent(parent, false);
                 if (description["active"] != null) go.SetActiveSilently((bool)description["active"]);
                 if (description["tag"] != null) go.tag = (string)description["tag"];
+                if (description["position"] != null) go.transform.localPosition = new Vector3((float)description["position"][0], (float)description["position"][1], 0f);
                 var children = description["children"] as JArray;
                 if (children != null)
                 {
-                    foreach (JObject child in children.OfType<JObject>()) Build(child, "Child", go.transform);
+                    foreach (JObject child in children.OfType<JObject>()) Build(child, "Child", go.transform, calls);
                 }
                 var components = description["components"] as JArray;
                 if (components != null)
@@ -288,9 +293,32 @@ namespace UnityEngine
                         if (fields != null) Json.Populate(fields, c);
                         Describing = null;
                         FillDefaults(c, true, 0);
+                        var persistent = entry.Type == JTokenType.Object ? entry["calls"] as JObject : null;
+                        if (persistent != null)
+                        {
+                            foreach (JProperty call in persistent.Properties()) calls.Add(PersistentCall(c, call.Name, (string)call.Value));
+                        }
                     }
                 }
                 return go;
+            }
+
+            // Resolved once the whole prefab is built, as its parents' components then exist.
+            private static Action PersistentCall(Component owner, string eventName, string call)
+            {
+                return () =>
+                {
+                    int dot = call.LastIndexOf('.');
+                    Type type = FindType(call.Substring(0, dot));
+                    Component target = null;
+                    for (Transform t = owner.transform; t != null && target == null; t = t.parent) target = t.GetComponent(type);
+                    MethodInfo method = type.GetMethod(call.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                    const BindingFlags members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                    PropertyInfo property = owner.GetType().GetProperty(eventName, members);
+                    object unityEvent = property != null ? property.GetValue(owner) : owner.GetType().GetField(eventName, members).GetValue(owner);
+                    if (target == null || method == null) throw new InvalidOperationException("Prefab persistent call not found: " + call);
+                    ((Events.UnityEventBase)unityEvent).PersistentCalls.Add(new KeyValuePair<Object, MethodInfo>(target, method));
+                };
             }
 
             private static Type FindType(string name)

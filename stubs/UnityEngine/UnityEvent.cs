@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners (AddListener/RemoveListener/RemoveAllListeners/Invoke).
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners (AddListener/RemoveListener/RemoveAllListeners/Invoke)
+// and the persistent calls a prefab sets in the editor (a method of an object in the prefab, kept through Instantiate).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -14,6 +16,25 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> _listeners = new List<Delegate>();
+
+        internal readonly List<KeyValuePair<Object, MethodInfo>> PersistentCalls = new List<KeyValuePair<Object, MethodInfo>>();
+
+        // A copy for an instantiated object: the persistent calls, their targets pointed at the copies in map; no runtime listeners.
+        internal UnityEventBase CopyFor(Dictionary<object, object> map)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (KeyValuePair<Object, MethodInfo> call in PersistentCalls)
+            {
+                object target;
+                copy.PersistentCalls.Add(new KeyValuePair<Object, MethodInfo>(map.TryGetValue(call.Key, out target) ? (Object)target : call.Key, call.Value));
+            }
+            return copy;
+        }
+
+        protected void InvokePersistent(object[] args)
+        {
+            foreach (KeyValuePair<Object, MethodInfo> call in PersistentCalls) call.Value.Invoke(call.Key, args);
+        }
 
         protected void AddDelegate(Delegate call) { if (call != null) _listeners.Add(call); }
 
@@ -35,6 +56,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent(null);
             foreach (Delegate d in Listeners) ((UnityAction)d)();
         }
     }

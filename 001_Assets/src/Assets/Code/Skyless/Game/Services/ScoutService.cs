@@ -240,6 +240,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
                 foreach (var segment in row)
                 {
                     var sceneKey = segment.SkylessScene;
+                    if (sceneKey == null) continue;
                     var sceneData = _worldDataRepository.GetScene(sceneKey);
                     if (sceneData != null)
                     {

@@ -162,18 +162,9 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider2D : Collider2D
+    // A capsule overlaps as the box around it.
+    public class CapsuleCollider2D : BoxCollider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-
-        internal override Vector2 HalfExtents
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return new Vector2(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y)) * 0.5f;
-            }
-        }
     }
 
     public class Effector2D : Behaviour

@@ -13,9 +13,9 @@ namespace Skyless.Tests
         [Fact]
         public void TheDeckGunFiresAShellAheadAndHeatRises()
         {
-            Commands player = SailingTests.AtSea(new StringWriter());
-            Transform locomotive = SailingTests.Resolve<ILocomotiveService>().PlayerTransform;
-            int heat = SailingTests.Resolve<ICharacterService>().CurrentCharacter.Heat;
+            Commands player = Play.AtSea(new StringWriter());
+            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
+            int heat = Play.Resolve<ICharacterService>().CurrentCharacter.Heat;
 
             player.Run("press Fire1");
             Projectile shell = Object.FindObjectOfType<Projectile>();
@@ -23,7 +23,7 @@ namespace Skyless.Tests
             float ahead = shell.transform.position.y - locomotive.position.y;
             player.Run("frames 5");
             Assert.True(shell.transform.position.y - locomotive.position.y > ahead + 50f);
-            Assert.Equal(heat + Object.FindObjectOfType<PlayerController>().PrimaryWeapon.HeatIncrease, SailingTests.Resolve<ICharacterService>().CurrentCharacter.Heat);
+            Assert.Equal(heat + Object.FindObjectOfType<PlayerController>().PrimaryWeapon.HeatIncrease, Play.Resolve<ICharacterService>().CurrentCharacter.Heat);
         }
     }
 }

@@ -15,45 +15,37 @@ namespace Skyless.Tests
     [Collection("Engine")]
     public class ExploringTests
     {
-        private static T Resolve<T>()
-        {
-            return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
 
-        private static int Level(string quality)
-        {
-            return Resolve<ICharacterService>().CurrentCharacter.QualitiesPossessedDictionary().Where(x => x.Key.Name == quality).Select(x => x.Value.Level).SingleOrDefault();
-        }
 
         [Fact]
         public void TheScoutFindsLandmarksALabelGivesExplorationXpAndADiscoveryOpensItsStorylet()
         {
             var output = new StringWriter();
-            Commands player = SailingTests.AtSea(output);
+            Commands player = Play.AtSea(output);
             // The captain's Scout Drone slotted, as the equipment service slots a force-equipped thing.
-            var character = Resolve<ICharacterService>().CurrentCharacter;
-            ((EquipmentService)Resolve<IEquipmentService>()).ForceTryEquip(character.Slots.First(s => s.Category == Category.Scout), Resolve<IEquipmentLibrary>().GetByQualityId(3103));
-            int supplies = Level("Supplies");
-            int exploration = Level("Exploration Experience");
+            var character = Play.Resolve<ICharacterService>().CurrentCharacter;
+            ((EquipmentService)Play.Resolve<IEquipmentService>()).ForceTryEquip(character.Slots.First(s => s.Category == Category.Scout), Play.Resolve<IEquipmentLibrary>().GetByQualityId(3103));
+            int supplies = Play.Level("Supplies");
+            int exploration = Play.Level("Exploration Experience");
 
             player.Run("press Scout");
             player.Run("frames 330");
-            Assert.Equal(supplies - 1, Level("Supplies"));
-            Assert.Contains("Something Found", TitleScreenTests.Screen(player, output));
+            Assert.Equal(supplies - 1, Play.Level("Supplies"));
+            Assert.Contains("Something Found", Play.Screen(player, output));
 
             player.Run("hold Vertical 75");
             player.Run("frames 60");
-            Assert.Equal(exploration + 50, Level("Exploration Experience"));
-            Assert.Contains("50 Experience Gained", TitleScreenTests.Screen(player, output));
+            Assert.Equal(exploration + 50, Play.Level("Exploration Experience"));
+            Assert.Contains("50 Experience Gained", Play.Screen(player, output));
 
             player.Run("press Interact");
             player.Run("frames 30");
-            Assert.Contains("Something glints among the clouds.", TitleScreenTests.Screen(player, output));
+            Assert.Contains("Something glints among the clouds.", Play.Screen(player, output));
             player.Run("click Investigate");
             player.Run("frames 30");
-            Assert.Contains("You now have 1 x A Moth-Eaten Map", TitleScreenTests.Screen(player, output));
-            Assert.Equal(1, Level("A Moth-Eaten Map"));
-            Assert.Equal(0, Level("Discovery"));
+            Assert.Contains("You now have 1 x A Moth-Eaten Map", Play.Screen(player, output));
+            Assert.Equal(1, Play.Level("A Moth-Eaten Map"));
+            Assert.Equal(0, Play.Level("Discovery"));
         }
     }
 }

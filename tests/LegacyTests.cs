@@ -20,40 +20,21 @@ namespace Skyless.Tests
 
         private void Run(params string[] lines)
         {
-            foreach (string line in lines)
-            {
-                _player.Run(line);
-            }
+            Play.Run(_player, lines);
         }
 
         private string Screen()
         {
-            _output.GetStringBuilder().Clear();
-            _player.Run("screen");
-            return _output.ToString();
+            return Play.Screen(_player, _output);
         }
 
-        private static T Resolve<T>()
-        {
-            return UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
 
-        private static int Level(string quality)
-        {
-            SkylessCharacter captain = Resolve<ICharacterService>().CurrentCharacter;
-            return captain.GetEffectiveQualityLevel(captain.QualitiesPossessedList.Single(x => x.AssociatedQuality.Name == quality).AssociatedQuality);
-        }
 
         // A Merciful campaign's tutorial played to its end, then the captain's making: origin, history, ambition, name.
         private void MakeACaptainAtTheTutorialsEnd()
         {
-            EngineLoop.Reset();
-            EngineLoop.DataPath = Path.Combine(Path.GetTempPath(), "skyless-legacy-" + Guid.NewGuid().ToString("N"));
-            Scenes.Register();
-            EngineLoop.LoadFirstScene("Title Screen");
-            _player = new Commands(_output);
-            Run("frames 30", "click New Game", "frames 30", "click Merciful campaign", "frames 30", "click Accept", "frames 300",
-                "click Take the helm", "frames 200", "click Onwards", "frames 200", "click Let him stay", "frames 200", "click Onwards", "frames 200",
+            _player = Play.NewGame(Play.NewDataPath(), _output, "Merciful campaign");
+            Run("click Take the helm", "frames 200", "click Onwards", "frames 200", "click Let him stay", "frames 200", "click Onwards", "frames 200",
                 "click Step ashore", "frames 200", "click Begin", "frames 300");
             Assert.Contains("First, choose your origin.", Screen());
             Run("click A soldier", "frames 5", "click Continue", "frames 5", "click The veteran", "frames 5", "click Continue", "frames 5",
@@ -84,10 +65,10 @@ namespace Skyless.Tests
             MakeACaptainAtTheTutorialsEnd();
 
             Assert.Contains("A port of the Reach", Screen());
-            Assert.Equal("Ada Ashcombe", Resolve<ICharacterService>().CurrentCharacter.Name);
-            Assert.Equal(4, Level("Iron"));
-            Assert.Equal(1, Level("Wealth Ambition"));
-            Assert.Equal(0, Level("In Tutorial"));
+            Assert.Equal("Ada Ashcombe", Play.Resolve<ICharacterService>().CurrentCharacter.Name);
+            Assert.Equal(4, Play.Level("Iron"));
+            Assert.Equal(1, Play.Level("Wealth Ambition"));
+            Assert.Equal(0, Play.Level("In Tutorial"));
         }
 
         [Fact]
@@ -97,10 +78,10 @@ namespace Skyless.Tests
             PassOnALegacy();
 
             Assert.Contains("A port of the Reach", Screen());
-            Assert.Equal("Bea Bellamy", Resolve<ICharacterService>().CurrentCharacter.Name);
-            Assert.Equal(300, Level("Sovereigns"));
-            Assert.Equal(3, Level("Mirrors"));
-            Assert.Equal(1, Level("Fame Ambition"));
+            Assert.Equal("Bea Bellamy", Play.Resolve<ICharacterService>().CurrentCharacter.Name);
+            Assert.Equal(300, Play.Level("Sovereigns"));
+            Assert.Equal(3, Play.Level("Mirrors"));
+            Assert.Equal(1, Play.Level("Fame Ambition"));
         }
 
         [Fact]
@@ -108,12 +89,12 @@ namespace Skyless.Tests
         {
             MakeACaptainAtTheTutorialsEnd();
             PassOnALegacy();
-            Resolve<ICharacterProgressionService>().AwardPlayerExp(100, false);
+            Play.Resolve<ICharacterProgressionService>().AwardPlayerExp(100, false);
             Run("frames 100", "click CharProgArrowButton", "frames 100", "click Iron", "frames 100", "click The drill-yard", "frames 100");
 
-            Assert.Equal(2, Level("Level"));
-            Assert.Equal(1, Level("Level Spend"));
-            Assert.Equal(2, Level("Iron"));
+            Assert.Equal(2, Play.Level("Level"));
+            Assert.Equal(1, Play.Level("Level Spend"));
+            Assert.Equal(2, Play.Level("Iron"));
         }
     }
 }

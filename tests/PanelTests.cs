@@ -19,7 +19,7 @@ namespace Skyless.Tests
 
         private Commands InTheGame()
         {
-            return LeaveTheStorylet(TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), _output));
+            return LeaveTheStorylet(Play.NewGame(Play.NewDataPath(), _output));
         }
 
         private static Commands LeaveTheStorylet(Commands player)
@@ -33,20 +33,15 @@ namespace Skyless.Tests
 
         private string Screen(Commands player)
         {
-            return TitleScreenTests.Screen(player, _output);
+            return Play.Screen(player, _output);
         }
 
-        private static int Level(string quality)
-        {
-            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
-            return characters.CurrentCharacter.QualitiesPossessedDictionary().Single(x => x.Key.Name == quality).Value.Level;
-        }
 
         // While a storylet that can't be left is open, the game keeps the footer's panel buttons off (FooterController.SetupTriggerBind).
         [Fact]
         public void TheFooterButtonsAreFreeOnceTheTutorialStoryletIsDone()
         {
-            Commands player = TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), _output);
+            Commands player = Play.NewGame(Play.NewDataPath(), _output);
             string screen = Screen(player);
             Assert.Contains("[HoldButton] (disabled)", screen);
             Assert.Contains("[OfficersButton] (disabled)", screen);
@@ -95,17 +90,9 @@ namespace Skyless.Tests
         [Fact]
         public void DockedTheDeckGunIsUnequippedIntoTheHold()
         {
-            string data = TitleScreenTests.NewDataPath();
-            TitleScreenTests.NewGame(data, _output);
-            DiContainer container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
-            var characters = container.Resolve<ICharacterService>();
-            characters.CurrentCharacter.GeneratedWorld.CurrentPortId = "8576ef12-9e4d-4f30-8116-db5eb80f9543";
-            characters.CurrentCharacter.AcquireQualityAtExplicitLevel(container.Resolve<IWellKnownQualityProvider>().InTutorial(), 0);
-            characters.CurrentCharacter.AtEvent = null;
-            characters.Save(true);
-            Commands player = TitleScreenTests.Start(data, _output);
-            foreach (string line in new[] { "click Continue", "frames 30", "click Ok", "frames 300", "click HoldButton" }) player.Run(line);
-            characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
+            Commands player = Play.DockedAtNewWinchester(_output);
+            player.Run("click HoldButton");
+            var characters = Play.Resolve<ICharacterService>();
             int items = Regex.Matches(Screen(player), @"\[MoveItem\]").Count;
             Assert.True(items > 0);
             Assert.Equal("Light Deck Gun", characters.GetArmament(SlotType.Primary).AssociatedQuality.Name);
@@ -113,7 +100,7 @@ namespace Skyless.Tests
             player.Run("click Button");
             Assert.Equal(items - 1, Regex.Matches(Screen(player), @"\[MoveItem\]").Count);
             Assert.Null(characters.GetArmament(SlotType.Primary));
-            Assert.Equal(1, Level("Light Deck Gun"));
+            Assert.Equal(1, Play.Level("Light Deck Gun"));
         }
 
         [Fact]
@@ -123,10 +110,10 @@ namespace Skyless.Tests
             player.Run("click HoldButton");
             player.Run("click JettisonButton");
             Assert.Contains("<HoldPercent:", Screen(player));
-            int fuel = Level("Fuel");
+            int fuel = Play.Level("Fuel");
             player.Run("click MoveItem");
             player.Run("click ConfirmJettisonButton");
-            Assert.Equal(fuel - 1, Level("Fuel"));
+            Assert.Equal(fuel - 1, Play.Level("Fuel"));
             Assert.DoesNotContain("<HoldPercent:", Screen(player));
         }
 

@@ -12,46 +12,26 @@ namespace Skyless.Tests
     [Collection("Engine")]
     public class PortTests
     {
-        private const int Sovereigns = 1023;
-        private const int Fuel = 1006;
-        private const string NewWinchester = "8576ef12-9e4d-4f30-8116-db5eb80f9543";
-
-        // A new captain whose save the game's own code places at New Winchester (as the tutorial's end does), continued:
-        // InitGame's docked branch places the locomotive at the port, which docks it.
-        private static Commands DockedAtNewWinchester(StringWriter output)
+        private static int Sovereigns()
         {
-            string data = TitleScreenTests.NewDataPath();
-            TitleScreenTests.NewGame(data, output);
-            DiContainer container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
-            var characters = container.Resolve<ICharacterService>();
-            characters.CurrentCharacter.GeneratedWorld.CurrentPortId = NewWinchester;
-            characters.CurrentCharacter.GeneratedWorld.LocationName = "New Winchester";
-            characters.CurrentCharacter.AcquireQualityAtExplicitLevel(container.Resolve<IWellKnownQualityProvider>().InTutorial(), 0);
-            characters.CurrentCharacter.AtEvent = null;
-            characters.Save(true);
-
-            Commands player = TitleScreenTests.Start(data, output);
-            player.Run("click Continue");
-            player.Run("frames 30");
-            player.Run("click Ok");
-            player.Run("frames 300");
-            return player;
+            return Play.Resolve<IWellKnownQualityProvider>().Sovereigns().Id;
         }
 
-        private static int Level(int qualityId)
+        private static int Fuel()
         {
-            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
-            return characters.CurrentCharacter.GetEffectiveQualityLevel(characters.CurrentCharacter.QualitiesPossessedList.Single(q => q.AssociatedQuality.Id == qualityId).AssociatedQuality);
+            return Play.Resolve<IWellKnownQualityProvider>().Fuel().Id;
         }
+
+
 
         [Fact]
         public void ContinuingASaveAtAPortDocksThereAndShowsThePortIndex()
         {
             var output = new StringWriter();
-            Commands player = DockedAtNewWinchester(output);
-            string stories = TitleScreenTests.Screen(player, output);
+            Commands player = Play.DockedAtNewWinchester(output);
+            string stories = Play.Screen(player, output);
             player.Run("click ShopsBtn");
-            string shops = TitleScreenTests.Screen(player, output);
+            string shops = Play.Screen(player, output);
 
             Assert.Contains("A port of the Reach, under the Winchester clock.", stories);
             Assert.Contains("[A Dockside Wager]", stories);
@@ -70,33 +50,33 @@ namespace Skyless.Tests
         public void AChandleryItemIsBoughtAndSoldForSovereigns()
         {
             var output = new StringWriter();
-            Commands player = DockedAtNewWinchester(output);
+            Commands player = Play.DockedAtNewWinchester(output);
             player.Run("click ShopsBtn");
             player.Run("click Chandlery");
-            int sovereigns = Level(Sovereigns), fuel = Level(Fuel);
+            int sovereigns = Play.Level(Sovereigns()), fuel = Play.Level(Fuel());
 
             player.Run("click MoreButton");
             player.Run("frames 1");
             player.Run("click TransactionButton");
-            Assert.Equal(sovereigns - 20, Level(Sovereigns));
-            Assert.Equal(fuel + 1, Level(Fuel));
+            Assert.Equal(sovereigns - 20, Play.Level(Sovereigns()));
+            Assert.Equal(fuel + 1, Play.Level(Fuel()));
 
             player.Run("click SellButton");
             player.Run("click MoreSellButton");
             player.Run("frames 1");
             player.Run("click TransactionButton");
-            Assert.Equal(sovereigns - 10, Level(Sovereigns));
-            Assert.Equal(fuel, Level(Fuel));
+            Assert.Equal(sovereigns - 10, Play.Level(Sovereigns()));
+            Assert.Equal(fuel, Play.Level(Fuel()));
         }
 
         [Fact]
         public void AProspectIsAcceptedAtTheBazaar()
         {
             var output = new StringWriter();
-            Commands player = DockedAtNewWinchester(output);
+            Commands player = Play.DockedAtNewWinchester(output);
             player.Run("click ShopsBtn");
             player.Run("click Bazaar");
-            Assert.Contains("Carry tea to a port that wants it.", TitleScreenTests.Screen(player, output));
+            Assert.Contains("Carry tea to a port that wants it.", Play.Screen(player, output));
 
             player.Run("click Tea for the Reach");
             player.Run("frames 10");
@@ -108,10 +88,10 @@ namespace Skyless.Tests
         public void TheShipyardComparesItsLocomotiveWithTheCaptainsOwn()
         {
             var output = new StringWriter();
-            Commands player = DockedAtNewWinchester(output);
+            Commands player = Play.DockedAtNewWinchester(output);
             player.Run("click ShopsBtn");
             player.Run("click Shipyard");
-            string screen = TitleScreenTests.Screen(player, output);
+            string screen = Play.Screen(player, output);
 
             Assert.Contains("Locomotives bought and traded.", screen);
             Assert.Contains("A heavy, armoured locomotive.", screen);
@@ -123,14 +103,14 @@ namespace Skyless.Tests
         public void ALocomotiveIsTradedAndRenamedAtTheShipyard()
         {
             var output = new StringWriter();
-            Commands player = DockedAtNewWinchester(output);
+            Commands player = Play.DockedAtNewWinchester(output);
             player.Run("click ShopsBtn");
             player.Run("click Shipyard");
-            int sovereigns = Level(Sovereigns);
+            int sovereigns = Play.Level(Sovereigns());
 
             player.Run("click Wren-class Locomotive");
             player.Run("frames 1");
-            Assert.Contains("Name your locomotive", TitleScreenTests.Screen(player, output));
+            Assert.Contains("Name your locomotive", Play.Screen(player, output));
             player.Run("type Kestrel");
             player.Run("frames 1");
             player.Run("click Confirm");
@@ -140,8 +120,8 @@ namespace Skyless.Tests
             var locomotive = captain.QualitiesPossessedDictionary()[UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<IWellKnownQualityProvider>().CurrentLocomotive()].EquippedPossession;
             Assert.Equal("Wren-class Locomotive", locomotive.AssociatedQuality.Name);
             Assert.Equal("Kestrel", locomotive.Name);
-            Assert.Equal(sovereigns + 100, Level(Sovereigns));
-            Assert.DoesNotContain("Name your locomotive", TitleScreenTests.Screen(player, output));
+            Assert.Equal(sovereigns + 100, Play.Level(Sovereigns()));
+            Assert.DoesNotContain("Name your locomotive", Play.Screen(player, output));
         }
 
         // The port's storylet opens an account at Hallidges (Bank Storage), which shows the Bank; a hold item's click deposits one, the bank's withdraws it.
@@ -149,8 +129,8 @@ namespace Skyless.Tests
         public void AnItemIsDepositedAtTheBankAndWithdrawn()
         {
             var output = new StringWriter();
-            Commands player = DockedAtNewWinchester(output);
-            Assert.DoesNotContain("[Bank]", TitleScreenTests.Screen(player, output));
+            Commands player = Play.DockedAtNewWinchester(output);
+            Assert.DoesNotContain("[Bank]", Play.Screen(player, output));
             player.Run("click A Dockside Wager");
             player.Run("frames 60");
             player.Run("click Open an account at Hallidges");
@@ -158,7 +138,7 @@ namespace Skyless.Tests
             player.Run("click ShopsBtn");
             player.Run("click Bank");
             player.Run("frames 10");
-            Assert.Contains("[Hallidges Bank]", TitleScreenTests.Screen(player, output));
+            Assert.Contains("[Hallidges Bank]", Play.Screen(player, output));
             var captain = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>().CurrentCharacter;
             Assert.Empty(captain.BankedItems);
 
@@ -166,13 +146,13 @@ namespace Skyless.Tests
             player.Run("frames 10");
             var banked = captain.BankedItems.Single();
             Assert.Equal(1, banked.Value);
-            Assert.Equal(9, Level(banked.Key.Id));
-            Assert.Contains("[1]", TitleScreenTests.Screen(player, output));
+            Assert.Equal(9, Play.Level(banked.Key.Id));
+            Assert.Contains("[1]", Play.Screen(player, output));
 
             player.Run("click 1");
             player.Run("frames 10");
             Assert.Empty(captain.BankedItems);
-            Assert.Equal(10, Level(banked.Key.Id));
+            Assert.Equal(10, Play.Level(banked.Key.Id));
         }
 
     }

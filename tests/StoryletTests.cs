@@ -16,18 +16,10 @@ namespace Skyless.Tests
     [Collection("Engine")]
     public class StoryletTests
     {
-        private static int Level(string quality)
-        {
-            var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
-            return characters.CurrentCharacter.QualitiesPossessedDictionary().Where(x => x.Key.Name == quality).Select(x => x.Value.Level).SingleOrDefault();
-        }
 
-        // The challenge's sounds play through SFXService.Instance, which the game sets once a program: the tests run many games
-        // in one process, so the last game's service is forgotten first (as a new program starts without one).
         private static Commands AtTheStowaway(StringWriter output)
         {
-            typeof(SFXService).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Commands player = TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), output);
+            Commands player = Play.NewGame(Play.NewDataPath(), output);
             player.Run("click Take the helm");
             player.Run("frames 120");
             player.Run("click Onwards!");
@@ -39,18 +31,18 @@ namespace Skyless.Tests
         public void TakingTheHelmShowsItsResultAndOnwardsReturnsToTheGame()
         {
             var output = new StringWriter();
-            Commands player = TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), output);
+            Commands player = Play.NewGame(Play.NewDataPath(), output);
             player.Run("click Take the helm");
             player.Run("frames 120");
-            string result = TitleScreenTests.Screen(player, output);
+            string result = Play.Screen(player, output);
             Assert.Contains("Underway", result);
             Assert.Contains("The engine roars.", result);
             Assert.Contains("[Onwards!]", result);
             Assert.Contains("[ChartButton] (disabled)", result);
-            Assert.Equal(2, Level("Tutorial Stage"));
+            Assert.Equal(2, Play.Level("Tutorial Stage"));
 
             player.Run("click Onwards!");
-            string game = TitleScreenTests.Screen(player, output);
+            string game = Play.Screen(player, output);
             Assert.DoesNotContain("The engine roars.", game);
             Assert.DoesNotContain("[ChartButton] (disabled)", game);
             Assert.Contains("[ChartButton]", game);
@@ -60,12 +52,12 @@ namespace Skyless.Tests
         public void TheTutorialsTipOnStoryletsShowsOnceWithTheFirstStoryletAndHides()
         {
             var output = new StringWriter();
-            Commands player = TitleScreenTests.NewGame(TitleScreenTests.NewDataPath(), output);
+            Commands player = Play.NewGame(Play.NewDataPath(), output);
             string tip = "Stories unfold in storylets.";
-            Assert.Contains(tip, TitleScreenTests.Screen(player, output));
+            Assert.Contains(tip, Play.Screen(player, output));
 
             player.Run("click Hide");
-            Assert.DoesNotContain(tip, TitleScreenTests.Screen(player, output));
+            Assert.DoesNotContain(tip, Play.Screen(player, output));
             var characters = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterService>();
             Assert.Contains(1001, characters.CurrentCharacter.TutorialState.TutorialsViewed);
 
@@ -73,7 +65,7 @@ namespace Skyless.Tests
             player.Run("frames 120");
             player.Run("click Onwards!");
             player.Run("frames 120");
-            string stowaway = TitleScreenTests.Screen(player, output);
+            string stowaway = Play.Screen(player, output);
             Assert.Contains("[Throw him off]", stowaway);
             Assert.DoesNotContain(tip, stowaway);
         }
@@ -83,16 +75,16 @@ namespace Skyless.Tests
         {
             var output = new StringWriter();
             Commands player = AtTheStowaway(output);
-            string storylet = TitleScreenTests.Screen(player, output);
+            string storylet = Play.Screen(player, output);
             Assert.Contains("A ragged stranger crawls out from behind the coal bunker.", storylet);
             Assert.Contains("[Throw him off]", storylet);
             Assert.Contains("[Let him stay]", storylet);
 
             player.Run("click Let him stay");
             player.Run("frames 120");
-            string result = TitleScreenTests.Screen(player, output);
+            string result = Play.Screen(player, output);
             Assert.Contains("He takes up a shovel without a word.", result);
-            Assert.Equal(3, Level("Tutorial Stage"));
+            Assert.Equal(3, Play.Level("Tutorial Stage"));
         }
 
         [Theory]
@@ -105,13 +97,13 @@ namespace Skyless.Tests
             Dice.Instance = new Dice(new Random(seed));
             player.Run("click Throw him off");
             player.Run("frames 200");
-            string result = TitleScreenTests.Screen(player, output);
+            string result = Play.Screen(player, output);
 
             Assert.Contains(outcome, result);
             Assert.Equal(sovereigns > 200, result.Contains("You've gained 10 x Sovereigns (new total 210)."));
-            Assert.Equal(sovereigns, Level("Sovereigns"));
-            Assert.Equal(terror, Level("Terror"));
-            Assert.Equal(3, Level("Tutorial Stage"));
+            Assert.Equal(sovereigns, Play.Level("Sovereigns"));
+            Assert.Equal(terror, Play.Level("Terror"));
+            Assert.Equal(3, Play.Level("Tutorial Stage"));
         }
     }
 }

@@ -56,35 +56,12 @@ namespace Skyless.Tests
             Assert.Equal("Sunless Skies", groups[1].Title);
         }
 
-        // The title screen's jobs through the player, as the README's start command runs them.
-        internal static Commands Start(string data, StringWriter screen)
-        {
-            EngineLoop.Reset();
-            EngineLoop.DataPath = data;
-            Scenes.Register();
-            EngineLoop.LoadFirstScene("Title Screen");
-            var commands = new Commands(screen);
-            commands.Run("frames 30");
-            return commands;
-        }
-
-        internal static string Screen(Commands commands, StringWriter output)
-        {
-            output.GetStringBuilder().Clear();
-            commands.Run("screen");
-            return output.ToString();
-        }
-
-        internal static string NewDataPath()
-        {
-            return Path.Combine(Path.GetTempPath(), "skyless-title-" + Guid.NewGuid().ToString("N"));
-        }
 
         [Fact]
         public void TheTitleMenuShowsItsSixButtonsWithContinueAndLoadOffWithoutSaves()
         {
             var output = new StringWriter();
-            string screen = Screen(Start(NewDataPath(), output), output);
+            string screen = Play.Screen(Play.Start(Play.NewDataPath(), output), output);
 
             Assert.Contains("[Continue] (disabled)", screen);
             Assert.Contains("[New Game]", screen);
@@ -97,41 +74,41 @@ namespace Skyless.Tests
         [Fact]
         public void AnOptionChangedInTheMenuIsKeptAfterARestart()
         {
-            string data = NewDataPath();
+            string data = Play.NewDataPath();
             var output = new StringWriter();
-            Commands player = Start(data, output);
+            Commands player = Play.Start(data, output);
             player.Run("click Options");
             player.Run("click Graphics");
-            Assert.DoesNotContain("Large", Screen(player, output));
+            Assert.DoesNotContain("Large", Play.Screen(player, output));
             player.Run("click Font Size");
             player.Run("click Back");
             player.Run("click Back");
 
-            player = Start(data, output);
+            player = Play.Start(data, output);
             player.Run("click Options");
             player.Run("click Graphics");
-            Assert.Contains("Large", Screen(player, output));
+            Assert.Contains("Large", Play.Screen(player, output));
         }
 
         [Fact]
         public void CreditsScrollToTheLastBackerAndCancelReturnsToTheMenu()
         {
             var output = new StringWriter();
-            Commands player = Start(NewDataPath(), output);
+            Commands player = Play.Start(Play.NewDataPath(), output);
             player.Run("click Credits");
-            Assert.DoesNotContain("[Options]", Screen(player, output));
+            Assert.DoesNotContain("[Options]", Play.Screen(player, output));
             player.Run("hold UISelect 2400");
-            Assert.Contains("Juniper Knollys", Screen(player, output));
+            Assert.Contains("Juniper Knollys", Play.Screen(player, output));
 
             player.Run("press UICancel");
-            Assert.Contains("[Options]", Screen(player, output));
+            Assert.Contains("[Options]", Play.Screen(player, output));
         }
 
         [Fact]
         public void ExitQuitsTheProgram()
         {
             var output = new StringWriter();
-            Commands player = Start(NewDataPath(), output);
+            Commands player = Play.Start(Play.NewDataPath(), output);
             player.Run("click Exit to Desktop");
             Assert.True(EngineLoop.QuitRequested);
         }
@@ -139,46 +116,33 @@ namespace Skyless.Tests
         [Fact]
         public void LoadGameListsTheSavesAndDeletesOne()
         {
-            string data = NewDataPath();
+            string data = Play.NewDataPath();
             var output = new StringWriter();
-            Start(data, output);
+            Play.Start(data, output);
             DiContainer container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             var characters = container.Resolve<ICharacterRepository>();
             var captain = new SkylessCharacter { Name = "Ada Ashcombe", User = new User("Ada"), GeneratedWorld = new GeneratedWorld() };
             captain.CurrentArea = new Area { Id = container.Resolve<IConfiguration>().HighWildernessAreaId };
             characters.SaveOrUpdate(captain, true, characters.GetNewLineageFolder());
 
-            Commands player = Start(data, output);
+            Commands player = Play.Start(data, output);
             player.Run("click Load Game");
-            string screen = Screen(player, output);
+            string screen = Play.Screen(player, output);
             Assert.Contains("Ada Ashcombe", screen);
             Assert.Contains("[Load]", screen);
 
             player.Run("click Delete");
             player.Run("click Yes");
-            Assert.DoesNotContain("Ada Ashcombe", Screen(player, output));
+            Assert.DoesNotContain("Ada Ashcombe", Play.Screen(player, output));
             Assert.Equal(0, UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterRepository>().SaveFolderCount());
         }
 
-        // New Game: a Legacy campaign, the difficulty menu accepted, makes and saves the tutorial captain, then "Init Game"
-        // shows the HUD, the footer and the tutorial's first storylet.
-        internal static Commands NewGame(string data, StringWriter output)
-        {
-            Commands player = Start(data, output);
-            player.Run("click New Game");
-            player.Run("frames 30");
-            player.Run("click Legacy campaign");
-            player.Run("frames 30");
-            player.Run("click Accept");
-            player.Run("frames 300");
-            return player;
-        }
 
         [Fact]
         public void NewGameStartsTheTutorialVoyageInTheGame()
         {
             var output = new StringWriter();
-            string screen = Screen(NewGame(NewDataPath(), output), output);
+            string screen = Play.Screen(Play.NewGame(Play.NewDataPath(), output), output);
 
             Assert.DoesNotContain("[New Game]", screen);
             Assert.Contains("[ChartButton]", screen);
@@ -193,16 +157,12 @@ namespace Skyless.Tests
         [Fact]
         public void ContinueLoadsTheMostRecentSaveIntoTheGame()
         {
-            string data = NewDataPath();
+            string data = Play.NewDataPath();
             var output = new StringWriter();
-            NewGame(data, output);
+            Play.NewGame(data, output);
 
-            Commands player = Start(data, output);
-            player.Run("click Continue");
-            player.Run("frames 30");
-            player.Run("click Ok");
-            player.Run("frames 300");
-            string screen = Screen(player, output);
+            Commands player = Play.Continue(data, output);
+            string screen = Play.Screen(player, output);
 
             Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Init Game").IsValid());
             Assert.DoesNotContain("[New Game]", screen);

@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Priderel.Core.Provider;
+using Skyless.Assets.Code.Skyless.Audio.Services;
+using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Player;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace Skyless.Tests
+{
+    // The tests' one way into the game: the player program started on a fresh data folder, its screen, and the states
+    // that several tests begin from (a new game, a captain at sea, a captain docked at New Winchester).
+    internal static class Play
+    {
+        internal const string NewWinchester = "8576ef12-9e4d-4f30-8116-db5eb80f9543";
+
+        internal static string NewDataPath()
+        {
+            return Path.Combine(Path.GetTempPath(), "skyless-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        // The README's start command: the scenes registered, "Title Screen" loaded, 30 frames run. The game sets
+        // SFXService.Instance once a program; the tests run many programs in one process, so the last one's is forgotten.
+        internal static Commands Start(string data, StringWriter output)
+        {
+            EngineLoop.Reset();
+            EngineLoop.DataPath = data;
+            typeof(SFXService).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Scenes.Register();
+            EngineLoop.LoadFirstScene("Title Screen");
+            var commands = new Commands(output);
+            commands.Run("frames 30");
+            return commands;
+        }
+
+        internal static string Screen(Commands commands, StringWriter output)
+        {
+            output.GetStringBuilder().Clear();
+            commands.Run("screen");
+            return output.ToString();
+        }
+
+        internal static void Run(Commands commands, params string[] lines)
+        {
+            foreach (string line in lines) commands.Run(line);
+        }
+
+        // New Game: the campaign chosen, the difficulty menu accepted; "Init Game" shows the tutorial's first storylet.
+        internal static Commands NewGame(string data, StringWriter output, string campaign = "Legacy campaign")
+        {
+            Commands player = Start(data, output);
+            Run(player, "click New Game", "frames 30", "click " + campaign, "frames 30", "click Accept", "frames 300");
+            return player;
+        }
+
+        // Continue from the title screen (the version warning, if any, answered).
+        internal static Commands Continue(string data, StringWriter output)
+        {
+            Commands player = Start(data, output);
+            Run(player, "click Continue", "frames 30", "click Ok", "frames 300");
+            return player;
+        }
+
+        internal static T Resolve<T>()
+        {
+            return UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
+        }
+
+        // The captain's own level of a quality (0 if not possessed).
+        internal static int Level(string quality)
+        {
+            return Resolve<ICharacterService>().CurrentCharacter.QualitiesPossessedDictionary().Where(x => x.Key.Name == quality).Select(x => x.Value.Level).SingleOrDefault();
+        }
+
+        internal static int Level(int id)
+        {
+            return Resolve<ICharacterService>().CurrentCharacter.QualitiesPossessedDictionary().Where(x => x.Key.Id == id).Select(x => x.Value.Level).SingleOrDefault();
+        }
+
+        // A new game's captain saved out of the tutorial (at New Winchester when docked, as the tutorial's end places it), continued.
+        private static Commands PastTheTutorial(StringWriter output, bool docked)
+        {
+            string data = NewDataPath();
+            NewGame(data, output);
+            var characters = Resolve<ICharacterService>();
+            if (docked)
+            {
+                characters.CurrentCharacter.GeneratedWorld.CurrentPortId = NewWinchester;
+                characters.CurrentCharacter.GeneratedWorld.LocationName = "New Winchester";
+            }
+            characters.CurrentCharacter.AcquireQualityAtExplicitLevel(Resolve<IWellKnownQualityProvider>().InTutorial(), 0);
+            characters.CurrentCharacter.AtEvent = null;
+            characters.Save(docked);
+            return Continue(data, output);
+        }
+
+        internal static Commands AtSea(StringWriter output)
+        {
+            return PastTheTutorial(output, false);
+        }
+
+        internal static Commands DockedAtNewWinchester(StringWriter output)
+        {
+            return PastTheTutorial(output, true);
+        }
+    }
+}

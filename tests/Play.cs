@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -18,6 +19,9 @@ namespace Skyless.Tests
     {
         internal const string NewWinchester = "8576ef12-9e4d-4f30-8116-db5eb80f9543";
 
+        // The exceptions that the engine logged (as Unity logs them, play going on) since the last Start.
+        internal static readonly List<Exception> Errors = new List<Exception>();
+
         internal static string NewDataPath()
         {
             return Path.Combine(Path.GetTempPath(), "skyless-tests-" + Guid.NewGuid().ToString("N"));
@@ -29,6 +33,12 @@ namespace Skyless.Tests
         {
             EngineLoop.Reset();
             EngineLoop.DataPath = data;
+            Errors.Clear();
+            EngineLoop.ExceptionHandler = e =>
+            {
+                Errors.Add(e);
+                Debug.LogException(e);
+            };
             typeof(SFXService).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Scenes.Register();
             EngineLoop.LoadFirstScene("Title Screen");

@@ -123,7 +123,15 @@ namespace UnityEngine.EventSystems
                 if (!(component is T)) continue;
                 var behaviour = component as Behaviour;
                 if (behaviour != null && !behaviour.isActiveAndEnabled) continue;
-                functor((T)(object)component, eventData);
+                // As Unity does, a handler's exception is logged and play goes on.
+                try
+                {
+                    functor((T)(object)component, eventData);
+                }
+                catch (Exception e)
+                {
+                    EngineLoop.ReportException(e);
+                }
                 handled = true;
             }
             return handled;

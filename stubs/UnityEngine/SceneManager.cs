@@ -253,7 +253,18 @@ namespace UnityEngine.SceneManagement
                 EngineLoop.EndDefer();
             }
             data.Loaded = true;
-            sceneLoaded?.Invoke(new Scene(data.Handle), mode);
+            // As Unity does, a handler's exception is logged and the other handlers still run.
+            foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(new Scene(data.Handle), mode);
+                }
+                catch (Exception e)
+                {
+                    EngineLoop.ReportException(e);
+                }
+            }
         }
 
         private static void Unload(SceneData data)

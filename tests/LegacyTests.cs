@@ -33,9 +33,7 @@ namespace Skyless.Tests
         // A Merciful campaign's tutorial played to its end, then the captain's making: origin, history, ambition, name.
         private void MakeACaptainAtTheTutorialsEnd()
         {
-            _player = Play.NewGame(Play.NewDataPath(), _output, "Merciful campaign");
-            Run("click Take the helm", "frames 200", "click Onwards", "frames 200", "click Let him stay", "frames 200", "click Onwards", "frames 200",
-                "click Step ashore", "frames 200", "click Begin", "frames 300");
+            _player = Play.ToTheCaptainsMaking(_output, "Merciful campaign");
             Assert.Contains("First, choose your origin.", Screen());
             Run("click A soldier", "frames 5", "click Continue", "frames 5", "click The veteran", "frames 5", "click Continue", "frames 5",
                 "click Wealth", "frames 5", "click Continue", "frames 5", "type Ada Ashcombe", "click Continue", "frames 5");

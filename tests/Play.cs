@@ -67,6 +67,15 @@ namespace Skyless.Tests
             return player;
         }
 
+        // A new game's tutorial played through its storylets to its end, which opens the captain's making.
+        internal static Commands ToTheCaptainsMaking(StringWriter output, string campaign = "Legacy campaign")
+        {
+            Commands player = NewGame(NewDataPath(), output, campaign);
+            Run(player, "click Take the helm", "frames 200", "click Onwards", "frames 200", "click Let him stay", "frames 200", "click Onwards", "frames 200",
+                "click Step ashore", "frames 200", "click Begin", "frames 300");
+            return player;
+        }
+
         // Continue from the title screen (the version warning, if any, answered).
         internal static Commands Continue(string data, StringWriter output)
         {

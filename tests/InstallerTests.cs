@@ -91,7 +91,7 @@ namespace Skyless.Tests
             }
             Assert.True(failures.Count == 0, string.Join("\n", failures));
             var configuration = resolve.MakeGenericMethod(FindType(allTypes, "IConfiguration")).Invoke(container, null);
-            Assert.Equal("1.2.0.0", configuration.GetType().GetProperty("GameVersion").GetValue(configuration));
+            Assert.Equal("1.2.1.0", configuration.GetType().GetProperty("GameVersion").GetValue(configuration));
             Assert.Equal(4, ((Array) configuration.GetType().GetProperty("BaseGameRegions").GetValue(configuration)).Length);
         }
 

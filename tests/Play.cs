@@ -76,6 +76,13 @@ namespace Skyless.Tests
             return player;
         }
 
+        // The captain's making, as the tutorial's end or a legacy opens it: origin, history, ambition and name chosen, then Start Game.
+        internal static void MakeACaptain(Commands player, string origin, string history, string ambition, string name)
+        {
+            Run(player, "click " + origin, "frames 5", "click Continue", "frames 5", "click " + history, "frames 5", "click Continue", "frames 5",
+                "click " + ambition, "frames 5", "click Continue", "frames 5", "type " + name, "click Continue", "frames 5", "click Start Game", "frames 300");
+        }
+
         // Continue from the title screen (the version warning, if any, answered).
         internal static Commands Continue(string data, StringWriter output)
         {
@@ -101,10 +108,10 @@ namespace Skyless.Tests
         }
 
         // A new game's captain saved out of the tutorial (at New Winchester when docked, as the tutorial's end places it), continued.
-        private static Commands PastTheTutorial(StringWriter output, bool docked)
+        private static Commands PastTheTutorial(StringWriter output, bool docked, string campaign = "Legacy campaign")
         {
             string data = NewDataPath();
-            NewGame(data, output);
+            NewGame(data, output, campaign);
             var characters = Resolve<ICharacterService>();
             if (docked)
             {
@@ -117,9 +124,9 @@ namespace Skyless.Tests
             return Continue(data, output);
         }
 
-        internal static Commands AtSea(StringWriter output)
+        internal static Commands AtSea(StringWriter output, string campaign = "Legacy campaign")
         {
-            return PastTheTutorial(output, false);
+            return PastTheTutorial(output, false, campaign);
         }
 
         internal static Commands DockedAtNewWinchester(StringWriter output)

@@ -10,7 +10,10 @@ using Zenject;
 namespace Skyless.Assets.Code.Skyless.UI
 {
     // The behaviour of the "Title Screen" scene: once the "UI" scene (loaded by Startup) has installed the game's bindings,
-    // hands the saves' snippets to the title screen controller, and loads the content repositories when a game is chosen.
+    // starts the game state afresh (as the death and legacy paths do: so what the last session left, ReturningToTitleScreen
+    // after Return To Title or a pause, ends with it; the services built with the bindings, the character update handler's
+    // clock among them, keep what they subscribed to when built), hands the title screen controller the death screen (for a
+    // save waiting on the death choices) and the saves' snippets, and loads the content repositories when a game is chosen.
     public class TitleScreen : MonoBehaviour
     {
         public GameObject AlphaNotesGO;
@@ -30,8 +33,11 @@ namespace Skyless.Assets.Code.Skyless.UI
             _titleScreenController = context.Container.Resolve<ITitleScreenController>();
             _characterRepository = context.Container.Resolve<ICharacterRepository>();
             _repositoryManager = context.Container.Resolve<IRepositoryManager>();
-            context.Container.Resolve<IGameState>().TitleScreen = true;
+            var gameState = context.Container.Resolve<IGameState>();
+            gameState.InitGameStateReactiveProperties();
+            gameState.TitleScreen = true;
 
+            _titleScreenController.StoreDeathControllerReference(context.Container.Resolve<IDeathInterstitialController>());
             _titleScreenController.InitTitleScreen(_characterRepository.EnsurePresenceOfSnippets(), this);
         }
 

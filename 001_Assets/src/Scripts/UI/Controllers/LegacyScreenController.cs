@@ -187,6 +187,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
             {
                 Director.Crossfade(FadeTimes.Medium, ContinueToCharacterCreation);
                 _gameState.PreventBackAction = false;
+                _gameState.InDeathScreen = false;
             }
         }
 

@@ -206,6 +206,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
 
             scenesToUnload.ForEach(x => { SceneManager.UnloadSceneAsync(x); });
 
+            _gameState.InitGameStateReactiveProperties();
             _gameState.ReturningToTitleScreen.SetValueAndForceNotify(false);
 
             _worldGenerator.ClearRegion();

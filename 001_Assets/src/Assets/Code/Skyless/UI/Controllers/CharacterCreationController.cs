@@ -76,7 +76,6 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
         {
             _endAction = endAction;
             _captain = legacyCharacter ?? tutorialCharacter ?? _characterService.CreateCharacter("New Captain", legacyMode, false);
-            _captain.LegacyMode = legacyMode;
             _characterService.SetCurrentCharacter(_captain);
             _origin = _historyBranch = _ambitionBranch = null;
 

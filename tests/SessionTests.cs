@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Player;
+using UnityEngine;
+using Xunit;
+
+namespace Skyless.Tests
+{
+    // Game after game in one run: the tutorial's end, Return To Title, a death and a legacy each hand on to a session that
+    // plays on; the new game's menus and the version check let the player through.
+    [Collection("Engine")]
+    public class SessionTests
+    {
+        private readonly StringWriter _output = new StringWriter();
+        private Commands _player;
+
+        private void Run(params string[] lines)
+        {
+            Play.Run(_player, lines);
+        }
+
+        private string Screen()
+        {
+            return Play.Screen(_player, _output);
+        }
+
+        // The exceptions logged, less those of the audio loopers, the chart camera and the node graph (other issues mend them).
+        private static IEnumerable<Exception> Faults()
+        {
+            return Play.Errors.Where(e => !new[] { "AudioLooper", "ChartCamera", "NodeGraph" }.Any(e.StackTrace.Contains));
+        }
+
+        // A Merciful captain at sea, wrecked: the wreck's storylet ends the game and the death screen offers its choices.
+        private void WreckAMercifulCaptain()
+        {
+            _player = Play.AtSea(_output, "Merciful campaign");
+            UnityEngine.Object.FindObjectOfType<PlayerController>().ReceivedDamage(100, Vector2.zero);
+            Run("frames 200", "click The end", "frames 200", "click End game", "frames 300");
+        }
+
+        [Fact]
+        public void TheCaptainMadeAtTheTutorialsEndSailsOnAsTheDaysPass()
+        {
+            _player = Play.ToTheCaptainsMaking(_output, "Merciful campaign");
+            Play.MakeACaptain(_player, "A soldier", "The veteran", "Wealth", "Ada Ashcombe");
+            string port = Screen();
+            Assert.Contains("[HoldButton]", port);
+            Assert.DoesNotContain("(disabled)", port);
+            int date = Play.Level("Date");
+            int supplies = Play.Level("Supplies");
+
+            Run("press UICancel", "frames 30");
+            Assert.DoesNotContain("A port of the Reach", Screen());
+            Run("hold Vertical 120");
+            Assert.False(Play.Resolve<IGameState>().IsDocked.Value);
+            Run("frames 3700");
+
+            Assert.Equal(date + 1, Play.Level("Date"));
+            Assert.True(Play.Level("Supplies") < supplies);
+            Assert.Empty(Faults());
+        }
+
+        [Fact]
+        public void ReturnToTitleThenContinuePlaysOnAsTheDaysPass()
+        {
+            _player = Play.AtSea(_output);
+            int date = Play.Level("Date");
+            Run("press Pause", "frames 10", "click Return To Title Screen", "frames 10", "click Yes", "frames 300");
+            Assert.Contains("[New Game]", Screen());
+
+            Run("click Continue", "frames 300", "frames 3700");
+
+            Assert.Equal(date + 1, Play.Level("Date"));
+            Assert.Empty(Faults());
+        }
+
+        [Fact]
+        public void ASaveWaitingOnTheDeathChoicesContinuesToThem()
+        {
+            WreckAMercifulCaptain();
+            Run("click Quit to Title Screen", "frames 300", "click Continue", "frames 300");
+
+            string screen = Screen();
+            Assert.Contains("[Resume from last autosave]", screen);
+            Assert.Contains("[Pass on a legacy to a new captain]", screen);
+            Assert.Empty(Faults());
+        }
+
+        [Fact]
+        public void AMercifulCaptainsHeirStaysMercifulAndCanPause()
+        {
+            WreckAMercifulCaptain();
+            Run("click Pass on a legacy", "frames 300", "click Skip", "frames 10", "click Continue", "frames 300");
+            Play.MakeACaptain(_player, "A poet", "Satires", "Fame", "Bea Bellamy");
+
+            Assert.False(Play.Resolve<ICharacterService>().CurrentCharacter.LegacyMode);
+            Run("press Pause", "frames 10");
+            Assert.Contains("[Return To Title Screen]", Screen());
+        }
+
+        [Fact]
+        public void CancelInTheDifficultyMenuReturnsToTheTitleMenu()
+        {
+            _player = Play.Start(Play.NewDataPath(), _output);
+            Run("click New Game", "frames 30", "click Merciful campaign", "frames 30", "click Cancel", "frames 30");
+
+            Assert.Contains("[New Game]", Screen());
+            Assert.Empty(Faults());
+        }
+
+        [Fact]
+        public void ASaveOfThisVersionContinuesWithoutAWarning()
+        {
+            string data = Play.NewDataPath();
+            Play.NewGame(data, _output);
+            _player = Play.Start(data, _output);
+            Run("click Continue", "frames 30");
+
+            Assert.DoesNotContain("Welcome to the updated", Screen());
+        }
+    }
+}

@@ -14,12 +14,14 @@ using UnityEngine.UI;
 
 namespace Skyless.Player
 {
-    // The player's devices and screen: one command a line (frames N, click TEXT, press ACTION, hold ACTION N,
-    // axis ACTION VALUE N, type TEXT, screen, quit). Input commands run a frame after feeding, so the game sees it.
+    // The player's devices and screen: one command a line (frames N, click TEXT, click TEXT N, slide TEXT VALUE, hover TEXT,
+    // press ACTION, hold ACTION N, axis ACTION VALUE N, type TEXT, screen, quit). Input commands run a frame after feeding,
+    // so the game sees it.
     public class Commands
     {
         private readonly TextWriter _out;
         private HashSet<GameObject> _labels = new HashSet<GameObject>();
+        private GameObject _hovered;
 
         public Commands(TextWriter output)
         {
@@ -42,6 +44,12 @@ namespace Skyless.Player
                     break;
                 case "click":
                     Click(rest);
+                    break;
+                case "slide":
+                    Slide(rest.Substring(0, Math.Max(0, rest.LastIndexOf(' '))), float.Parse(args[args.Length - 1], CultureInfo.InvariantCulture));
+                    break;
+                case "hover":
+                    Hover(rest);
                     break;
                 case "press":
                     Drive(args[0], 1f, 1, true);
@@ -84,10 +92,7 @@ namespace Skyless.Player
 
         private void Click(string text)
         {
-            List<GameObject> clickable = Roots().SelectMany(Active)
-                .Where(go => go.GetComponents<IPointerClickHandler>().Any(h => !(h is Selectable s) || s.IsInteractable())).ToList();
-            GameObject target = clickable.FirstOrDefault(go => string.Equals(Label(go), text, StringComparison.OrdinalIgnoreCase))
-                ?? clickable.FirstOrDefault(go => Contains(Label(go), text) || Contains(go.name, text));
+            GameObject target = Find<IPointerClickHandler>(text, h => !(h is Selectable s) || s.IsInteractable());
             if (target == null)
             {
                 _out.WriteLine("nothing to click: " + text);
@@ -98,6 +103,52 @@ namespace Skyless.Player
             EngineLoop.RunFrames(1);
             ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
             EngineLoop.RunFrames(1);
+        }
+
+        // As a mouse drags a slider's handle: the value set (within its range), its change raised.
+        private void Slide(string text, float value)
+        {
+            GameObject target = Find<Slider>(text, s => s.IsInteractable());
+            if (target == null)
+            {
+                _out.WriteLine("no slider: " + text);
+                return;
+            }
+            target.GetComponent<Slider>().value = value;
+            EngineLoop.RunFrames(1);
+        }
+
+        // As the mouse moves onto an object: it leaves the one it was over, enters this one (tooltips show).
+        private void Hover(string text)
+        {
+            GameObject target = Find<IPointerEnterHandler>(text, h => true);
+            if (target == null)
+            {
+                _out.WriteLine("nothing to hover: " + text);
+                return;
+            }
+            if (_hovered != null && _hovered.activeInHierarchy) ExecuteEvents.ExecuteHierarchy(_hovered, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
+            _hovered = target;
+            ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+            EngineLoop.RunFrames(1);
+        }
+
+        // The active object with a T that passes `usable`, whose label is TEXT, else whose label or name contains it; with
+        // "TEXT N" (when TEXT N itself names none) the Nth of those, counted from 1 in hierarchy order.
+        private static GameObject Find<T>(string text, Func<T, bool> usable)
+        {
+            List<GameObject> candidates = Roots().SelectMany(Active).Where(go => go.GetComponents<T>().Any(usable)).ToList();
+            GameObject found = Matching(candidates, text).FirstOrDefault();
+            int space = text.LastIndexOf(' ');
+            int nth;
+            if (found != null || space < 0 || !int.TryParse(text.Substring(space + 1), out nth) || nth < 1) return found;
+            return Matching(candidates, text.Substring(0, space)).Skip(nth - 1).FirstOrDefault();
+        }
+
+        private static List<GameObject> Matching(List<GameObject> candidates, string text)
+        {
+            List<GameObject> named = candidates.Where(go => string.Equals(Label(go), text, StringComparison.OrdinalIgnoreCase)).ToList();
+            return named.Count > 0 ? named : candidates.Where(go => Contains(Label(go), text) || Contains(go.name, text)).ToList();
         }
 
         private void TypeInto(string text)

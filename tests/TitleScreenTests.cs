@@ -91,6 +91,18 @@ namespace Skyless.Tests
         }
 
         [Fact]
+        public void TheControlsScreenShowsTheKeysOfEachAction()
+        {
+            var output = new StringWriter();
+            Commands player = Play.Start(Play.NewDataPath(), output);
+            player.Run("click Options");
+            player.Run("click Controls");
+
+            Assert.Contains("Interact: F", Play.Screen(player, output));
+            Assert.Empty(Play.Errors);
+        }
+
+        [Fact]
         public void CreditsScrollToTheLastBackerAndCancelReturnsToTheMenu()
         {
             var output = new StringWriter();

@@ -1,5 +1,5 @@
 // Stand-in for Rewired.Player: one player's actions, their state as fed through ReInput, and the input event delegates
-// raised from it each frame; its controllers (none connected) and maps (none loaded).
+// raised from it each frame; its controllers (none connected) and maps (the default keyboard map's keys, from ReInput).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,7 +88,16 @@ namespace Rewired
 
             public IEnumerable<T> GetMaps<T>(int controllerId) where T : ControllerMap { return new T[0]; }
 
-            public ActionElementMap GetFirstButtonMapWithAction(int actionId, bool skipDisabledMaps) { return null; }
+            public ActionElementMap GetFirstButtonMapWithAction(int actionId, bool skipDisabledMaps)
+            {
+                return ButtonMapsWithAction(ControllerType.Keyboard, actionId, skipDisabledMaps).FirstOrDefault();
+            }
+
+            public IEnumerable<ActionElementMap> ButtonMapsWithAction(ControllerType controllerType, int actionId, bool skipDisabledMaps)
+            {
+                if (controllerType != ControllerType.Keyboard) return new ActionElementMap[0];
+                return ReInput.KeysOf(actionId).Select((key, i) => new ActionElementMap(actionId, ControllerElementType.Button, i, key));
+            }
 
             public IEnumerable<ActionElementMap> AxisMapsWithAction(int actionId, bool skipDisabledMaps) { return new ActionElementMap[0]; }
         }

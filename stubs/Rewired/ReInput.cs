@@ -1,7 +1,9 @@
 // Stand-in for Rewired's input manager (namespace Rewired: ReInput, Player, controllers and maps). No device is read:
 // the player program (or a test) feeds each action's state through ReInput.SetButton/SetAxis; it holds until set again.
 // Once a frame (EngineLoop's Update phase) each player raises its input event delegates from the states, as Rewired does:
-// ButtonJustPressed / ButtonPressed / ButtonJustReleased / AxisActive. No joystick is connected and no map is loaded.
+// ButtonJustPressed / ButtonPressed / ButtonJustReleased / AxisActive. No joystick is connected. The Input Manager object
+// holds the actions and the keyboard keys of their default map (its prefab's data, Resources/Prefabs/InitGame/Rewired Input
+// Manager.json) and hands them to ReInput when it wakes; a player's maps then name those keys.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,6 +23,7 @@ namespace Rewired
         private static readonly PlayerHelper s_players = new PlayerHelper();
         private static readonly MappingHelper s_mapping = new MappingHelper();
         private static readonly ControllerHelper s_controllers = new ControllerHelper();
+        private static List<InputManager.ActionData> s_actions = new List<InputManager.ActionData>();
 
         static ReInput()
         {
@@ -79,8 +82,21 @@ namespace Rewired
             }
         }
 
+        internal static void Load(List<InputManager.ActionData> actions) { s_actions = actions; }
+
+        internal static InputManager.ActionData ActionOf(int actionId) { return s_actions.Find(a => a.Id == actionId); }
+
+        // The keys of an action in the default keyboard map (none for an action the map leaves out).
+        internal static string[] KeysOf(int actionId)
+        {
+            InputManager.ActionData action = ActionOf(actionId);
+            return action == null ? new string[0] : action.Keys;
+        }
+
         public sealed class MappingHelper
         {
+            public IList<InputAction> Actions { get { return s_actions.ConvertAll(a => new InputAction(a.Id)).AsReadOnly(); } }
+
             public InputAction GetAction(int actionId) { return new InputAction(actionId); }
         }
 
@@ -103,7 +119,16 @@ namespace Rewired
 
         internal InputAction(int id) { _id = id; }
 
-        public string name { get { return "Action " + _id; } }
+        public int id { get { return _id; } }
+
+        public string name
+        {
+            get
+            {
+                InputManager.ActionData action = ReInput.ActionOf(_id);
+                return action == null ? "Action " + _id : action.Name;
+            }
+        }
     }
 
     public struct InputActionEventData
@@ -143,6 +168,14 @@ namespace Rewired
 
     public class ActionElementMap
     {
+        internal ActionElementMap(int actionId, ControllerElementType elementType, int elementIndex, string elementIdentifierName)
+        {
+            this.actionId = actionId;
+            this.elementType = elementType;
+            this.elementIndex = elementIndex;
+            this.elementIdentifierName = elementIdentifierName;
+        }
+
         public int actionId { get; private set; }
 
         public ControllerElementType elementType { get; private set; }
@@ -172,5 +205,23 @@ namespace Rewired
 
     public class JoystickMap : ControllerMap { }
 
-    public class InputManager : MonoBehaviour { }
+    // Rewired's Input Manager object: its actions, each with its name and the keys of the default keyboard map, handed to
+    // ReInput when it wakes.
+    public class InputManager : MonoBehaviour
+    {
+        [Serializable]
+        public class ActionData
+        {
+            public int Id;
+            public string Name;
+            public string[] Keys;
+        }
+
+        public List<ActionData> Actions;
+
+        private void Awake()
+        {
+            ReInput.Load(Actions);
+        }
+    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application (a player, not the editor; paths under EngineLoop.DataPath; Quit recorded in EngineLoop.QuitRequested) and RuntimePlatform.
+// Stand-in for UnityEngine.Application (a Windows player, the game's PC build, not the editor; paths under EngineLoop.DataPath; Quit recorded in EngineLoop.QuitRequested) and RuntimePlatform.
 using System;
 using System.IO;
 
@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public static bool isPlaying { get { return true; } }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 
         public static string version { get { return "1.0"; } }
 

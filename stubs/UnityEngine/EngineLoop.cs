@@ -11,7 +11,7 @@
 // - EngineLoop.Reset(): for tests: destroys every object, forgets scenes, resets time, Input and the Quit flag; raises Resetting.
 // - EngineLoop.RegisterScene(name, Action build): what a scene loaded by name holds; build creates its objects (Awake/OnEnable
 //   run once build returns, so the builder may set fields first). EngineLoop.LoadFirstScene(name) loads it at once.
-// - EngineLoop.ResourcesPath (default <app dir>/Resources), EngineLoop.DataPath (persistentDataPath and PlayerPrefs' file),
+// - EngineLoop.ResourcesPath (default <app dir>/Resources), EngineLoop.DataPath (persistentDataPath, PlayerPrefs' and Screen's files),
 //   EngineLoop.QuitRequested (set by Application.Quit), EngineLoop.ExceptionHandler (default: Debug.LogException; tests may rethrow).
 // - Input is fed through Input.SetMousePosition/SetMouseButton/SetKey/SetMouseScroll (see Input.cs); Debug.Quiet silences Log/LogWarning.
 // - Objects made while a scene is built, cloned by Instantiate, or made by Resources.Load (prefab assets, which get no messages
@@ -52,6 +52,7 @@ namespace UnityEngine
             {
                 s_dataPath = value;
                 PlayerPrefs.Reload();
+                Screen.Reload();
             }
         }
 

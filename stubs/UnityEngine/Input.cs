@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.Input, KeyCode, Screen, Resolution and Cursor: the mouse and keys are fed by the player program
-// (Input.SetMousePosition, SetMouseButton, SetKey, SetMouseScroll); a "down"/"up" lasts the next frame only.
+// (Input.SetMousePosition, SetMouseButton, SetKey, SetMouseScroll); a "down"/"up" lasts the next frame only. As Unity keeps
+// the screen mode between runs, Screen keeps its resolution and full-screen flag in EngineLoop.DataPath/Screen.json.
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -83,11 +86,40 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
+        private sealed class Mode
+        {
+            public int Width = 1920;
+            public int Height = 1080;
+            public bool FullScreen;
+        }
 
-        public static int height { get; private set; } = 1080;
+        private static Mode s_mode;
 
-        public static bool fullScreen { get; set; }
+        private static string FilePath { get { return Path.Combine(EngineLoop.DataPath, "Screen.json"); } }
+
+        private static Mode Current
+        {
+            get
+            {
+                if (s_mode == null)
+                {
+                    s_mode = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Mode>(File.ReadAllText(FilePath)) ?? new Mode() : new Mode();
+                }
+                return s_mode;
+            }
+        }
+
+        internal static void Reload() { s_mode = null; }
+
+        public static int width { get { return Current.Width; } }
+
+        public static int height { get { return Current.Height; } }
+
+        public static bool fullScreen
+        {
+            get { return Current.FullScreen; }
+            set { SetResolution(width, height, value); }
+        }
 
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
@@ -105,9 +137,11 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
+            Current.Width = width;
+            Current.Height = height;
+            Current.FullScreen = fullscreen;
+            Directory.CreateDirectory(EngineLoop.DataPath);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Current, Formatting.Indented));
         }
     }
 

@@ -3,7 +3,8 @@
 // - a component (a prefab): a GameObject holding it; its serialized component/GameObject fields get child objects named after
 //   the field (recursively), its sprites/textures/clips/materials blank placeholders, and <path>.json (if any) fills its fields;
 //   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "position": [x, y], "components": [ { "type", "fields" } ], "children": [ ... ] }
-//   (a field's string value naming a path under that object refers to it, as a prefab's own references do; a component's
+//   (a field's string value naming a path under that object refers to it or its component of the field's type, an interface
+//   too, as a prefab's own references (Odin's, for interface fields) do; a component's
 //   "calls": { "onClick": "Type.Method" } gives that event a persistent call of the method on the nearest such component up from the object);
 // - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips, materials: blank ones named after the path.
 // Untyped Load gives the .prefab.json prefab, else a TextAsset, else a blank GameObject. Loaded assets are kept (one per path and type).
@@ -179,7 +180,7 @@ namespace UnityEngine
 
             private sealed class AssetReferenceConverter : JsonConverter
             {
-                public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+                public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType) || objectType.IsInterface; }
 
                 public override bool CanWrite { get { return false; } }
 

@@ -1,13 +1,34 @@
+using System.Linq;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Rewired.UI.ControlMapper
 {
     /// The game's copy of Rewired's Control Mapper, with the calls the controls screen makes.
     /// Only keyboard input is fed here: there is no joystick to assign or remove, and no user data store to save to.
+    /// When it opens it lists, in its keyboard column, each action that the player's keyboard map binds and its keys.
     public class ControlMapper : MonoBehaviour
     {
+        public GameObject KeyboardColumn;
+
         private IControlsPresenter _controlsPresenter;
+
+        private void Start()
+        {
+            Player player = ReInput.players.GetPlayer(0);
+            foreach (InputAction action in ReInput.mapping.Actions)
+            {
+                string[] keys = player.controllers.maps.ButtonMapsWithAction(ControllerType.Keyboard, action.id, true).Select(x => x.elementIdentifierName).ToArray();
+                if (keys.Length == 0)
+                {
+                    continue;
+                }
+                var row = new GameObject(action.name, typeof(RectTransform));
+                row.transform.SetParent(KeyboardColumn.transform, false);
+                row.AddComponent<Text>().text = action.name + ": " + string.Join(" / ", keys);
+            }
+        }
 
         public void StoreControlsPresenter(IControlsPresenter controlsPresenter)
         {

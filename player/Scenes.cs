@@ -38,9 +38,6 @@ namespace Skyless.Player
             {
                 var init = new GameObject("Init Game");
                 init.AddComponent<SceneContext>();
-                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-                camera.AddComponent<Camera>();
-                Add(camera, "PlayerCamera");
                 Add(init, "InitGame");
             });
             EngineLoop.RegisterScene("CharacterCreation", () => new GameObject("Character Creation Backdrop"));

@@ -66,12 +66,12 @@ namespace Skyless.Tests
         [Fact]
         public void ReturnToTitleThenContinuePlaysOnAsTheDaysPass()
         {
-            _player = Play.AtSea(_output);
+            _player = Play.DockedAtNewWinchester(_output);
             int date = Play.Level("Date");
-            Run("press Pause", "frames 10", "click Return To Title Screen", "frames 10", "click Yes", "frames 300");
+            Run("press UICancel", "frames 30", "press Pause", "frames 10", "click Return To Title Screen", "frames 10", "click Yes", "frames 300");
             Assert.Contains("[New Game]", Screen());
 
-            Run("click Continue", "frames 300", "frames 3700");
+            Run("click Continue", "frames 300", "press UICancel", "frames 30", "hold Vertical 120", "frames 3700");
 
             Assert.Equal(date + 1, Play.Level("Date"));
             Assert.Empty(Faults());

@@ -83,11 +83,11 @@ namespace Skyless.Tests
                 "click " + ambition, "frames 5", "click Continue", "frames 5", "type " + name, "click Continue", "frames 5", "click Start Game", "frames 300");
         }
 
-        // Continue from the title screen (the version warning, if any, answered).
+        // Continue from the title screen (a save of this build: no version warning to answer).
         internal static Commands Continue(string data, StringWriter output)
         {
             Commands player = Start(data, output);
-            Run(player, "click Continue", "frames 30", "click Ok", "frames 300");
+            Run(player, "click Continue", "frames 330");
             return player;
         }
 

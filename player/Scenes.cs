@@ -165,6 +165,12 @@ namespace Skyless.Player
 
         private static void Fill(Component component, int depth)
         {
+            // As the prefab filling (stubs/UnityEngine/Resources.cs): a behaviour that keeps an AudioSource it doesn't serialize and
+            // serializes clips of its own plays them through the AudioSource it reads from its object, which the scene holds.
+            FieldInfo[] all = component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            bool playsItsClips = all.Any(f => f.FieldType == typeof(AudioSource) && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+                && all.Any(f => f.IsPublic && (f.FieldType == typeof(AudioClip) || f.FieldType == typeof(AudioClip[])));
+            if (playsItsClips && component.GetComponent<AudioSource>() == null) component.gameObject.AddComponent<AudioSource>();
             for (Type t = component.GetType(); t != null && t.Assembly != Engine; t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -181,6 +187,7 @@ namespace Skyless.Player
         private static object DefaultFor(Type type, string name, Component owner, int depth)
         {
             if (type == typeof(string)) return "";
+            if (type == typeof(AudioClip[])) return new[] { Resources.Load<AudioClip>(name) };
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Resources (and ResourceRequest): assets are made from the files under EngineLoop.ResourcesPath:
 // - a ScriptableObject: CreateInstance, filled from <path>.json where one is shipped;
 // - a component (a prefab): a GameObject holding it; its serialized component/GameObject fields get child objects named after
-//   the field (recursively), its sprites/textures/clips/materials blank placeholders, and <path>.json (if any) fills its fields;
+//   the field (recursively), its sprites/textures/clips/materials blank placeholders (a clip array one blank clip), and
+//   <path>.json (if any) fills its fields;
+//   a behaviour that plays its own clips through an AudioSource it reads from its object gets one beside it;
 //   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "position": [x, y], "components": [ { "type", "fields" } ], "children": [ ... ] }
 //   (a field's string value naming a path under that object refers to it, as a prefab's own references do; a component's
 //   "calls": { "onClick": "Type.Method" } gives that event a persistent call of the method on the nearest such component up from the object);
@@ -352,6 +354,10 @@ namespace UnityEngine
             internal static void FillDefaults(object target, bool inPrefab, int depth)
             {
                 var component = target as Component;
+                if (inPrefab && component != null && PlaysThroughItsAudioSource(component.GetType()) && component.GetComponent<AudioSource>() == null)
+                {
+                    component.gameObject.AddComponent<AudioSource>();
+                }
                 for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 {
                     if (t.Assembly == typeof(Object).Assembly) continue;
@@ -366,10 +372,20 @@ namespace UnityEngine
                 }
             }
 
+            // A behaviour that keeps an AudioSource it doesn't serialize, and serializes clips of its own (AudioLoop, RandomClip, ...),
+            // plays them through the AudioSource it reads from its object with GetComponent: Unity's prefab holds one there.
+            internal static bool PlaysThroughItsAudioSource(Type type)
+            {
+                FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                return fields.Any(f => f.FieldType == typeof(AudioSource) && !ObjectCloner.IsSerialized(f))
+                    && fields.Any(f => (f.FieldType == typeof(AudioClip) || f.FieldType == typeof(AudioClip[])) && ObjectCloner.IsSerialized(f));
+            }
+
             private static object DefaultFor(FieldInfo field, Component owner, int depth)
             {
                 Type type = field.FieldType;
                 if (type == typeof(string)) return "";
+                if (type == typeof(AudioClip[])) return new[] { (AudioClip)BlankAsset(typeof(AudioClip), field.Name) };
                 if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
                 if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
                 if (typeof(Object).IsAssignableFrom(type))

@@ -1,19 +1,38 @@
 using System.Collections.Generic;
+using System.Linq;
+using Priderel.Core;
+using Priderel.Core.Provider;
+using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Data.Achievements;
 using Steamworks;
 
 namespace Skyless.Assets.Code.Skyless.Game.Services
 {
+    // Unlocks an achievement once, when the game's event or the captain's state earns it, and hands it to Steam when Steam runs.
     public class AchievementService : IAchievementService
     {
         private readonly IGameState _gameState;
+        private readonly ICharacterService _characterService;
+        private readonly IWellKnownQualityProvider _wellKnownQualityProvider;
+        private readonly ILevelProgression _levelProgression;
+        private readonly IScoutLibrary _scoutLibrary;
         private readonly HashSet<string> _unlocked = new HashSet<string>();
         private bool _playtest;
 
-        public AchievementService(IGameState gameState)
+        public AchievementService(IGameState gameState, ICharacterService characterService, IWellKnownQualityProvider wellKnownQualityProvider,
+            ILevelProgression levelProgression, IScoutLibrary scoutLibrary)
         {
             _gameState = gameState;
+            _characterService = characterService;
+            _wellKnownQualityProvider = wellKnownQualityProvider;
+            _levelProgression = levelProgression;
+            _scoutLibrary = scoutLibrary;
+        }
+
+        public bool IsUnlocked(Achievement achievement)
+        {
+            return _unlocked.Contains(achievement.ApiName);
         }
 
         public void Init()
@@ -49,27 +68,32 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
             SetAchievement(StateTriggered.FirstStorylet);
         }
 
+        // A loaded captain may already have earned what the state checks test.
         public void LoadSaveAchievementCheck()
         {
-            if (!_gameState.SteamActive)
-            {
-                return;
-            }
-            foreach (var apiName in _unlocked)
-            {
-                SteamUserStats.SetAchievement(apiName);
-            }
-            SteamUserStats.StoreStats();
+            CheckLevelProgress();
+            ZooCheck(StateTriggered.Zoo);
+            VisitedRegionsCheck(StateTriggered.Regions);
         }
 
+        // The captain has reached the last level of the progression.
         public void CheckLevelProgress()
         {
-            SetAchievement(StateTriggered.Level);
+            int top = _levelProgression.LevelProgression.Max(x => x.Stature);
+            if (_characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Level()) >= top)
+            {
+                SetAchievement(StateTriggered.Level);
+            }
         }
 
+        // The captain holds every scout of the scout library.
         public void ZooCheck(Achievement achievement)
         {
-            SetAchievement(achievement);
+            var scouts = ((ScoutLibrary)_scoutLibrary).Scouts;
+            if (scouts.Count > 0 && scouts.All(x => _characterService.CurrentCharacter.GetEffectiveQualityLevel(x.QualityId) > 0))
+            {
+                SetAchievement(achievement);
+            }
         }
 
         public void OverTheEdgeCheck()
@@ -77,9 +101,13 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
             SetAchievement(StateTriggered.OverTheEdge);
         }
 
+        // The captain is docked at a port.
         public void PortCheck()
         {
-            SetAchievement(StateTriggered.FirstPort);
+            if (!string.IsNullOrEmpty(_characterService.CurrentCharacter.GeneratedWorld.CurrentPortId))
+            {
+                SetAchievement(StateTriggered.FirstPort);
+            }
         }
 
         public void AllsWellCheck()
@@ -87,9 +115,14 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
             SetAchievement(StateTriggered.AllsWell);
         }
 
+        // The captain has been in every region of the world: a segment of each discovered.
         public void VisitedRegionsCheck(Achievement achievement)
         {
-            SetAchievement(achievement);
+            var regions = _characterService.CurrentCharacter.GeneratedWorld.Regions;
+            if (regions.Count > 0 && regions.All(r => r.Segments.Any(ring => ring.Any(s => s.Discovered))))
+            {
+                SetAchievement(achievement);
+            }
         }
 
         public void DisposeOfObserveables()

@@ -10,6 +10,6 @@ namespace Skyless.Assets.Code.Skyless.Game.Data.Achievements
         public static readonly Achievement FirstPort = new Achievement("ACH_FIRST_PORT");
         public static readonly Achievement FirstStorylet = new Achievement("ACH_FIRST_STORYLET");
         public static readonly Achievement EndGame = new Achievement("ACH_END_GAME");
-        public static readonly Achievement Level = new Achievement("ACH_LEVEL_UP");
+        public static readonly Achievement Level = new Achievement("ACH_TOP_LEVEL");
     }
 }

@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 namespace Skyless.Player
 {
     // What each scene that the game loads by name holds, as its Unity scene file would: objects, their components and
-    // serialized fields. Components are named, not referenced, so that the player builds while game files are still left
-    // out of the build; a component whose type isn't built is reported on stderr and skipped. As Unity's serializer leaves
+    // serialized fields. Components are named by type, as the region data names a landmark's behaviour; a name that no
+    // game component has (a landmark type with no behaviour) is reported on stderr and skipped. As Unity's serializer leaves
     // them, a component's null serialized fields hold "" / empty collections, a child object named after the field (for
     // GameObject and component fields) or a new instance (ScriptableObject fields).
     public static class Scenes
@@ -51,11 +51,6 @@ namespace Skyless.Player
         private static void RegisterRegions()
         {
             Type configurationType = Find("Configuration");
-            if (configurationType == null)
-            {
-                Console.Error.WriteLine("player: region scenes: Configuration is not in the game build yet");
-                return;
-            }
             object configuration = Resources.Load("Configuration/Skyless Configuration", configurationType);
             foreach (object region in (IEnumerable)Get(configuration, "BaseGameRegions") ?? new object[0])
             {
@@ -138,7 +133,7 @@ namespace Skyless.Player
             Type type = Find(typeName);
             if (type == null)
             {
-                Console.Error.WriteLine("player: scene object '" + go.name + "': " + typeName + " is not in the game build yet");
+                Console.Error.WriteLine("player: scene object '" + go.name + "': the game has no component " + typeName);
                 return null;
             }
             Component component = go.AddComponent(type);

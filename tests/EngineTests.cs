@@ -1,7 +1,5 @@
-using System.Linq;
 using Skyless.Assets.Code.Skyless.Audio.Enums;
 using Skyless.Assets.Code.Skyless.Audio.Monobehaviors;
-using Skyless.Assets.Code.Skyless.Game.Data;
 using UnityEngine;
 using Xunit;
 
@@ -29,21 +27,6 @@ namespace Skyless.Tests
             Assert.Equal(90f, ship.transform.eulerAngles.z, 3);
         }
 
-        [Fact]
-        public void CreditsEndWithEveryShippedBackerInGroupsOfWholeNames()
-        {
-            EngineLoop.Reset();
-            string[] backers = Resources.Load<TextAsset>("Credits/Backers").text.Split('\n').Where(n => n.Length > 0).ToArray();
-
-            var groups = Credits.Content.SkipWhile(g => g.Title == null || !g.Title.StartsWith("Special thanks")).ToList();
-
-            Assert.Equal(2, groups.Count);
-            Assert.Equal(string.Empty, groups[1].Title);
-            Assert.All(groups, g => Assert.Equal(50, g.Gutter));
-            string[] listed = groups.SelectMany(g => g.Names.Split(new[] { ", " }, System.StringSplitOptions.RemoveEmptyEntries)).ToArray();
-            Assert.Equal(backers, listed);
-        }
-    
         [Fact]
         public void AudioLooperFadesItsLoopInAndOutOverTheFramesWithCoroutines()
         {

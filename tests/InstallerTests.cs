@@ -2,13 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Skyless.Assets.Code.Skyless.Audio.ScriptableObjects;
+using Skyless.Assets.Code.Skyless.Game.Config;
+using Skyless.Assets.Code.Skyless.Game.Player;
+using Skyless.Assets.Code.Skyless.UI.BaseClasses;
+using Skyless.Assets.Code.Skyless.UI.Interfaces;
+using Skyless.Assets.Code.Skyless.UI.Providers;
+using Skyless.Assets.Scenes;
 using UnityEngine;
 using Xunit;
 using Zenject;
 
 namespace Skyless.Tests
 {
-    // Through reflection, so that this project builds while MasterInstaller is still left out of the game build.
+    // MasterInstaller on a "UI" object, as the scene holds it: installing raises nothing, and every contract it binds (the
+    // named ones, each controller's interface and each presenter's factory, found by its own lookup) resolves.
     [Collection("Engine")]
     public class InstallerTests
     {
@@ -36,11 +44,7 @@ namespace Skyless.Tests
         public void MasterInstallerBindsEveryContractSoThatEachResolves()
         {
             EngineLoop.Reset();
-            var game = Assembly.Load("Assembly-CSharp");
-            var installerType = game.GetType("Skyless.Assets.Scenes.MasterInstaller");
-            Assert.True(installerType != null, "MasterInstaller is not in the game build yet (see README's left-out list)");
-            var gameTypes = game.GetTypes();
-            var allTypes = gameTypes.Concat(typeof(DiContainer).Assembly.GetTypes()).ToList();
+            var allTypes = typeof(MasterInstaller).Assembly.GetTypes().Concat(typeof(DiContainer).Assembly.GetTypes()).ToList();
 
             // Installing and injecting the scene's objects (SceneContext's Awake) must raise nothing either.
             var woken = new List<Exception>();
@@ -49,13 +53,13 @@ namespace Skyless.Tests
             DiContainer container;
             try
             {
-                new GameObject("Main Camera").AddComponent(FindType(allTypes, "PlayerCamera"));
+                new GameObject("Main Camera").AddComponent<PlayerCamera>();
                 var ui = new GameObject("UI");
-                var installer = ui.AddComponent(installerType);
-                installerType.GetField("SpriteLibrary").SetValue(installer, ScriptableObject.CreateInstance(FindType(allTypes, "WellKnownSpriteProvider")));
-                installerType.GetField("Music").SetValue(installer, Resources.Load("Audio/Music Tracks", FindType(allTypes, "MusicTracks")));
-                installerType.GetField("SFX").SetValue(installer, Resources.Load("Audio/SFX List", FindType(allTypes, "SFXList")));
-                installerType.GetField("Snapshots").SetValue(installer, Resources.Load("Audio/Snapshot List", FindType(allTypes, "SnapshotList")));
+                var installer = ui.AddComponent<MasterInstaller>();
+                installer.SpriteLibrary = ScriptableObject.CreateInstance<WellKnownSpriteProvider>();
+                installer.Music = Resources.Load<MusicTracks>("Audio/Music Tracks");
+                installer.SFX = Resources.Load<SFXList>("Audio/SFX List");
+                installer.Snapshots = Resources.Load<SnapshotList>("Audio/Snapshot List");
                 container = ui.AddComponent<SceneContext>().Container;
             }
             finally
@@ -65,14 +69,13 @@ namespace Skyless.Tests
             Assert.True(woken.Count == 0, string.Join("\n", woken.Select(e => e.Message)));
             // InputManager is bound twice, both NonLazy AsSingle: it is made once while installing, and no single Resolve
             // applies to a contract bound twice.
-            Assert.Single(UnityEngine.Object.FindObjectsOfType(FindType(allTypes, "InputManager")));
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Rewired.InputManager>());
 
-            var contracts = NamedContracts.Select(n => FindType(allTypes, n)).ToList();
-            var prefabFactory = allTypes.Single(t => t.Name == "PrefabFactory`1");
-            contracts.Add(prefabFactory.MakeGenericType(FindType(allTypes, "PlayerController")));
-            contracts.Add(prefabFactory.MakeGenericType(FindType(allTypes, "LocomotiveProperties")));
-            contracts.AddRange(ControllerContracts(gameTypes));
-            contracts.AddRange(PresenterFactoryContracts(gameTypes));
+            var contracts = NamedContracts.Select(n => allTypes.Single(t => t.Name == n)).ToList();
+            contracts.Add(typeof(PrefabFactory<PlayerController>));
+            contracts.Add(typeof(PrefabFactory<LocomotiveProperties>));
+            contracts.AddRange(BoundInterfaces(typeof(Controller), typeof(IController)));
+            contracts.AddRange(BoundInterfaces(typeof(Presenter), typeof(IPresenter)).Select(i => typeof(IPresenterFactory<>).MakeGenericType(i)));
 
             var resolve = typeof(DiContainer).GetMethods().Single(m => m.Name == "Resolve" && m.IsGenericMethodDefinition && m.GetParameters().Length == 0);
             var failures = new List<string>();
@@ -90,36 +93,17 @@ namespace Skyless.Tests
                 }
             }
             Assert.True(failures.Count == 0, string.Join("\n", failures));
-            var configuration = resolve.MakeGenericMethod(FindType(allTypes, "IConfiguration")).Invoke(container, null);
-            Assert.Equal("1.2.0.0", configuration.GetType().GetProperty("GameVersion").GetValue(configuration));
-            Assert.Equal(4, ((Array) configuration.GetType().GetProperty("BaseGameRegions").GetValue(configuration)).Length);
+            var configuration = container.Resolve<IConfiguration>();
+            Assert.Equal("1.2.0.0", configuration.GameVersion);
+            Assert.Equal(4, configuration.BaseGameRegions.Length);
         }
 
-        private static Type FindType(IEnumerable<Type> types, string name)
+        // The interfaces that MasterInstaller binds the subclasses of baseClass to, by its own lookup.
+        private static IEnumerable<Type> BoundInterfaces(Type baseClass, Type baseInterface)
         {
-            return types.Single(t => t.Name == name);
-        }
-
-        private static IEnumerable<Type> ControllerContracts(Type[] gameTypes)
-        {
-            var controller = gameTypes.Single(t => t.FullName == "Skyless.Assets.Code.Skyless.UI.BaseClasses.Controller");
-            var icontroller = gameTypes.Single(t => t.FullName == "Skyless.Assets.Code.Skyless.UI.Interfaces.IController");
-            return gameTypes.Where(t => t != controller && controller.IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(t => MostDerived(t, icontroller));
-        }
-
-        private static IEnumerable<Type> PresenterFactoryContracts(Type[] gameTypes)
-        {
-            var presenter = gameTypes.Single(t => t.FullName == "Skyless.Assets.Code.Skyless.UI.BaseClasses.Presenter");
-            var ipresenter = gameTypes.Single(t => t.FullName == "Skyless.Assets.Code.Skyless.UI.Interfaces.IPresenter");
-            var factory = gameTypes.Single(t => t.FullName == "Skyless.Assets.Code.Skyless.UI.Interfaces.IPresenterFactory`1");
-            return gameTypes.Where(t => t != presenter && presenter.IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(t => factory.MakeGenericType(MostDerived(t, ipresenter)));
-        }
-
-        private static Type MostDerived(Type type, Type baseInterface)
-        {
-            return type.GetInterfaces().Where(baseInterface.IsAssignableFrom).OrderBy(i => i.IsAssignableFrom(type.BaseType)).First();
+            MethodInfo derived = typeof(MasterInstaller).GetMethod("GetDerivedClasses", BindingFlags.NonPublic | BindingFlags.Static);
+            MethodInfo bound = typeof(MasterInstaller).GetMethod("GetImplementedInterfaceThatImplements", BindingFlags.NonPublic | BindingFlags.Static);
+            return ((List<Type>)derived.Invoke(null, new object[] { baseClass })).Select(t => (Type)bound.Invoke(null, new object[] { t, baseInterface }));
         }
     }
 }

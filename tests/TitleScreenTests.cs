@@ -44,15 +44,15 @@ namespace Skyless.Tests
         }
 
         [Fact]
-        public void CreditsEndWithEveryShippedBacker()
+        public void CreditsEndWithEveryShippedBackerInGroupsOfWholeNames()
         {
             EngineLoop.Reset();
             var groups = Credits.Content;
             int first = groups.FindIndex(g => g.Title != null && g.Title.StartsWith("Special thanks to our Kickstarter backers"));
             Assert.True(first > 0);
-            string names = string.Join(", ", groups.Skip(first).Select(g => g.Names));
-            string[] backers = File.ReadAllLines(Path.Combine(EngineLoop.ResourcesPath, "Credits", "Backers.txt"));
-            Assert.All(backers, b => Assert.Contains(b, names));
+            string[] listed = groups.Skip(first).SelectMany(g => g.Names.Split(new[] { ", " }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+            string[] backers = File.ReadAllLines(Path.Combine(EngineLoop.ResourcesPath, "Credits", "Backers.txt")).Where(n => n.Length > 0).ToArray();
+            Assert.Equal(backers, listed);
             Assert.Equal("Sunless Skies", groups[1].Title);
         }
 

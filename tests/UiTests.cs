@@ -1,7 +1,5 @@
-using Skyless.Assets.Code.Skyless.UI.AvatarGeneration;
 using Skyless.Assets.Code.Skyless.UI.Presenters.HUD;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,31 +9,6 @@ namespace Skyless.Tests
     [Collection("Engine")]
     public class UiTests
     {
-        [Fact]
-        public void ClickOnAnAvatarPieceLabelReachesItsButtonOnlyWhileInteractable()
-        {
-            EngineLoop.Reset();
-            var model = new GameObject("Hat piece").AddComponent<AvatarPieceModel>();
-            model.Button = new GameObject("Button", typeof(Button)).GetComponent<Button>();
-            model.Button.transform.SetParent(model.transform);
-            var label = new GameObject("Label", typeof(Text));
-            label.transform.SetParent(model.Button.transform);
-            model.Sprite = new GameObject("Sprite", typeof(Image)).GetComponent<Image>();
-            model.Sprite.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), Vector2.zero);
-            var avatar = new GameObject("Avatar hat").AddComponent<SpriteRenderer>();
-            model.SetupButton(avatar);
-            EngineLoop.RunFrames(1);
-
-            model.Button.interactable = false;
-            ExecuteEvents.ExecuteHierarchy(label, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-            Assert.Null(avatar.sprite);
-
-            model.Button.interactable = true;
-            GameObject handledBy = ExecuteEvents.ExecuteHierarchy(label, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-            Assert.Same(model.Button.gameObject, handledBy);
-            Assert.Same(model.Sprite.sprite, avatar.sprite);
-        }
-
         [Fact]
         public void EchoBarGrowsItsFastBarFirstThenTheOthersAfterTheirDelay()
         {

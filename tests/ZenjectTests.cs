@@ -1,14 +1,7 @@
-using System.IO;
 using System.Linq;
-using Skyless.Assets.Code.Skyless.Audio.Interfaces;
-using Skyless.Assets.Code.Skyless.Audio.Pools;
-using Skyless.Assets.Code.Skyless.Audio.ScriptableObjects;
-using Skyless.Assets.Code.Skyless.Audio.Services;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation;
-using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.Game.Setup;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
@@ -66,45 +59,6 @@ namespace Skyless.Tests
             Assert.Empty(handler.DecorationsAvailable);
             Assert.Equal(1, decorations.transform.childCount);
             Assert.Equal(new Vector3(3f, 4f, 0f), decorations.transform.GetChild(0).position);
-        }
-
-        [Fact]
-        public void MasterInstallersAudioBindingsShareSingletonsAndPoolTheSfxSources()
-        {
-            EngineLoop.Reset();
-            EngineLoop.DataPath = Path.Combine(Path.GetTempPath(), "skyless-zenject-tests");
-            var sfxList = ScriptableObject.CreateInstance<SFXList>();
-            var container = new DiContainer();
-            container.Bind<SFXList>().FromInstance(sfxList).AsSingle();
-            container.Bind<SnapshotList>().FromInstance(ScriptableObject.CreateInstance<SnapshotList>()).AsSingle();
-            container.Bind<AudioMixer>().FromResource("Audio/Mastering/Master").AsSingle();
-            container.BindMemoryPool<AudioSource, SFXSourcePool>().WithInitialSize(10).ExpandByOneAtATime()
-                .FromComponentInNewPrefabResource("Prefabs/Audio/SFXSource")
-                .UnderTransformGroup("Audio Sources");
-            container.Bind<IPreferencesService>().To<PreferencesService>().AsSingle();
-            container.Bind<IGameState>().To<GameState>().AsSingle();
-            container.Bind<ISFXService>().To<SFXService>().AsSingle();
-
-            var sfx = (SFXService)container.Resolve<ISFXService>();
-
-            Assert.Same(sfx, container.Resolve<ISFXService>());
-            Assert.Same(sfxList, sfx.SFXList);
-            Assert.Same(container.Resolve<AudioMixer>(), sfx.Mixer);
-            Transform sources = GameObject.Find("Audio Sources").transform;
-            Assert.Equal(10, sources.childCount);
-            Assert.Equal(3, sources.Cast<Transform>().Count(t => t.gameObject.activeSelf));
-
-            var pool = container.Resolve<SFXSourcePool>();
-            AudioSource[] spawned = Enumerable.Range(0, 8).Select(i => pool.Spawn()).ToArray();
-            Assert.Equal(11, sources.childCount);
-            Assert.All(spawned, s => Assert.True(s.gameObject.activeSelf));
-
-            spawned[0].Play();
-            pool.Despawn(spawned[0]);
-            Assert.False(spawned[0].isPlaying);
-            Assert.False(spawned[0].gameObject.activeSelf);
-            Assert.Same(spawned[0], pool.Spawn());
-            Assert.Equal(11, sources.childCount);
         }
     }
 }

@@ -48,10 +48,27 @@ namespace UniRx
         // Notifications, from whatever thread, arrive in the frame loop's next Update.
         public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source)
         {
-            return Rx.Create<T>(observer => source.Subscribe(
-                x => MainThreadDispatcher.Post(() => observer.OnNext(x)),
-                e => MainThreadDispatcher.Post(() => observer.OnError(e)),
-                () => MainThreadDispatcher.Post(observer.OnCompleted)));
+            return Rx.Create<T>(observer =>
+            {
+                Action ended = MainThreadDispatcher.Owe();
+                IDisposable subscription = source.Subscribe(
+                    x => MainThreadDispatcher.Post(() => observer.OnNext(x)),
+                    e =>
+                    {
+                        MainThreadDispatcher.Post(() => observer.OnError(e));
+                        ended();
+                    },
+                    () =>
+                    {
+                        MainThreadDispatcher.Post(observer.OnCompleted);
+                        ended();
+                    });
+                return new Disposable(() =>
+                {
+                    subscription.Dispose();
+                    ended();
+                });
+            });
         }
 
         public static IObservable<long> Timer(TimeSpan dueTime)

@@ -27,10 +27,10 @@ namespace Skyless.Tests
             return Play.Screen(_player, _output);
         }
 
-        // The exceptions logged, less those of the audio loopers, the chart camera and the node graph (other issues mend them).
+        // The exceptions logged, less the node graph's while the captain sails (issue 15 mends it).
         private static IEnumerable<Exception> Faults()
         {
-            return Play.Errors.Where(e => !new[] { "AudioLooper", "ChartCamera", "NodeGraph" }.Any(e.StackTrace.Contains));
+            return Play.Errors.Where(e => !e.StackTrace.Contains("NodeGraph.CheckPointIsInGraph"));
         }
 
         // A Merciful captain at sea, wrecked: the wreck's storylet ends the game and the death screen offers its choices.

@@ -94,7 +94,7 @@ namespace Skyless.Tests
             }
             Assert.True(failures.Count == 0, string.Join("\n", failures));
             var configuration = container.Resolve<IConfiguration>();
-            Assert.Equal("1.2.0.0", configuration.GameVersion);
+            Assert.Equal("1.2.1.0", configuration.GameVersion);
             Assert.Equal(4, configuration.BaseGameRegions.Length);
         }
 

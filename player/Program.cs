@@ -4,7 +4,8 @@ using UnityEngine;
 
 namespace Skyless.Player
 {
-    // The program's start: registers the scenes, loads "Title Screen", then runs the commands of a script file (the argument)
+    // The program's start: registers the scenes, loads "Title Screen" and runs the 30 frames that it takes to show its menu,
+    // then runs the commands of a script file (the argument)
     // or of standard input until `quit`, their end, or the game's Application.Quit.
     public static class Program
     {
@@ -13,6 +14,7 @@ namespace Skyless.Player
             TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
             Scenes.Register();
             EngineLoop.LoadFirstScene("Title Screen");
+            EngineLoop.RunFrames(30);
             var commands = new Commands(Console.Out);
             string line;
             while (!EngineLoop.QuitRequested && (line = input.ReadLine()) != null)

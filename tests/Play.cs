@@ -27,7 +27,7 @@ namespace Skyless.Tests
             return Path.Combine(Path.GetTempPath(), "skyless-tests-" + Guid.NewGuid().ToString("N"));
         }
 
-        // The README's start command: the scenes registered, "Title Screen" loaded, 30 frames run. The game sets
+        // The README's start command (player/Program.cs): the scenes registered, "Title Screen" loaded, 30 frames run. The game sets
         // SFXService.Instance once a program; the tests run many programs in one process, so the last one's is forgotten.
         internal static Commands Start(string data, StringWriter output)
         {

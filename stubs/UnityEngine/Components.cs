@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine's built-in components that only hold state here (Animator, AudioSource, Camera, renderers,
 // ParticleSystem, TextMesh, Canvas, CanvasGroup, MeshFilter, Collider) and their enums: nothing is drawn or played aloud.
-// An Animator plays its controller's first clip when enabled and the clip Play names, sending the clip's animation events
-// to the object's behaviours as its time reaches them (scaled time, or unscaled where a prefab description says "unscaledTime").
+// An Animator plays its controller's first clip when enabled, the clip Play names and the clip named after a trigger set (the
+// state that trigger leads to), sending the clip's animation events to the object's behaviours as its time reaches them
+// (scaled time, or unscaled where a prefab description says "unscaledTime").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +63,14 @@ namespace UnityEngine
 
         public float GetFloat(string name) { return Get<float>(name); }
 
-        public void SetTrigger(string name) { _values[name] = "trigger"; }
+        public void SetTrigger(string name)
+        {
+            _values[name] = "trigger";
+            AnimationClip clip = runtimeAnimatorController == null ? null : runtimeAnimatorController.animationClips.FirstOrDefault(c => c.name == name);
+            if (clip == null) return;
+            CurrentState = name;
+            Run(clip);
+        }
 
         public void ResetTrigger(string name) { _values.Remove(name); }
 

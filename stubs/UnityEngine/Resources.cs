@@ -2,8 +2,9 @@
 // - a ScriptableObject: CreateInstance, filled from <path>.json where one is shipped;
 // - a component (a prefab): a GameObject holding it; its serialized component/GameObject fields get child objects named after
 //   the field (recursively), its sprites/textures/clips/materials blank placeholders, and <path>.json (if any) fills its fields;
-//   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "position": [x, y], "components": [ { "type", "fields" } ], "children": [ ... ] }
-//   (a field's string value naming a path under that object refers to it, as a prefab's own references do; a component's
+//   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "layer", "position": [x, y], "components": [ { "type", "fields" } ], "children": [ ... ] }
+//   (a field's string value naming a path under that object refers to it, as a prefab's own references do; a field given null
+//   stays null, as a reference left unassigned in the inspector; a component's
 //   "calls": { "onClick": "Type.Method" } gives that event a persistent call of the method on the nearest such component up from the object);
 // - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips, materials: blank ones named after the path.
 // Untyped Load gives the .prefab.json prefab, else a TextAsset, else a blank GameObject. Loaded assets are kept (one per path and type).
@@ -273,6 +274,7 @@ namespace UnityEngine
                 if (parent != null) go.transform.SetParent(parent, false);
                 if (description["active"] != null) go.SetActiveSilently((bool)description["active"]);
                 if (description["tag"] != null) go.tag = (string)description["tag"];
+                if (description["layer"] != null) go.layer = LayerMask.NameToLayer((string)description["layer"]);
                 if (description["position"] != null) go.transform.localPosition = new Vector3((float)description["position"][0], (float)description["position"][1], 0f);
                 var children = description["children"] as JArray;
                 if (children != null)
@@ -292,7 +294,7 @@ namespace UnityEngine
                         Describing = go;
                         if (fields != null) Json.Populate(fields, c);
                         Describing = null;
-                        FillDefaults(c, true, 0);
+                        FillDefaults(c, true, 0, fields == null ? null : fields.Properties().Where(p => p.Value.Type == JTokenType.Null).Select(p => p.Name).ToList());
                         var persistent = entry.Type == JTokenType.Object ? entry["calls"] as JObject : null;
                         if (persistent != null)
                         {
@@ -349,7 +351,7 @@ namespace UnityEngine
             // component fields point at the object's own component of that type (one a description put there), else they and
             // GameObject fields point at the child object named after the field (one a description put there, else a new one);
             // asset fields at blank assets.
-            internal static void FillDefaults(object target, bool inPrefab, int depth)
+            internal static void FillDefaults(object target, bool inPrefab, int depth, ICollection<string> leftNull = null)
             {
                 var component = target as Component;
                 for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
@@ -357,7 +359,7 @@ namespace UnityEngine
                     if (t.Assembly == typeof(Object).Assembly) continue;
                     foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!ObjectCloner.IsSerialized(field) || field.IsInitOnly) continue;
+                        if (!ObjectCloner.IsSerialized(field) || field.IsInitOnly || (leftNull != null && leftNull.Contains(field.Name))) continue;
                         object value = field.GetValue(target);
                         if (value is Object ? value as Object != null : value != null) continue;
                         object filled = DefaultFor(field, inPrefab ? component : null, depth);

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Rewired;
 using Skyless.Assets.Code.Skyless.Game.PlayerInput;
+using Skyless.Assets.Code.Skyless.UI.Utility_Scripts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -127,7 +128,7 @@ namespace Skyless.Player
             return (Component)go.GetComponent<InputField>() ?? go.GetComponent<TMP_InputField>();
         }
 
-        // The screen: each active text, button (with its label), toggle, slider and input field, indented under the ones above it.
+        // The screen: each active text, button (with its label), toggle, slider, gauge and input field, indented under the ones above it.
         private void Print(GameObject go, int indent)
         {
             if (!go.activeInHierarchy) return;
@@ -151,6 +152,7 @@ namespace Skyless.Player
                 return "<" + go.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + " of "
                     + slider.minValue.ToString(CultureInfo.InvariantCulture) + ".." + slider.maxValue.ToString(CultureInfo.InvariantCulture) + ">" + state;
             }
+            if (go.GetComponent<PositionOverPercent>() is PositionOverPercent gauge) return "<" + go.name + ": " + gauge.Percent.ToString("0.##", CultureInfo.InvariantCulture) + ">";
             if (go.GetComponent<InputField>() is InputField input) return "{" + go.name + ": " + input.text + "}" + state;
             if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp) return "{" + go.name + ": " + tmp.text + "}" + state;
             string text = TextOf(go);

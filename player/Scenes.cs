@@ -3,6 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Skyless.Assets.Code.Skyless.AI;
+using Skyless.Assets.Code.Skyless.Game.Config;
+using Skyless.Assets.Code.Skyless.Game.Data;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourScripts;
+using Skyless.Assets.Code.Skyless.Game.Spawning;
+using Skyless.Assets.Code.Skyless.Procgen;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;
@@ -130,6 +137,79 @@ namespace Skyless.Player
             Array array = Array.CreateInstance(field.FieldType.GetElementType(), landmarks.Count);
             for (int i = 0; i < landmarks.Count; i++) array.SetValue(landmarks[i], i);
             field.SetValue(behaviour, array);
+            BuildNodeGraph((SceneBehaviour)behaviour);
+            BuildNodeZones((SceneBehaviour)behaviour);
+        }
+
+        // A region scene's NodeGraph as the AI tools bake it: a centre scene's graph is a grid of nodes, each joined to its eight
+        // neighbours, over its ring's disc, split by the graph's BSPTree into leaves; the other scenes' graphs hold no nodes.
+        private const float NodeSpacing = 500f;
+
+        private static void BuildNodeGraph(SceneBehaviour scene)
+        {
+            NodeGraph graph = scene.NodeGraph;
+            float radius = scene.ScenesData.RingNumber == 0 ? GeographyConstants.GetRingRadius(scene.ScenesData.Region, 0) : 0f;
+            int cells = (int)(radius / NodeSpacing);
+            var index = new Dictionary<(int, int), int>();
+            for (int x = -cells; x <= cells; x++)
+            {
+                for (int y = -cells; y <= cells; y++)
+                {
+                    var position = new Vector3(x, y) * NodeSpacing;
+                    if (position.magnitude > radius) continue;
+                    index[(x, y)] = graph.Nodes.Count;
+                    graph.Nodes.Add(new PathNode { Position = position, ConnectedNodes = new List<int>(), Parent = graph, Index = graph.Nodes.Count });
+                }
+            }
+            foreach (KeyValuePair<(int, int), int> cell in index)
+            {
+                for (int dx = -1; dx <= 1; dx++)
+                {
+                    for (int dy = -1; dy <= 1; dy++)
+                    {
+                        int neighbour;
+                        if ((dx != 0 || dy != 0) && index.TryGetValue((cell.Key.Item1 + dx, cell.Key.Item2 + dy), out neighbour)) graph.Nodes[cell.Value].ConnectedNodes.Add(neighbour);
+                    }
+                }
+            }
+            var tree = graph.gameObject.AddComponent<BSPTree>();
+            tree.BSPDepth = 6;
+            var root = graph.gameObject.AddComponent<BSPLeaf>();
+            root.Nodes = Enumerable.Range(0, graph.Nodes.Count).ToList();
+            root.BoundingRectangle = new Bounds(Vector3.zero, new Vector3(2f * radius + NodeSpacing, 2f * radius + NodeSpacing));
+            // A node keeps the position it is first asked for, and the scene is placed in the world only once loaded: Split reads copies.
+            tree.Split(root, true, graph.Nodes.Select(n => new PathNode { Position = n.Position }).ToList());
+        }
+
+        // The NodeZones a region scene holds (their tags are its SceneData's NodeZoneDatas, in order): the centre and size of the
+        // zone's trigger box, the agent prefab its one spawn group sends to the graph's nodes in it, the qualities that group
+        // requires (In Tutorial at 0: none in the tutorial), and the zone's seconds between spawns.
+        private static readonly Dictionary<string, object[][]> NodeZones = new Dictionary<string, object[][]>
+        {
+            { "The Reach Centre", new[] { new object[] { new Vector2(3500f, -2000f), new Vector2(1000f, 1000f), "Prefabs/Agents/Corsair",
+                new List<EditableQualityRequirement> { new EditableQualityRequirement(1048, null, 0) }, 10 } } }
+        };
+
+        private static void BuildNodeZones(SceneBehaviour scene)
+        {
+            object[][] zones;
+            if (!NodeZones.TryGetValue(scene.ScenesData.SceneName, out zones)) return;
+            for (int i = 0; i < zones.Length; i++)
+            {
+                // On the Ignore Raycast layer, as trigger volumes are: no obstacle to spawn checks and steering casts.
+                var go = new GameObject("NodeZone") { layer = 2 };
+                go.transform.SetParent(scene.transform, false);
+                go.transform.position = (Vector2)zones[i][0];
+                var box = go.AddComponent<BoxCollider2D>();
+                box.isTrigger = true;
+                box.size = (Vector2)zones[i][1];
+                List<NodeZoneData> datas = scene.ScenesData.NodeZoneDatas;
+                var zone = (NodeZone)Add(go, "NodeZone", "NodeGraph", scene.NodeGraph, "SceneBehaviour", scene, "Collider2D", box,
+                    "Nodes", scene.NodeGraph.Nodes.Where(n => box.OverlapPoint(n.Position)).ToList(), "Tags", datas.Count > i ? datas[i].tags : new ZoneTag[0]);
+                var group = new NodeZoneSpawner.SpawnGroup { ToSpawn = new List<GameObject> { Resources.Load<GameObject>((string)zones[i][2]) }, QualitiesRequired = (List<EditableQualityRequirement>)zones[i][3] };
+                Add(go, "NodeZoneAgentSpawn", "period", zones[i][4], "SpawnGroups", new List<NodeZoneSpawner.SpawnGroup> { group });
+                scene.NodeZones.Add(zone);
+            }
         }
 
         // Adds the component named typeName (a game type) with the given field/value pairs, the rest filled.

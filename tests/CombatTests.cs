@@ -1,6 +1,8 @@
 using System.IO;
+using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.Game.Weapons;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourScripts;
 using Skyless.Player;
 using UnityEngine;
 using Xunit;
@@ -24,6 +26,62 @@ namespace Skyless.Tests
             player.Run("frames 5");
             Assert.True(shell.transform.position.y - locomotive.position.y > ahead + 50f);
             Assert.Equal(heat + Object.FindObjectOfType<PlayerController>().PrimaryWeapon.HeatIncrease, Play.Resolve<ICharacterService>().CurrentCharacter.Heat);
+        }
+
+        // The Reach's zone sends an enemy that closes in and shells the locomotive; the deck gun, aimed at it, shoots it down for
+        // a level's experience, and its wreckage, looted, gives its find.
+        [Fact]
+        public void AnEnemyFromTheZoneShellsTheLocomotiveAndShotDownLeavesLoot()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output);
+            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
+            int hull = Play.Level("Hull");
+
+            for (int frames = 0; frames < 4000 && Play.Level("Hull") == hull; frames += 100) player.Run("frames 100");
+            AgentController enemy = Object.FindObjectOfType<AgentController>();
+            Assert.True(Object.FindObjectOfType<SceneBehaviour>().NodeZones.Single().Collider2D.OverlapPoint(enemy.homePoint));
+            Assert.True(Vector2.Distance(enemy.transform.position, locomotive.position) < 800f);
+            Assert.True(Play.Level("Hull") < hull);
+            Assert.Contains("<HullPercent: 0.9", Play.Screen(player, output));
+
+            // Each shot with the bow pointed at the enemy (turning is the sailing job's).
+            for (int shots = 0; shots < 8 && enemy != null && !enemy.Dying; shots++)
+            {
+                Vector2 bearing = enemy.transform.position - locomotive.position;
+                locomotive.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(bearing.y, bearing.x) * Mathf.Rad2Deg - 90f);
+                locomotive.GetComponent<Rigidbody2D>().angularVelocity = 0f;
+                Play.Run(player, "press Fire1", "frames 30");
+            }
+            player.Run("frames 90");
+            Assert.Null(Object.FindObjectOfType<AgentController>());
+            Assert.Equal(2, Play.Level("Level"));
+
+            int sovereigns = Play.Level("Sovereigns");
+            Play.Run(player, "hold Vertical 150", "frames 60", "press Interact", "frames 30");
+            Assert.Contains("What is left of the corsair", Play.Screen(player, output));
+            Play.Run(player, "click Salvage the hold", "frames 30");
+            Assert.Equal(sovereigns + 30, Play.Level("Sovereigns"));
+            Assert.Empty(Play.Errors);
+        }
+
+        // Left to fight on, the captain is shelled to a wreck by the zone's enemy, and the death screen offers its choices.
+        [Fact]
+        public void ShelledToAWreckTheCaptainDiesAndTheDeathScreenOffersItsChoices()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output, "Merciful campaign");
+
+            player.Run("frames 6000");
+            Assert.Equal(0, Play.Level("Hull"));
+            Assert.Contains("Your locomotive is broken beyond saving.", Play.Screen(player, output));
+            Assert.Empty(Play.Errors);
+
+            Play.Run(player, "click The end", "frames 200", "click End game", "frames 300");
+            string death = Play.Screen(player, output);
+            Assert.Contains("[Resume from last autosave]", death);
+            Assert.Contains("[Pass on a legacy to a new captain]", death);
+            Assert.Contains("[Quit to Title Screen]", death);
         }
     }
 }

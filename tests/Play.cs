@@ -101,10 +101,10 @@ namespace Skyless.Tests
         }
 
         // A new game's captain saved out of the tutorial (at New Winchester when docked, as the tutorial's end places it), continued.
-        private static Commands PastTheTutorial(StringWriter output, bool docked)
+        private static Commands PastTheTutorial(StringWriter output, bool docked, string campaign = "Legacy campaign")
         {
             string data = NewDataPath();
-            NewGame(data, output);
+            NewGame(data, output, campaign);
             var characters = Resolve<ICharacterService>();
             if (docked)
             {
@@ -117,9 +117,9 @@ namespace Skyless.Tests
             return Continue(data, output);
         }
 
-        internal static Commands AtSea(StringWriter output)
+        internal static Commands AtSea(StringWriter output, string campaign = "Legacy campaign")
         {
-            return PastTheTutorial(output, false);
+            return PastTheTutorial(output, false, campaign);
         }
 
         internal static Commands DockedAtNewWinchester(StringWriter output)

@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using UnityEngine;
@@ -25,12 +22,6 @@ namespace Skyless.Tests
         private string Screen()
         {
             return Play.Screen(_player, _output);
-        }
-
-        // The exceptions logged, less the node graph's while the captain sails (issue 15 mends it).
-        private static IEnumerable<Exception> Faults()
-        {
-            return Play.Errors.Where(e => !e.StackTrace.Contains("NodeGraph.CheckPointIsInGraph"));
         }
 
         // A Merciful captain at sea, wrecked: the wreck's storylet ends the game and the death screen offers its choices.
@@ -60,7 +51,7 @@ namespace Skyless.Tests
 
             Assert.Equal(date + 1, Play.Level("Date"));
             Assert.True(Play.Level("Supplies") < supplies);
-            Assert.Empty(Faults());
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]
@@ -74,7 +65,7 @@ namespace Skyless.Tests
             Run("click Continue", "frames 300", "press UICancel", "frames 30", "hold Vertical 120", "frames 3700");
 
             Assert.Equal(date + 1, Play.Level("Date"));
-            Assert.Empty(Faults());
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]
@@ -86,7 +77,7 @@ namespace Skyless.Tests
             string screen = Screen();
             Assert.Contains("[Resume from last autosave]", screen);
             Assert.Contains("[Pass on a legacy to a new captain]", screen);
-            Assert.Empty(Faults());
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]
@@ -108,7 +99,7 @@ namespace Skyless.Tests
             Run("click New Game", "frames 30", "click Merciful campaign", "frames 30", "click Cancel", "frames 30");
 
             Assert.Contains("[New Game]", Screen());
-            Assert.Empty(Faults());
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]

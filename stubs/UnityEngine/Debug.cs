@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine.Debug: messages go to the console (stderr for warnings and errors); drawing does nothing.
+// Stand-in for UnityEngine.Debug: as a Unity player does, plain messages go to the player's log, EngineLoop.DataPath/Player.log,
+// not to the screen (the player program's standard output); warnings, errors and exceptions go to stderr. Drawing does nothing.
 using System;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -7,7 +9,12 @@ namespace UnityEngine
     {
         public static bool Quiet;
 
-        public static void Log(object message) { if (!Quiet) Console.WriteLine(message); }
+        public static void Log(object message)
+        {
+            if (Quiet) return;
+            Directory.CreateDirectory(EngineLoop.DataPath);
+            File.AppendAllText(Path.Combine(EngineLoop.DataPath, "Player.log"), message + Environment.NewLine);
+        }
 
         public static void Log(object message, Object context) { Log(message); }
 

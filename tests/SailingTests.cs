@@ -42,6 +42,23 @@ namespace Skyless.Tests
         }
 
         [Fact]
+        public void TheLocomotiveTurnsBySteerableDegreesAndSailsWhereItPoints()
+        {
+            Commands player = Play.AtSea(new StringWriter());
+            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
+            float heading = locomotive.eulerAngles.z;
+
+            player.Run("axis Horizontal 1 10");
+            player.Run("frames 120");
+            float turned = Mathf.DeltaAngle(heading, locomotive.eulerAngles.z);
+            Assert.InRange(turned, -30f, -2f);
+
+            Vector3 start = locomotive.position;
+            player.Run("hold Vertical 120");
+            Assert.True(Vector3.Dot((locomotive.position - start).normalized, locomotive.up) > 0.95f);
+        }
+
+        [Fact]
         public void UnderCruiseFuelAndSuppliesFallAndTheDateAdvancesWithTheFrames()
         {
             var output = new StringWriter();

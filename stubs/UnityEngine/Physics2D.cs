@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's 2D physics in its plainest form: Rigidbody2D moved by velocity and forces each fixed step;
+// Stand-in for UnityEngine's 2D physics in its plainest form: Rigidbody2D moved by velocity and forces each fixed step, turned
+// by torque over its rotational inertia (its mass spread over its colliders' areas, each shape's inertia about the body's origin);
 // Collider2D shapes (circles, axis-aligned boxes) whose overlaps raise OnTriggerEnter2D/Stay2D/Exit2D and
 // OnCollisionEnter2D/Stay2D/Exit2D (no collision response: bodies pass through); Physics2D overlap, ray and circle-cast queries.
 using System;
@@ -82,6 +83,33 @@ namespace UnityEngine
 
         private float Mass { get { return mass > 0f ? mass : 1f; } }
 
+        // The body's mass spread over its attached colliders by their areas: a disc's ½mr², a box's m(w²+h²)/12, each moved
+        // out to its offset from the body's origin. A body without colliders turns as a unit disc of its mass.
+        private float Inertia
+        {
+            get
+            {
+                Collider2D[] colliders = GetComponentsInChildren<Collider2D>().Where(c => c.attachedRigidbody == this).ToArray();
+                float area = colliders.Sum(c => Area(c));
+                if (area <= 0f) return Mass * 0.5f;
+                float inertia = 0f;
+                foreach (Collider2D c in colliders)
+                {
+                    float m = Mass * Area(c) / area;
+                    Vector2 h = c.HalfExtents;
+                    float own = c.IsCircle ? 0.5f * m * h.x * h.x : m * (h.x * h.x + h.y * h.y) / 3f;
+                    inertia += own + m * (c.Center - position).sqrMagnitude;
+                }
+                return inertia;
+            }
+        }
+
+        private static float Area(Collider2D c)
+        {
+            Vector2 h = c.HalfExtents;
+            return c.IsCircle ? Mathf.PI * h.x * h.x : 4f * h.x * h.y;
+        }
+
         internal override void OnHierarchyActivated() { Physics2D.Add(this); }
 
         internal void Step(float dt)
@@ -89,7 +117,8 @@ namespace UnityEngine
             if (!isKinematic)
             {
                 velocity = (velocity + _force / Mass * dt) * (1f / (1f + dt * drag));
-                angularVelocity = (angularVelocity + _torque / Mass * Mathf.Rad2Deg * dt) * (1f / (1f + dt * angularDrag));
+                float turning = _torque != 0f ? _torque / Inertia * Mathf.Rad2Deg * dt : 0f;
+                angularVelocity = (angularVelocity + turning) * (1f / (1f + dt * angularDrag));
             }
             _force = Vector2.zero;
             _torque = 0f;

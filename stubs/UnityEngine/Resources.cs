@@ -3,7 +3,7 @@
 // - a component (a prefab): a GameObject holding it; its serialized component/GameObject fields get child objects named after
 //   the field (recursively), its sprites/textures/clips/materials blank placeholders, and <path>.json (if any) fills its fields;
 //   a prefab that needs more is described by <path>.prefab.json: { "name", "active", "tag", "position": [x, y], "components": [ { "type", "fields" } ], "children": [ ... ] }
-//   (a field's string value naming a path under that object refers to it, as a prefab's own references do; a component's
+//   (a field's string value naming a path under that object refers to it, as a prefab's own references do; a null one stays unset; a component's
 //   "calls": { "onClick": "Type.Method" } gives that event a persistent call of the method on the nearest such component up from the object);
 // - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips, materials: blank ones named after the path.
 // Untyped Load gives the .prefab.json prefab, else a TextAsset, else a blank GameObject. Loaded assets are kept (one per path and type).
@@ -293,6 +293,7 @@ namespace UnityEngine
                         if (fields != null) Json.Populate(fields, c);
                         Describing = null;
                         FillDefaults(c, true, 0);
+                        if (fields != null) LeaveUnset(c, fields);
                         var persistent = entry.Type == JTokenType.Object ? entry["calls"] as JObject : null;
                         if (persistent != null)
                         {
@@ -301,6 +302,21 @@ namespace UnityEngine
                     }
                 }
                 return go;
+            }
+
+            // A reference the description sets to null stays unset, as Unity's prefab leaves it.
+            private static void LeaveUnset(Component c, JObject fields)
+            {
+                foreach (JProperty field in fields.Properties().Where(p => p.Value.Type == JTokenType.Null))
+                {
+                    for (Type t = c.GetType(); t != null; t = t.BaseType)
+                    {
+                        FieldInfo info = t.GetField(field.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                        if (info == null) continue;
+                        info.SetValue(c, null);
+                        break;
+                    }
+                }
             }
 
             // Resolved once the whole prefab is built, as its parents' components then exist.

@@ -47,5 +47,23 @@ namespace Skyless.Tests
             Assert.Equal(1, Play.Level("A Moth-Eaten Map"));
             Assert.Equal(0, Play.Level("Discovery"));
         }
+
+        [Fact]
+        public void TheChartShowsTheLandmarkTheScoutFound()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output);
+            var character = Play.Resolve<ICharacterService>().CurrentCharacter;
+            ((EquipmentService)Play.Resolve<IEquipmentService>()).ForceTryEquip(character.Slots.First(s => s.Category == Category.Scout), Play.Resolve<IEquipmentLibrary>().GetByQualityId(3103));
+            player.Run("press Scout");
+            player.Run("frames 330");
+
+            player.Run("click ChartButton");
+            player.Run("frames 30");
+            ChartLandmarkObject found = Object.FindObjectsOfType<ChartLandmarkObject>().Single();
+            Assert.Equal("New Winchester", found.name);
+            Assert.Equal("Port", found.LandmarkRenderer.sprite.name);
+            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("Chart"));
+        }
     }
 }

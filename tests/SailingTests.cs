@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Priderel.Core.Provider;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using UnityEngine;
@@ -76,6 +77,23 @@ namespace Skyless.Tests
             Assert.Equal(supplies - 1, Play.Level("Supplies"));
             Assert.Equal(1, Play.Level("Date"));
             Assert.Contains("15th Mar 1905", Play.Screen(player, output));
+        }
+
+        [Fact]
+        public void SailingOutOfTheCentreShowsAnInnerRingSceneByNameAndHidesTheFarOnes()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output);
+            GeneratedWorld world = Play.Resolve<ICharacterService>().CurrentCharacter.GeneratedWorld;
+            player.Run("axis Horizontal 1 150");
+            player.Run("frames 120");
+            for (int i = 0; i < 60 && world.CurrentSegmentPosition.Ring == 0; i++) player.Run("hold Vertical 60");
+
+            Assert.Equal(1, world.CurrentSegmentPosition.Ring);
+            Assert.True(world.GetCurrentSegment().SkylessScene.ScriptInstance.gameObject.activeSelf);
+            Assert.False(world.GetCurrentRegion().Segments[1][0].SkylessScene.ScriptInstance.gameObject.activeSelf);
+            Assert.Contains("The Inner Reach: ", Play.Screen(player, output));
+            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("WorldManager"));
         }
 
         [Fact]

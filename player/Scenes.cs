@@ -80,7 +80,7 @@ namespace Skyless.Player
         // What a discovery object holds beyond its LandmarkData: the storylet it opens, and no harvest animation.
         private static readonly Dictionary<string, object[]> DiscoveryFields = new Dictionary<string, object[]>
         {
-            { "3f1c2a9e-5b7d-4e21-9a0c-6d2e8b4f1a07", new object[] { "StoryletId", 290109, "AnimationManager", null, "PreContentEffects", Effects(4100, 1) } }
+            { "3f1c2a9e-5b7d-4e21-9a0c-6d2e8b4f1a07", new object[] { "StoryletId", 314000, "AnimationManager", null, "PreContentEffects", Effects(4100, 1) } }
         };
 
         // A list of EditableQualityRequirement (quality at level), as a discovery's pre-content effects hold them.

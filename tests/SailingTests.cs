@@ -97,6 +97,22 @@ namespace Skyless.Tests
         }
 
         [Fact]
+        public void PastTheReachsEdgeTheLeavingStoryletOpensAndTurnsTheLocomotiveHome()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output);
+            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
+            locomotive.position = new Vector3(0f, 15500f, 0f);
+            player.Run("hold Vertical 400");
+            Assert.Matches("The sky thins|Here the charts end", Play.Screen(player, output));
+            for (int i = 0; i < 20 && !Play.Screen(player, output).Contains("[Turn for home]"); i++) player.Run("hold Vertical 60");
+
+            Play.Run(player, "click Turn for home", "frames 200", "click Return home", "frames 120");
+            Assert.InRange(locomotive.position.magnitude, 14000f, 15000f);
+            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("PlayerController.CheckRegionBounds"));
+        }
+
+        [Fact]
         public void TheChartOpensOnTheRegionsPausingTheVoyageAndCloses()
         {
             var output = new StringWriter();

@@ -68,6 +68,8 @@ namespace Skyless.Player
                 }
                 string skybox = (string)Get(region, "SkyboxScene");
                 if (!string.IsNullOrEmpty(skybox)) EngineLoop.RegisterScene(skybox, () => Add(new GameObject("Skybox"), "SkyboxSceneBehaviour"));
+                string tutorial = (string)Get(region, "TutorialScene");
+                if (!string.IsNullOrEmpty(tutorial)) EngineLoop.RegisterScene(tutorial, () => BuildTutorialScene(tutorial));
             }
         }
 
@@ -80,7 +82,9 @@ namespace Skyless.Player
         // What a discovery object holds beyond its LandmarkData: the storylet it opens, and no harvest animation.
         private static readonly Dictionary<string, object[]> DiscoveryFields = new Dictionary<string, object[]>
         {
-            { "3f1c2a9e-5b7d-4e21-9a0c-6d2e8b4f1a07", new object[] { "StoryletId", 314000, "AnimationManager", null, "PreContentEffects", Effects(4100, 1) } }
+            { "3f1c2a9e-5b7d-4e21-9a0c-6d2e8b4f1a07", new object[] { "StoryletId", 314000, "AnimationManager", null, "PreContentEffects", Effects(4100, 1) } },
+            { "c7a1e3f0-2b4d-4e6a-9c8b-1d3f5a7e9b20", new object[] { "StoryletId", 314010, "Persists", true, "PreContentEffects", Effects(4100, 1) } },
+            { "c7a1e3f0-2b4d-4e6a-9c8b-1d3f5a7e9b21", new object[] { "StoryletId", 314020, "Persists", true, "PreContentEffects", Effects(4100, 1) } }
         };
 
         // A list of EditableQualityRequirement (quality at level), as a discovery's pre-content effects hold them.
@@ -119,6 +123,7 @@ namespace Skyless.Player
                 if (type == "Discovery") Set(landmark, "WarpGateTo", Get(data, "WarpTo") ?? "");
                 object[] discoveryFields;
                 if (DiscoveryFields.TryGetValue((string)Get(data, "ID"), out discoveryFields)) Set(landmark, discoveryFields);
+                if (type == "Discovery" && !string.IsNullOrEmpty((string)Get(data, "WarpTo"))) Set(landmark, "AnimationManager", Gate(go));
                 if (type == "Label") Set(landmark, "LType", Get(data, "LabelType"));
                 if (type == "Discovery" || type == "Label") go.AddComponent<CircleCollider2D>().isTrigger = true;
                 if (type == "Discovery" || type == "Label") go.GetComponent<CircleCollider2D>().radius = 50f;
@@ -130,6 +135,22 @@ namespace Skyless.Player
             Array array = Array.CreateInstance(field.FieldType.GetElementType(), landmarks.Count);
             for (int i = 0; i < landmarks.Count; i++) array.SetValue(landmarks[i], i);
             field.SetValue(behaviour, array);
+        }
+
+        // A warp gate: the gate's prefab on its discovery, whose animation's events carry the locomotive through.
+        private static Component Gate(GameObject discovery)
+        {
+            var gate = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Landmarks/Warp Gate"), discovery.transform);
+            gate.name = "Warp Gate";
+            return gate.GetComponent(Find("GateAnimationManager"));
+        }
+
+        // A region's tutorial scene: the bounds that keep the tutorial's locomotive near the region's centre.
+        private static void BuildTutorialScene(string name)
+        {
+            var root = new GameObject(name);
+            root.AddComponent<SceneContext>();
+            Add(new GameObject("Tutorial Bounds"), "TutorialBounds");
         }
 
         // Adds the component named typeName (a game type) with the given field/value pairs, the rest filled.

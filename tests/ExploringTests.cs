@@ -3,9 +3,11 @@ using System.Linq;
 using Priderel.Core.Provider;
 using Priderel.Interfaces.Enums;
 using Skyless.Assets.Code.Skyless.Game.Data;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 
@@ -64,6 +66,25 @@ namespace Skyless.Tests
             Assert.Equal("New Winchester", found.name);
             Assert.Equal("Port", found.LandmarkRenderer.sprite.name);
             Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("Chart"));
+        }
+
+        [Fact]
+        public void TheReachGateWarpsTheLocomotiveIntoAlbion()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output);
+            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
+            locomotive.position = new Vector3(3000f, 0f, 0f);
+            Play.Run(player, "frames 30", "press Interact", "frames 60");
+            Assert.Contains("[Pass through to Albion]", Play.Screen(player, output));
+
+            Play.Run(player, "click Pass through to Albion", "frames 400", "click Onwards", "frames 60");
+            var world = Play.Resolve<ICharacterService>().CurrentCharacter.GeneratedWorld;
+            Assert.Equal("Albion", Play.Resolve<IWorldDataRepository>().GetRegion(world.GetCurrentRegion()).Name);
+            Assert.True(SceneManager.GetSceneByName("Albion Centre").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("The Reach Centre").isLoaded);
+            Assert.True(Vector3.Distance(new Vector3(0f, 37000f, 0f), locomotive.position) < 100f);
+            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("Warp"));
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's built-in components that only hold state here (Animator, AudioSource, Camera, renderers,
 // ParticleSystem, TextMesh, Canvas, CanvasGroup, MeshFilter, Collider) and their enums: nothing is drawn or played aloud.
-// An Animator plays its controller's first clip when enabled and the clip Play names, sending the clip's animation events
+// An Animator plays its controller's first clip when enabled, the clip Play names and the clip named after a trigger it is
+// set (the state that trigger's transition leads to), sending the clip's animation events
 // to the object's behaviours as its time reaches them (scaled time, or unscaled where a prefab description says "unscaledTime").
 using System;
 using System.Collections.Generic;
@@ -62,7 +63,11 @@ namespace UnityEngine
 
         public float GetFloat(string name) { return Get<float>(name); }
 
-        public void SetTrigger(string name) { _values[name] = "trigger"; }
+        public void SetTrigger(string name)
+        {
+            _values[name] = "trigger";
+            if (runtimeAnimatorController != null && runtimeAnimatorController.animationClips.Any(c => c.name == name)) Play(name);
+        }
 
         public void ResetTrigger(string name) { _values.Remove(name); }
 

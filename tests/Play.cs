@@ -67,12 +67,20 @@ namespace Skyless.Tests
             return player;
         }
 
-        // A new game's tutorial played through its storylets to its end, which opens the captain's making.
+        // The tutorial's voyage: from its start, the locomotive sails ahead to New Winchester and docks there by Interact.
+        internal static void SailToNewWinchester(Commands player)
+        {
+            Run(player, "hold Vertical 250", "frames 200", "press Interact", "frames 300");
+        }
+
+        // A new game's tutorial played to its end (the helm taken, the voyage to New Winchester, the stowaway met there),
+        // which opens the captain's making.
         internal static Commands ToTheCaptainsMaking(StringWriter output, string campaign = "Legacy campaign")
         {
             Commands player = NewGame(NewDataPath(), output, campaign);
-            Run(player, "click Take the helm", "frames 200", "click Onwards", "frames 200", "click Let him stay", "frames 200", "click Onwards", "frames 200",
-                "click Step ashore", "frames 200", "click Begin", "frames 300");
+            Run(player, "click Take the helm", "frames 200", "click Onwards", "frames 200");
+            SailToNewWinchester(player);
+            Run(player, "click Let him stay", "frames 200", "click Onwards", "frames 200", "click Step ashore", "frames 200", "click Begin", "frames 300");
             return player;
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Priderel.Core.QAssoc.BaseClasses;
 using Skyless.Assets.Code.Skyless.Audio.Services;
 using Skyless.Assets.Code.Skyless.Game.Services;
@@ -11,8 +12,8 @@ using Zenject;
 
 namespace Skyless.Tests
 {
-    // Storylets through the player: the tutorial's first storylet, the must-event that follows it by itself,
-    // and its Iron challenge judged by the ChallengeArbiter with dice from a seeded Random.
+    // Storylets through the player: the tutorial's first storylet, the must-event that fires by itself on docking at
+    // New Winchester after the voyage, and its Iron challenge judged by the ChallengeArbiter with dice from a seeded Random.
     [Collection("Engine")]
     public class StoryletTests
     {
@@ -24,6 +25,7 @@ namespace Skyless.Tests
             player.Run("frames 120");
             player.Run("click Onwards!");
             player.Run("frames 120");
+            Play.SailToNewWinchester(player);
             return player;
         }
 
@@ -65,9 +67,11 @@ namespace Skyless.Tests
             player.Run("frames 120");
             player.Run("click Onwards!");
             player.Run("frames 120");
+            Play.SailToNewWinchester(player);
+            // Docking brings its own tip, and the popup back with the tips it holds: the storylets' tip is not added again.
             string stowaway = Play.Screen(player, output);
             Assert.Contains("[Throw him off]", stowaway);
-            Assert.DoesNotContain(tip, stowaway);
+            Assert.Single(Regex.Matches(stowaway, tip));
         }
 
         [Fact]
@@ -76,7 +80,7 @@ namespace Skyless.Tests
             var output = new StringWriter();
             Commands player = AtTheStowaway(output);
             string storylet = Play.Screen(player, output);
-            Assert.Contains("A ragged stranger crawls out from behind the coal bunker.", storylet);
+            Assert.Contains("a ragged stranger crawls out from behind the coal bunker.", storylet);
             Assert.Contains("[Throw him off]", storylet);
             Assert.Contains("[Let him stay]", storylet);
 
@@ -94,6 +98,7 @@ namespace Skyless.Tests
         {
             var output = new StringWriter();
             Commands player = AtTheStowaway(output);
+            int terrorAtSea = Play.Level("Terror");
             Dice.Instance = new Dice(new Random(seed));
             player.Run("click Throw him off");
             player.Run("frames 200");
@@ -102,7 +107,7 @@ namespace Skyless.Tests
             Assert.Contains(outcome, result);
             Assert.Equal(sovereigns > 200, result.Contains("You've gained 10 x Sovereigns (new total 210)."));
             Assert.Equal(sovereigns, Play.Level("Sovereigns"));
-            Assert.Equal(terror, Play.Level("Terror"));
+            Assert.Equal(terrorAtSea + terror, Play.Level("Terror"));
             Assert.Equal(3, Play.Level("Tutorial Stage"));
         }
     }

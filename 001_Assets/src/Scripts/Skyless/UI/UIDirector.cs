@@ -238,8 +238,10 @@ namespace Skyless.Assets.Code.Skyless.UI
             }
         }
 
+        // While the screen fades the game knows it (the region's and the tutorial's bounds wait for it).
         private IEnumerator Fade(float outDuration, Action midpointCallback, float inDuration)
         {
+            _gameState.Fading = true;
             var elapsed = 0f;
             while (elapsed < outDuration)
             {
@@ -260,6 +262,7 @@ namespace Skyless.Assets.Code.Skyless.UI
                 yield return null;
             }
             SetFaderAlpha(inDuration > 0f ? 0f : 1f);
+            _gameState.Fading = false;
         }
 
         private void SetFaderAlpha(float alpha)

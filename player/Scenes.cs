@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 namespace Skyless.Player
 {
     // What each scene that the game loads by name holds, as its Unity scene file would: objects, their components and
-    // serialized fields. Components are named, not referenced, so that the player builds while game files are still left
-    // out of the build; a component whose type isn't built is reported on stderr and skipped. As Unity's serializer leaves
+    // serialized fields. Components are named by type, as the region data names a landmark's behaviour; a name that no
+    // game component has (a landmark type with no behaviour) is reported on stderr and skipped. As Unity's serializer leaves
     // them, a component's null serialized fields hold "" / empty collections, a child object named after the field (for
     // GameObject and component fields) or a new instance (ScriptableObject fields).
     public static class Scenes
@@ -38,9 +38,6 @@ namespace Skyless.Player
             {
                 var init = new GameObject("Init Game");
                 init.AddComponent<SceneContext>();
-                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-                camera.AddComponent<Camera>();
-                Add(camera, "PlayerCamera");
                 Add(init, "InitGame");
             });
             EngineLoop.RegisterScene("CharacterCreation", () => new GameObject("Character Creation Backdrop"));
@@ -51,11 +48,6 @@ namespace Skyless.Player
         private static void RegisterRegions()
         {
             Type configurationType = Find("Configuration");
-            if (configurationType == null)
-            {
-                Console.Error.WriteLine("player: region scenes: Configuration is not in the game build yet");
-                return;
-            }
             object configuration = Resources.Load("Configuration/Skyless Configuration", configurationType);
             foreach (object region in (IEnumerable)Get(configuration, "BaseGameRegions") ?? new object[0])
             {
@@ -159,7 +151,7 @@ namespace Skyless.Player
             Type type = Find(typeName);
             if (type == null)
             {
-                Console.Error.WriteLine("player: scene object '" + go.name + "': " + typeName + " is not in the game build yet");
+                Console.Error.WriteLine("player: scene object '" + go.name + "': the game has no component " + typeName);
                 return null;
             }
             Component component = go.AddComponent(type);
@@ -186,6 +178,12 @@ namespace Skyless.Player
 
         private static void Fill(Component component, int depth)
         {
+            // As the prefab filling (stubs/UnityEngine/Resources.cs): a behaviour that keeps an AudioSource it doesn't serialize and
+            // serializes clips of its own plays them through the AudioSource it reads from its object, which the scene holds.
+            FieldInfo[] all = component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            bool playsItsClips = all.Any(f => f.FieldType == typeof(AudioSource) && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+                && all.Any(f => f.IsPublic && (f.FieldType == typeof(AudioClip) || f.FieldType == typeof(AudioClip[])));
+            if (playsItsClips && component.GetComponent<AudioSource>() == null) component.gameObject.AddComponent<AudioSource>();
             for (Type t = component.GetType(); t != null && t.Assembly != Engine; t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -202,6 +200,7 @@ namespace Skyless.Player
         private static object DefaultFor(Type type, string name, Component owner, int depth)
         {
             if (type == typeof(string)) return "";
+            if (type == typeof(AudioClip[])) return new[] { Resources.Load<AudioClip>(name) };
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);

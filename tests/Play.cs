@@ -27,7 +27,7 @@ namespace Skyless.Tests
             return Path.Combine(Path.GetTempPath(), "skyless-tests-" + Guid.NewGuid().ToString("N"));
         }
 
-        // The README's start command: the scenes registered, "Title Screen" loaded, 30 frames run. The game sets
+        // The README's start command (player/Program.cs): the scenes registered, "Title Screen" loaded, 30 frames run. The game sets
         // SFXService.Instance once a program; the tests run many programs in one process, so the last one's is forgotten.
         internal static Commands Start(string data, StringWriter output)
         {
@@ -84,11 +84,18 @@ namespace Skyless.Tests
             return player;
         }
 
-        // Continue from the title screen (the version warning, if any, answered).
+        // The captain's making, as the tutorial's end or a legacy opens it: origin, history, ambition and name chosen, then Start Game.
+        internal static void MakeACaptain(Commands player, string origin, string history, string ambition, string name)
+        {
+            Run(player, "click " + origin, "frames 5", "click Continue", "frames 5", "click " + history, "frames 5", "click Continue", "frames 5",
+                "click " + ambition, "frames 5", "click Continue", "frames 5", "type " + name, "click Continue", "frames 5", "click Start Game", "frames 300");
+        }
+
+        // Continue from the title screen (a save of this build: no version warning to answer).
         internal static Commands Continue(string data, StringWriter output)
         {
             Commands player = Start(data, output);
-            Run(player, "click Continue", "frames 30", "click Ok", "frames 300");
+            Run(player, "click Continue", "frames 330");
             return player;
         }
 
@@ -109,10 +116,10 @@ namespace Skyless.Tests
         }
 
         // A new game's captain saved out of the tutorial (at New Winchester when docked, as the tutorial's end places it), continued.
-        private static Commands PastTheTutorial(StringWriter output, bool docked)
+        private static Commands PastTheTutorial(StringWriter output, bool docked, string campaign = "Legacy campaign")
         {
             string data = NewDataPath();
-            NewGame(data, output);
+            NewGame(data, output, campaign);
             var characters = Resolve<ICharacterService>();
             if (docked)
             {
@@ -125,9 +132,9 @@ namespace Skyless.Tests
             return Continue(data, output);
         }
 
-        internal static Commands AtSea(StringWriter output)
+        internal static Commands AtSea(StringWriter output, string campaign = "Legacy campaign")
         {
-            return PastTheTutorial(output, false);
+            return PastTheTutorial(output, false, campaign);
         }
 
         internal static Commands DockedAtNewWinchester(StringWriter output)

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Priderel.Core.Provider;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using UnityEngine;
@@ -42,6 +43,23 @@ namespace Skyless.Tests
         }
 
         [Fact]
+        public void TheLocomotiveTurnsBySteerableDegreesAndSailsWhereItPoints()
+        {
+            Commands player = Play.AtSea(new StringWriter());
+            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
+            float heading = locomotive.eulerAngles.z;
+
+            player.Run("axis Horizontal 1 10");
+            player.Run("frames 120");
+            float turned = Mathf.DeltaAngle(heading, locomotive.eulerAngles.z);
+            Assert.InRange(turned, -30f, -2f);
+
+            Vector3 start = locomotive.position;
+            player.Run("hold Vertical 120");
+            Assert.True(Vector3.Dot((locomotive.position - start).normalized, locomotive.up) > 0.95f);
+        }
+
+        [Fact]
         public void UnderCruiseFuelAndSuppliesFallAndTheDateAdvancesWithTheFrames()
         {
             var output = new StringWriter();
@@ -59,6 +77,39 @@ namespace Skyless.Tests
             Assert.Equal(supplies - 1, Play.Level("Supplies"));
             Assert.Equal(1, Play.Level("Date"));
             Assert.Contains("15th Mar 1905", Play.Screen(player, output));
+        }
+
+        [Fact]
+        public void SailingOutOfTheCentreShowsAnInnerRingSceneByNameAndHidesTheFarOnes()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output);
+            GeneratedWorld world = Play.Resolve<ICharacterService>().CurrentCharacter.GeneratedWorld;
+            player.Run("axis Horizontal 1 150");
+            player.Run("frames 120");
+            for (int i = 0; i < 60 && world.CurrentSegmentPosition.Ring == 0; i++) player.Run("hold Vertical 60");
+
+            Assert.Equal(1, world.CurrentSegmentPosition.Ring);
+            Assert.True(world.GetCurrentSegment().SkylessScene.ScriptInstance.gameObject.activeSelf);
+            Assert.False(world.GetCurrentRegion().Segments[1][0].SkylessScene.ScriptInstance.gameObject.activeSelf);
+            Assert.Contains("The Inner Reach: ", Play.Screen(player, output));
+            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("WorldManager"));
+        }
+
+        [Fact]
+        public void PastTheReachsEdgeTheLeavingStoryletOpensAndTurnsTheLocomotiveHome()
+        {
+            var output = new StringWriter();
+            Commands player = Play.AtSea(output);
+            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
+            locomotive.position = new Vector3(0f, 15500f, 0f);
+            player.Run("hold Vertical 400");
+            Assert.Matches("The sky thins|Here the charts end", Play.Screen(player, output));
+            for (int i = 0; i < 20 && !Play.Screen(player, output).Contains("[Turn for home]"); i++) player.Run("hold Vertical 60");
+
+            Play.Run(player, "click Turn for home", "frames 200", "click Return home", "frames 120");
+            Assert.InRange(locomotive.position.magnitude, 14000f, 15000f);
+            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("PlayerController.CheckRegionBounds"));
         }
 
         [Fact]

@@ -1,0 +1,52 @@
+using System.IO;
+using Skyless.Player;
+using Xunit;
+
+namespace Skyless.Tests
+{
+    // Trade through the player from New Winchester: the hold's count and the shipyard's stats. A captain continued docked
+    // carries 20 goods; the deck gun and the scout drone are equipped.
+    [Collection("Engine")]
+    public class TradeTests
+    {
+        private readonly StringWriter _output = new StringWriter();
+
+        private string Screen(Commands player)
+        {
+            return Play.Screen(player, _output);
+        }
+
+        // Goods take a place in the hold each (their Occupied Hold aspect); equipment only while unequipped (its -1 enhancement).
+        [Fact]
+        public void TheHoldCountsTheGoodsAsTheyAreBoughtAndSold()
+        {
+            Commands player = Play.DockedAtNewWinchester(_output);
+            Play.Errors.Clear();
+            Assert.Contains("20/40", Screen(player));
+
+            Play.Run(player, "click ShopsBtn", "click Chandlery", "click Fuel", "click Fuel", "click Tea", "frames 1", "click TransactionButton");
+            Assert.Contains("23/40", Screen(player));
+            Play.Run(player, "click SellButton", "click MoreSellButton", "frames 1", "click TransactionButton");
+            Assert.Contains("22/40", Screen(player));
+            Assert.Empty(Play.Errors);
+        }
+
+        // Armour, hold and quarters are the locomotive's enhancements, shown by the shipyard and had while it is the one equipped.
+        [Fact]
+        public void TheShipyardShowsEachLocomotivesStatsAndATradeBringsThem()
+        {
+            Commands player = Play.DockedAtNewWinchester(_output);
+            Play.Errors.Clear();
+            Play.Run(player, "click ShopsBtn", "click Shipyard");
+            string shipyard = Screen(player);
+            Assert.Contains("[Blackwell-class Locomotive] (disabled)\n200\n30\n80\n", shipyard);
+            Assert.Contains("[Wren-class Locomotive]\n80\n15\n30\n", shipyard);
+
+            Play.Run(player, "click Wren-class Locomotive", "frames 1", "type Kestrel", "frames 1", "click Confirm", "frames 1");
+            string hud = Screen(player);
+            Assert.Contains("15/15", hud);
+            Assert.Matches(@"\n\d+/30\n", hud);
+            Assert.Empty(Play.Errors);
+        }
+    }
+}

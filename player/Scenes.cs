@@ -74,7 +74,8 @@ namespace Skyless.Player
         // What a port object holds beyond its LandmarkData (set in the scene file): the areas of its index and its bazaar's tags.
         private static readonly Dictionary<string, object[]> PortFields = new Dictionary<string, object[]>
         {
-            { "8576ef12-9e4d-4f30-8116-db5eb80f9543", new object[] { "ListofAreas", new List<int> { 109100 }, "BazaarItemTags", "newwinchester" } }
+            { "8576ef12-9e4d-4f30-8116-db5eb80f9543", new object[] { "ListofAreas", new List<int> { 109100 }, "BazaarItemTags", "newwinchester" } },
+            { "08344c37-50ae-4d68-8c23-8f75e26a3f09", new object[] { "ListofAreas", new List<int> { 109160 }, "BazaarItemTags", "lampwickhalt" } }
         };
 
         // What a discovery object holds beyond its LandmarkData: the storylet it opens, and no harvest animation.

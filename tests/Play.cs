@@ -22,6 +22,9 @@ namespace Skyless.Tests
         // The exceptions that the engine logged (as Unity logs them, play going on) since the last Start.
         internal static readonly List<Exception> Errors = new List<Exception>();
 
+        // The data folder of the last Start, so that a test can Continue the game it played.
+        internal static string Data { get; private set; }
+
         internal static string NewDataPath()
         {
             return Path.Combine(Path.GetTempPath(), "skyless-tests-" + Guid.NewGuid().ToString("N"));
@@ -33,6 +36,7 @@ namespace Skyless.Tests
         {
             EngineLoop.Reset();
             EngineLoop.DataPath = data;
+            Data = data;
             Errors.Clear();
             EngineLoop.ExceptionHandler = e =>
             {

@@ -1,11 +1,12 @@
 using System.IO;
+using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using Xunit;
 
 namespace Skyless.Tests
 {
-    // Trade through the player from New Winchester: the hold's count and the shipyard's stats. A captain continued docked
-    // carries 20 goods; the deck gun and the scout drone are equipped.
+    // Trade through the player from New Winchester: the hold's count, the shipyard's stats, and the bazaar of the Reach's
+    // minor port, Lampwick Halt. A captain continued docked carries 20 goods; the deck gun and the scout drone are equipped.
     [Collection("Engine")]
     public class TradeTests
     {
@@ -46,6 +47,32 @@ namespace Skyless.Tests
             string hud = Screen(player);
             Assert.Contains("15/15", hud);
             Assert.Matches(@"\n\d+/30\n", hud);
+            Assert.Empty(Play.Errors);
+        }
+
+        // Tea bought and the prospect taken at New Winchester (which saves), continued, sailed north to Lampwick Halt and docked
+        // there: the prospect is delivered for its payment and completion message; the bazaar, redrawn, sells its bargain.
+        [Fact]
+        public void AProspectTakenAtNewWinchesterIsDeliveredAtLampwickHaltWhoseBargainLandsInTheHold()
+        {
+            Commands player = Play.DockedAtNewWinchester(_output);
+            Play.Run(player, "click ShopsBtn", "click Chandlery", "click Tea", "click Tea", "click Tea", "click Tea", "click Tea", "frames 1", "click TransactionButton",
+                "click ShopsBtn", "click Bazaar", "click Tea for the Reach", "frames 10");
+            player = Play.Continue(Play.Data, _output);
+            Play.Run(player, "press UICancel", "frames 10", "press Interact", "frames 60", "hold Vertical 240", "press Interact", "frames 300");
+            Assert.Equal("Lampwick Halt", Play.Resolve<ICharacterService>().CurrentCharacter.Setting.Name);
+            Play.Errors.Clear();
+
+            Play.Run(player, "click ShopsBtn", "click Bazaar", "frames 10");
+            Assert.Contains("Pending Prospects", Screen(player));
+            Play.Run(player, "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click TransactionBtn", "frames 10");
+            Assert.Equal(1500, Play.Level("Sovereigns"));
+            Assert.Contains("The halt's tea-merchant counts the chests twice and pays in full.", Screen(player));
+
+            Play.Run(player, "click Bazaar", "frames 10", "click BargMoreBtn", "click TransactionBtn", "frames 10");
+            Assert.Equal(1, Play.Level("Darkbloom"));
+            Assert.Equal(1450, Play.Level("Sovereigns"));
+            Assert.Contains("21/40", Screen(player));
             Assert.Empty(Play.Errors);
         }
     }

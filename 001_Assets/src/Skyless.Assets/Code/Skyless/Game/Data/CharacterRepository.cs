@@ -505,6 +505,10 @@ namespace Skyless.Assets.Code.Skyless.Game.Data
                 {
                     prospect.Prospect = _prospectRepository.Get(prospect.ProspectId);
                     prospect.Setting = _settingRepository.Get(prospect.Setting.Id);
+                    if (prospect.DestinationSetting != null)
+                    {
+                        prospect.DestinationSetting = _settingRepository.Get(prospect.DestinationSetting.Id);
+                    }
                 }
             }
 

@@ -92,12 +92,13 @@ namespace Priderel.Core
 			set { _enhancements = value; }
 		}
 
-		/// <summary>"+1 Watchful, -2 Nightmares", or null when it enhances nothing</summary>
+		/// <summary>"+1 Watchful, -2 Nightmares", or null when it enhances nothing the player is shown (hidden qualities such as
+		/// Occupied Hold are left out)</summary>
 		public virtual string EnhancementsDescription
 		{
 			get
 			{
-				var enhancements = Enhancements.Where(x => x.AssociatedQuality != null && x.Level != 0).ToList();
+				var enhancements = Enhancements.Where(x => x.AssociatedQuality != null && x.Level != 0 && x.AssociatedQuality.Category != Category.Hidden).ToList();
 				if (!enhancements.Any())
 					return null;
 				return string.Join(", ", enhancements.Select(x => (x.Level > 0 ? "+" : string.Empty) + x.Level + " " + x.AssociatedQuality.Name).ToArray());

@@ -12,12 +12,14 @@ namespace Skyless.Assets.Code.Skyless.Utilities
 		private const string AmbientFolder = "Ambient/";
 		private const string CharacterCreationFolder = "CharacterCreation/";
 		private const string DeathFolder = "Death/";
+		private const string Blank = "blank";
 
 		public static Sprite GetIcon(this string image, IconSize size = IconSize.Normal)
 		{
 			if (string.IsNullOrEmpty(image))
 			{
-				return null;
+				// No art named: a blank placeholder, as for art that isn't shipped
+				image = Blank;
 			}
 			switch (size)
 			{

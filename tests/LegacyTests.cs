@@ -91,7 +91,7 @@ namespace Skyless.Tests
             Run("frames 100", "click CharProgArrowButton", "frames 100", "click Iron", "frames 100", "click The drill-yard", "frames 100");
 
             Assert.Equal(2, Play.Level("Level"));
-            Assert.Equal(1, Play.Level("Level Spend"));
+            Assert.Equal(2, Play.Level("Level Spend"));
             Assert.Equal(2, Play.Level("Iron"));
         }
     }

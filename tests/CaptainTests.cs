@@ -1,0 +1,103 @@
+using System.IO;
+using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Player;
+using Xunit;
+
+namespace Skyless.Tests
+{
+    // The captain through the player: an officer, statuses and facets, a twist and a linked storylet at
+    // New Winchester, and a victory that passes to a new captain.
+    [Collection("Engine")]
+    public class CaptainTests
+    {
+        private readonly StringWriter _output = new StringWriter();
+        private Commands _player;
+
+        private void Run(params string[] lines)
+        {
+            Play.Run(_player, lines);
+        }
+
+        private string Screen()
+        {
+            return Play.Screen(_player, _output);
+        }
+
+        // Docked at New Winchester, the errors of the Continue that docks there left behind.
+        private void Docked()
+        {
+            _player = Play.DockedAtNewWinchester(_output);
+            Play.Errors.Clear();
+        }
+
+        [Fact]
+        public void AnOfficerTakenOnAtThePortIsEquippedAndHerPortraitOpensHerStorylet()
+        {
+            Docked();
+            Run("click A Sky-Sailor Seeks a Berth", "frames 60", "click Take her on as First Officer", "frames 120", "click Onwards", "frames 60",
+                "click OfficersButton", "click EquipButton", "click OfficersButton", "frames 30");
+            Assert.Contains("[FirstOfficerBtn]", Screen());
+
+            Run("click FirstOfficerBtn", "frames 60");
+            Assert.Contains("Your First Officer looks up from her charts.", Screen());
+            Assert.Empty(Play.Errors);
+        }
+
+        [Fact]
+        public void TheProfileListsTheStatusesGainedAtThePort()
+        {
+            Docked();
+            Run("click The Clockwork Arms", "frames 60", "click Stand the house a round", "frames 120", "click Onwards", "frames 60",
+                "click ProfileButton", "click Renown", "click Peculiarities");
+            string profile = Screen();
+            Assert.Contains("Open-Handed (1)", profile);
+            Assert.Contains("[A Sore Head]", profile);
+        }
+
+        // The persona's level is spent already; the levels earned up to level 3 are two facets, one after the other.
+        [Fact]
+        public void ACaptainAtLevelThreeSpendsTwoLevelsOnTwoFacets()
+        {
+            Docked();
+            Play.Resolve<ICharacterProgressionService>().AwardPlayerExp(250, false);
+            Run("frames 60", "click CharProgArrowButton", "frames 60", "click Iron", "frames 60", "click The drill-yard", "frames 60",
+                "click Hearts", "frames 60", "click A kind word", "frames 60");
+
+            Assert.Equal(3, Play.Level("Level Spend"));
+            Assert.Equal(2, Play.Level("Iron"));
+            Assert.Equal(2, Play.Level("Hearts"));
+            Assert.DoesNotContain("[Mirrors]", Screen());
+        }
+
+        [Fact]
+        public void ATwistAndALinkedStoryletPlayAtThePort()
+        {
+            Docked();
+            int sovereigns = Play.Level("Sovereigns");
+            Run("click A Card-Sharp on the Quay", "frames 60", "click Sit down to play", "frames 120");
+            Assert.Contains("[Raise the stakes]", Screen());
+            Run("click Raise the stakes", "frames 120", "click Onwards", "frames 60");
+            Assert.Equal(sovereigns + 50, Play.Level("Sovereigns"));
+
+            Run("click The Winchester Clock", "frames 60", "click Climb the clock tower", "frames 120");
+            Assert.Contains("The old man wipes his hands and looks you over.", Screen());
+            Run("click Hear his tale", "frames 120");
+            Assert.Equal(1, Play.Level("The Clockkeeper's Confidant"));
+            Assert.Empty(Play.Errors);
+        }
+
+        [Fact]
+        public void TheVictoryStoryletLeadsToTheLegacyScreenAndANewCaptain()
+        {
+            Docked();
+            Run("click The Winchester Clock", "frames 60", "click Climb the clock tower", "frames 120", "click Hear his tale", "frames 120",
+                "click Onwards", "frames 60", "click Hang Up Your Coat", "frames 60", "click Retire", "frames 300");
+            Assert.Contains("A Captain at Rest", Screen());
+
+            Run("click Continue", "frames 300", "click Skip", "frames 10");
+            Assert.Contains("You have inherited", Screen());
+            Run("click Continue", "frames 300");
+            Assert.Contains("First, choose your origin.", Screen());
+        }
+    }
+}

@@ -1,11 +1,14 @@
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation;
 using Skyless.Player;
 using Xunit;
 
 namespace Skyless.Tests
 {
-    // The captain through the player: an officer, statuses and facets, a twist and a linked storylet at
+    // The captain through the player: an officer, statuses, facets and a face, a twist and a linked storylet at
     // New Winchester, and a victory that passes to a new captain.
     [Collection("Engine")]
     public class CaptainTests
@@ -67,6 +70,30 @@ namespace Skyless.Tests
             Assert.Equal(2, Play.Level("Iron"));
             Assert.Equal(2, Play.Level("Hearts"));
             Assert.DoesNotContain("[Mirrors]", Screen());
+        }
+
+        // Each cycler steps its piece of the face back to its last option; Random picks a piece for each and its cycler says which.
+        [Fact]
+        public void TheFaceStagesCyclersAndRandomChangeTheFace()
+        {
+            _player = Play.ToTheCaptainsMaking(_output, "Merciful campaign");
+            Run("click A soldier", "click Continue", "click The veteran", "click Continue", "click Wealth", "click Continue", "frames 5");
+            var face = UnityEngine.Object.FindObjectOfType<CharacterCreationPresenter>();
+            var pieces = new[] { face.Hair, face.Hat, face.Brow, face.Nose, face.Chin, face.Outfit };
+            string[] names = { "Hair", "Hat", "Brow", "Nose", "Chin", "Outfit" };
+            Play.Errors.Clear();
+
+            Run("click Hair 1", "click None", "click Brow 1", "click Nose 1", "click Chin 1", "click Outfit 1");
+            Assert.Equal(new[] { "hair6", "hat5", "brow6", "nose6", "chin6", "outfit6" }, pieces.Select(p => p.Sprite.sprite.name));
+
+            Run("click Random avatar");
+            string screen = Screen();
+            for (int i = 0; i < pieces.Length; i++)
+            {
+                var sprite = pieces[i].Sprite.sprite;
+                Assert.Contains(sprite == null ? "[None]" : "[" + names[i] + " " + Regex.Match(sprite.name, @"\d+").Value + "]", screen);
+            }
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]

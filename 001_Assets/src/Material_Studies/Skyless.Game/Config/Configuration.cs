@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Skyless.Assets.Code.Skyless.AI;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using UnityEngine;
@@ -133,9 +135,17 @@ namespace Skyless.Assets.Code.Skyless.Game.Config
             get { return _resourcesDirectory; }
         }
 
+        // A relative setting names a folder beside the game's files (where the readable content is shipped), as a file URL
         public string DataRootDirectoryUrl
         {
-            get { return _dataRootDirectoryUrl; }
+            get
+            {
+                if (Uri.IsWellFormedUriString(_dataRootDirectoryUrl, UriKind.Absolute))
+                {
+                    return _dataRootDirectoryUrl;
+                }
+                return new Uri(Path.Combine(Application.dataPath, _dataRootDirectoryUrl)).AbsoluteUri;
+            }
         }
 
         public RegionData[] BaseGameRegions

@@ -86,8 +86,8 @@ namespace Skyless.Player
         {
             List<GameObject> clickable = Roots().SelectMany(Active)
                 .Where(go => go.GetComponents<IPointerClickHandler>().Any(h => !(h is Selectable s) || s.IsInteractable())).ToList();
-            GameObject target = clickable.FirstOrDefault(go => string.Equals(Label(go), text, StringComparison.OrdinalIgnoreCase))
-                ?? clickable.FirstOrDefault(go => Contains(Label(go), text) || Contains(go.name, text));
+            GameObject target = clickable.FirstOrDefault(go => string.Equals(ClickLabel(go), text, StringComparison.OrdinalIgnoreCase))
+                ?? clickable.FirstOrDefault(go => Contains(ClickLabel(go), text) || Contains(go.name, text));
             if (target == null)
             {
                 _out.WriteLine("nothing to click: " + text);
@@ -163,6 +163,13 @@ namespace Skyless.Player
             if (text != null && text.enabled) return Plain(text.text);
             var tmp = go.GetComponent<TMP_Text>();
             return tmp != null && tmp.enabled ? Plain(tmp.text) : null;
+        }
+
+        // What a click finds a target by: a control's label; a panel that takes clicks (no control) by its name alone, as the
+        // texts inside it belong to what it holds.
+        private static string ClickLabel(GameObject go)
+        {
+            return go.GetComponent<Selectable>() != null ? Label(go) : go.name;
         }
 
         // A button's label: the first text inside it, else (as a presenter may hold them side by side) beside it.

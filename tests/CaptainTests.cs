@@ -26,11 +26,9 @@ namespace Skyless.Tests
             return Play.Screen(_player, _output);
         }
 
-        // Docked at New Winchester, the errors of the Continue that docks there left behind.
         private void Docked()
         {
             _player = Play.DockedAtNewWinchester(_output);
-            Play.Errors.Clear();
         }
 
         [Fact]
@@ -55,6 +53,7 @@ namespace Skyless.Tests
             string profile = Screen();
             Assert.Contains("Open-Handed (1)", profile);
             Assert.Contains("[A Sore Head]", profile);
+            Assert.Empty(Play.Errors);
         }
 
         // The persona's level is spent already; the levels earned up to level 3 are two facets, one after the other.
@@ -70,6 +69,7 @@ namespace Skyless.Tests
             Assert.Equal(2, Play.Level("Iron"));
             Assert.Equal(2, Play.Level("Hearts"));
             Assert.DoesNotContain("[Mirrors]", Screen());
+            Assert.Empty(Play.Errors);
         }
 
         // Each cycler steps its piece of the face back to its last option; Random picks a piece for each and its cycler says which.
@@ -81,7 +81,7 @@ namespace Skyless.Tests
             var face = UnityEngine.Object.FindObjectOfType<CharacterCreationPresenter>();
             var pieces = new[] { face.Hair, face.Hat, face.Brow, face.Nose, face.Chin, face.Outfit };
             string[] names = { "Hair", "Hat", "Brow", "Nose", "Chin", "Outfit" };
-            Play.Errors.Clear();
+            Play.Errors.Clear(); // what the voyage to the captain's making logged is not this path's
 
             Run("click Hair 1", "click None", "click Brow 1", "click Nose 1", "click Chin 1", "click Outfit 1");
             Assert.Equal(new[] { "hair6", "hat5", "brow6", "nose6", "chin6", "outfit6" }, pieces.Select(p => p.Sprite.sprite.name));
@@ -125,6 +125,7 @@ namespace Skyless.Tests
             Assert.Contains("You have inherited", Screen());
             Run("click Continue", "frames 300");
             Assert.Contains("First, choose your origin.", Screen());
+            Assert.Empty(Play.Errors);
         }
     }
 }

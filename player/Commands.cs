@@ -148,8 +148,8 @@ namespace Skyless.Player
 
         private static List<GameObject> Matching(List<GameObject> candidates, string text)
         {
-            List<GameObject> named = candidates.Where(go => string.Equals(Label(go), text, StringComparison.OrdinalIgnoreCase)).ToList();
-            return named.Count > 0 ? named : candidates.Where(go => Contains(Label(go), text) || Contains(go.name, text)).ToList();
+            List<GameObject> named = candidates.Where(go => string.Equals(TargetLabel(go), text, StringComparison.OrdinalIgnoreCase)).ToList();
+            return named.Count > 0 ? named : candidates.Where(go => Contains(TargetLabel(go), text) || Contains(go.name, text)).ToList();
         }
 
         private void TypeInto(string text)
@@ -216,6 +216,13 @@ namespace Skyless.Player
             if (text != null && text.enabled) return Plain(text.text);
             var tmp = go.GetComponent<TMP_Text>();
             return tmp != null && tmp.enabled ? Plain(tmp.text) : null;
+        }
+
+        // What a command finds a target by: a control's label; a panel that takes clicks (no control) by its name alone, as
+        // the texts inside it belong to what it holds.
+        private static string TargetLabel(GameObject go)
+        {
+            return go.GetComponent<Selectable>() != null ? Label(go) : go.name;
         }
 
         // A button's label: the first text inside it, else (as a presenter may hold them side by side) beside it.

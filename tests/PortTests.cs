@@ -124,6 +124,21 @@ namespace Skyless.Tests
             Assert.DoesNotContain("Name your locomotive", Play.Screen(player, output));
         }
 
+        // A shop left for the bazaar, which Cancel closes: Explore opens the port's stories again, and Interact undocks.
+        [Fact]
+        public void AfterAShopAndTheBazaarAreClosedExploreAndInteractStillWork()
+        {
+            var output = new StringWriter();
+            Commands player = Play.DockedAtNewWinchester(output);
+            Play.Errors.Clear();
+            Play.Run(player, "click ShopsBtn", "click Chandlery", "click Bazaar", "frames 10", "press UICancel", "frames 10", "press Explore", "frames 30");
+            Assert.Contains("[A Dockside Wager]", Play.Screen(player, output));
+
+            Play.Run(player, "click ShopsBtn", "click Bazaar", "frames 10", "press UICancel", "frames 10", "press Interact", "frames 60");
+            Assert.False(Play.Resolve<IGameState>().IsDocked.Value);
+            Assert.Empty(Play.Errors);
+        }
+
         // The port's storylet opens an account at Hallidges (Bank Storage), which shows the Bank; a hold item's click deposits one, the bank's withdraws it.
         [Fact]
         public void AnItemIsDepositedAtTheBankAndWithdrawn()

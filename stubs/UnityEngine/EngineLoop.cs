@@ -6,6 +6,7 @@
 //   (as many fixed steps as fit in the frame, Time.fixedDeltaTime = the step by default); Update, callbacks of Phase.Update;
 //   coroutines waiting on null/WaitForSeconds/CustomYieldInstruction/Coroutine/AsyncOperation; LateUpdate, callbacks of
 //   Phase.LateUpdate; WaitForEndOfFrame coroutines, callbacks of Phase.EndOfFrame; then objects destroyed during the frame go.
+//   What a command between frames (a click) destroys goes before the next frame, as Unity's go after the Update that handled input.
 // - EngineLoop.Register(Phase, Action) -> IDisposable: a per-frame callback (UniRx's EveryUpdate/timers, DOTween), run after the
 //   behaviours' messages of that phase in registration order; Dispose to remove. Reset() keeps them and raises Resetting.
 // - EngineLoop.Reset(): for tests: destroys every object, forgets scenes, resets time, Input and the Quit flag; raises Resetting.
@@ -111,6 +112,7 @@ namespace UnityEngine
 
         private static void RunFrame()
         {
+            FlushDestroys();
             Time.BeginFrame(FrameStep);
             SceneManager.RunPendingLoads();
             RunStarts();

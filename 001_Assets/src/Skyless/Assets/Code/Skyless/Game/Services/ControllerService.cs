@@ -513,11 +513,11 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
         {
             var one = true;
             var two = true;
-            if (type == PanelType.Traversal || type == PanelType.Shop || type == PanelType.Shipyard || type == PanelType.Bazaar || type == PanelType.Bank)
+            if (type == PanelType.Traversal || type == PanelType.Storylet || type == PanelType.Shop || type == PanelType.Shipyard || type == PanelType.Bazaar || type == PanelType.Bank)
             {
                 one = false;
             }
-            if (typeTwo == PanelType.Traversal || typeTwo == PanelType.Shop || typeTwo == PanelType.Shipyard || typeTwo == PanelType.Bazaar || typeTwo == PanelType.Bank)
+            if (typeTwo == PanelType.Traversal || typeTwo == PanelType.Storylet || typeTwo == PanelType.Shop || typeTwo == PanelType.Shipyard || typeTwo == PanelType.Bazaar || typeTwo == PanelType.Bank)
             {
                 two = false;
             }

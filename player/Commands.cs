@@ -204,6 +204,7 @@ namespace Skyless.Player
                     + slider.minValue.ToString(CultureInfo.InvariantCulture) + ".." + slider.maxValue.ToString(CultureInfo.InvariantCulture) + ">" + state;
             }
             if (go.GetComponent<PositionOverPercent>() is PositionOverPercent gauge) return "<" + go.name + ": " + gauge.Percent.ToString("0.##", CultureInfo.InvariantCulture) + ">";
+            if (go.GetComponent<RotationOverPercent>() is RotationOverPercent dial) return "<" + go.name + ": " + dial.Percent.ToString("0.##", CultureInfo.InvariantCulture) + ">";
             if (go.GetComponent<InputField>() is InputField input) return "{" + go.name + ": " + input.text + "}" + state;
             if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp) return "{" + go.name + ": " + tmp.text + "}" + state;
             string text = TextOf(go);

@@ -65,6 +65,7 @@ namespace Skyless.Tests
             player.Run("frames 90");
             Assert.Null(Object.FindObjectOfType<AgentController>());
             Assert.Equal(2, Play.Level("Level"));
+            Assert.Contains("<LevelXpPercent: 0.09>", Play.Screen(player, output)); // 14 of the 150 experience from level 2 to 3
 
             int sovereigns = Play.Level("Sovereigns");
             Play.Run(player, "hold Vertical 150", "frames 60", "press Interact", "frames 30");

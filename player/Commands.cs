@@ -179,10 +179,11 @@ namespace Skyless.Player
             return (Component)go.GetComponent<InputField>() ?? go.GetComponent<TMP_InputField>();
         }
 
-        // The screen: each active text, button (with its label), toggle, slider, gauge and input field, indented under the ones above it.
+        // The screen: each active text, button (with its label), toggle, slider, gauge and input field, indented under the ones above it;
+        // not what its animator has faded out (the prompts and tooltips show while their animator's "Visible" is true).
         private void Print(GameObject go, int indent)
         {
-            if (!go.activeInHierarchy) return;
+            if (!go.activeInHierarchy || FadedOut(go)) return;
             string shown = _labels.Contains(go) && go.GetComponent<Selectable>() == null ? null : Describe(go);
             if (shown != null)
             {
@@ -191,6 +192,12 @@ namespace Skyless.Player
                 indent++;
             }
             for (int i = 0; i < go.transform.childCount; i++) Print(go.transform.GetChild(i).gameObject, indent);
+        }
+
+        private static bool FadedOut(GameObject go)
+        {
+            var animator = go.GetComponent<Animator>();
+            return animator != null && animator.parameters.Any(p => p.name == "Visible") && !animator.GetBool("Visible");
         }
 
         private static string Describe(GameObject go)

@@ -68,6 +68,22 @@ namespace Skyless.Tests
             Assert.Empty(Play.Errors);
         }
 
+        // The prompt to dock, shown as the captain left the port, is faded out once she returns to the title; the next game's
+        // voyage begins far from any port, with no prompt on the screen.
+        [Fact]
+        public void ANewGameAfterReturnToTitleShowsNoStaleDockingPrompt()
+        {
+            _player = Play.DockedAtNewWinchester(_output);
+            Run("press UICancel", "frames 30", "hold Vertical 120");
+            Assert.Contains("Dock [F]", Screen());
+            Run("press Pause", "frames 10", "click Return To Title Screen", "frames 10", "click Yes", "frames 300",
+                "click New Game", "frames 30", "click Legacy campaign", "frames 30", "click Accept", "frames 300");
+
+            Assert.Contains("[Take the helm]", Screen());
+            Assert.DoesNotContain("Dock [", Screen());
+            Assert.Empty(Play.Errors);
+        }
+
         [Fact]
         public void ASaveWaitingOnTheDeathChoicesContinuesToThem()
         {

@@ -92,6 +92,20 @@ namespace UnityEngine
             if (enabled && runtimeAnimatorController != null) Run(runtimeAnimatorController.animationClips.FirstOrDefault());
         }
 
+        // Deactivated, an animator resets its parameters (Unity keeps them only with keepAnimatorControllerStateOnDisable): bools,
+        // ints and floats to their types' defaults, triggers unset.
+        internal override void OnHierarchyDeactivated()
+        {
+            foreach (string name in _values.Keys.ToList())
+            {
+                object value = _values[name];
+                if (value is bool) _values[name] = false;
+                else if (value is int) _values[name] = 0;
+                else if (value is float) _values[name] = 0f;
+                else _values.Remove(name);
+            }
+        }
+
         private void Run(AnimationClip clip)
         {
             _events = clip == null ? new KeyValuePair<string, float>[0] : clip.Events.OrderBy(e => e.Value).ToArray();

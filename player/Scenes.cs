@@ -154,7 +154,7 @@ namespace Skyless.Player
                 for (int y = -cells; y <= cells; y++)
                 {
                     var position = new Vector3(x, y) * NodeSpacing;
-                    if (position.magnitude > radius) continue;
+                    if (position.magnitude > radius || radius == 0f) continue;
                     index[(x, y)] = graph.Nodes.Count;
                     graph.Nodes.Add(new PathNode { Position = position, ConnectedNodes = new List<int>(), Parent = graph, Index = graph.Nodes.Count });
                 }

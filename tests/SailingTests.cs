@@ -96,6 +96,16 @@ namespace Skyless.Tests
             Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("WorldManager"));
         }
 
+        // Over the Reach's centre, where the ring scenes' graphs (which hold no nodes) are laid out too, the voyage logs no exception.
+        [Fact]
+        public void SailingOverTheRegionsCentreLogsNoException()
+        {
+            Commands player = Play.AtSea(new StringWriter());
+            player.Run("hold Vertical 1400");
+            Assert.True(Play.Resolve<ILocomotiveService>().PlayerTransform.position.y > 200f);
+            Assert.Empty(Play.Errors);
+        }
+
         [Fact]
         public void PastTheReachsEdgeTheLeavingStoryletOpensAndTurnsTheLocomotiveHome()
         {

@@ -182,7 +182,7 @@ namespace Skyless.Player
         // The screen: each active text, button (with its label), toggle, slider, gauge and input field, indented under the ones above it.
         private void Print(GameObject go, int indent)
         {
-            if (!go.activeInHierarchy) return;
+            if (!go.activeInHierarchy || FadedOut(go)) return;
             string shown = _labels.Contains(go) && go.GetComponent<Selectable>() == null ? null : Describe(go);
             if (shown != null)
             {
@@ -191,6 +191,13 @@ namespace Skyless.Player
                 indent++;
             }
             for (int i = 0; i < go.transform.childCount; i++) Print(go.transform.GetChild(i).gameObject, indent);
+        }
+
+        // What the game fades in and out by its animator's "Visible" parameter (the interaction prompt): hidden once set false.
+        private static bool FadedOut(GameObject go)
+        {
+            var animator = go.GetComponent<Animator>();
+            return animator != null && animator.parameters.Any(p => p.name == "Visible") && !animator.GetBool("Visible");
         }
 
         private static string Describe(GameObject go)

@@ -57,7 +57,7 @@ namespace Skyless.Tests
             Assert.True(Play.Level("Hull") < hull);
             Assert.Contains("<HullPercent: 0.9", Play.Screen(player, output));
 
-            for (int shots = 0; shots < 8 && enemy != null && !enemy.Dying; shots++)
+            for (int shots = 0; shots < 12 && enemy != null && !enemy.Dying; shots++)
             {
                 Point(locomotive, enemy.transform.position);
                 Play.Run(player, "press Fire1", "frames 30");
@@ -68,7 +68,9 @@ namespace Skyless.Tests
 
             int sovereigns = Play.Level("Sovereigns");
             Play.Run(player, "hold Vertical 150", "frames 60", "press Interact", "frames 30");
-            Assert.Contains("What is left of the corsair", Play.Screen(player, output));
+            string loot = Play.Screen(player, output);
+            Assert.Contains("What is left of the corsair", loot);
+            Assert.DoesNotContain("Loot [", loot);
             Play.Run(player, "click Salvage the hold", "frames 30");
             Assert.Equal(sovereigns + 30, Play.Level("Sovereigns"));
             Assert.Empty(Play.Errors);

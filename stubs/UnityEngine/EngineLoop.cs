@@ -8,7 +8,7 @@
 //   Phase.LateUpdate; WaitForEndOfFrame coroutines, callbacks of Phase.EndOfFrame; then objects destroyed during the frame go.
 // - EngineLoop.Register(Phase, Action) -> IDisposable: a per-frame callback (UniRx's EveryUpdate/timers, DOTween), run after the
 //   behaviours' messages of that phase in registration order; Dispose to remove. Reset() keeps them and raises Resetting.
-// - EngineLoop.Reset(): for tests: destroys every object, forgets scenes, resets time, Input and the Quit flag; raises Resetting.
+// - EngineLoop.Reset(): for tests: destroys every object, forgets scenes, resets time, Input, physics, the random seed (0, as a program starts) and the Quit flag; raises Resetting.
 // - EngineLoop.RegisterScene(name, Action build): what a scene loaded by name holds; build creates its objects (Awake/OnEnable
 //   run once build returns, so the builder may set fields first). EngineLoop.LoadFirstScene(name) loads it at once.
 // - EngineLoop.ResourcesPath (default <app dir>/Resources), EngineLoop.DataPath (persistentDataPath, PlayerPrefs' and Screen's files),
@@ -104,6 +104,7 @@ namespace UnityEngine
             Time.ResetClock();
             Input.ResetAll();
             Physics2D.ResetAll();
+            Random.InitState(0);
             QuitRequested = false;
         }
 

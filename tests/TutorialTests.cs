@@ -7,7 +7,7 @@ using Xunit;
 namespace Skyless.Tests
 {
     // The tutorial through the player: the voyage to New Winchester that its storylets leave room for, its tips on
-    // scouting and docking, and the bounds that its tutorial scene keeps.
+    // scouting, docking and a first port, and the bounds that its tutorial scene keeps.
     [Collection("Engine")]
     public class TutorialTests
     {
@@ -24,6 +24,7 @@ namespace Skyless.Tests
             string docked = Play.Screen(player, output);
             Assert.Contains("Your scout has found something.", docked);
             Assert.Contains("Docked, your locomotive is safe", docked);
+            Assert.Contains("Your first visit to this port.", docked);
             Assert.Contains("[Let him stay]", docked);
         }
 

@@ -42,6 +42,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourS
         [Inject] private IInteractionPrompt _interactionPrompt;
         [Inject] private IConfiguration _config;
         [Inject] private IControllerService _controllerService;
+        [Inject] private ITutorialService _tutorialService;
 
         [HideInInspector]
         public int SettingId = 0;
@@ -235,6 +236,11 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourS
         {
             _inDockingSequence = false;
             _interactionPrompt.ShowInteractionPromptUIObject();
+            if (_gameState.IsDocked.Value && !_characterService.CurrentCharacter.TerrorDockAwards[InstanceId])
+            {
+                _characterService.CurrentCharacter.TerrorDockAwards[InstanceId] = true;
+                _tutorialService.UpdateFirstTimePort();
+            }
 
             if (_inDockArea)
             {

@@ -285,7 +285,8 @@ namespace Skyless.Player
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);
-            if (depth > 1 || type.IsAbstract || !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) || type == typeof(Component)) return null;
+            // Collider2D is only a base: Unity adds its shapes, never it (a bare one here would be a point obstacle at each landmark).
+            if (depth > 1 || type.IsAbstract || !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) || type == typeof(Component) || type == typeof(Collider2D)) return null;
             var child = new GameObject(name);
             child.transform.SetParent(owner.transform, false);
             if (type == typeof(GameObject)) return child;

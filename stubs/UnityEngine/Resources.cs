@@ -9,7 +9,7 @@
 //   too, as a prefab's own references (Odin's, for interface fields) do; a field given null stays null, as a reference left
 //   unassigned in the inspector; a component's
 //   "calls": { "onClick": "Type.Method" } gives that event a persistent call of the method on the nearest such component up from the object);
-// - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips, materials: blank ones named after the path.
+// - a TextAsset: <path>.txt, .bytes, .json, .csv, .xml; sprites, textures, clips (a second of silence), materials: blank ones named after the path.
 // Untyped Load gives the .prefab.json prefab, else a TextAsset, else a blank GameObject. Loaded assets are kept (one per path and type).
 using System;
 using System.Collections;
@@ -246,7 +246,7 @@ namespace UnityEngine
             {
                 if (type == typeof(Sprite)) return Sprite.Blank(name);
                 if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1) { name = name };
-                if (type == typeof(AudioClip)) return new AudioClip { name = name };
+                if (type == typeof(AudioClip)) return new AudioClip { name = name, length = 1f };
                 if (type == typeof(Material)) return new Material { name = name };
                 if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
                 var asset = (Object)Activator.CreateInstance(type, true);

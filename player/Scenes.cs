@@ -184,7 +184,7 @@ namespace Skyless.Player
         // requires (In Tutorial at 0: none in the tutorial), and the zone's seconds between spawns.
         private static readonly Dictionary<string, object[][]> NodeZones = new Dictionary<string, object[][]>
         {
-            { "The Reach Centre", new[] { new object[] { new Vector2(3500f, -2000f), new Vector2(1000f, 1000f), "Prefabs/Agents/Corsair",
+            { "The Reach Centre", new[] { new object[] { new Vector2(4500f, -2000f), new Vector2(1000f, 1000f), "Prefabs/Agents/Corsair",
                 new List<EditableQualityRequirement> { new EditableQualityRequirement(1048, null, 0) }, 10 } } }
         };
 

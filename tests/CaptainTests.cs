@@ -1,9 +1,7 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation;
-using Skyless.Player;
 using Xunit;
 
 namespace Skyless.Tests
@@ -11,21 +9,8 @@ namespace Skyless.Tests
     // The captain through the player: an officer, statuses, facets and a face, a twist and a linked storylet at
     // New Winchester, and a victory that passes to a new captain.
     [Collection("Engine")]
-    public class CaptainTests
+    public class CaptainTests : PlayerTest
     {
-        private readonly StringWriter _output = new StringWriter();
-        private Commands _player;
-
-        private void Run(params string[] lines)
-        {
-            Play.Run(_player, lines);
-        }
-
-        private string Screen()
-        {
-            return Play.Screen(_player, _output);
-        }
-
         private void Docked()
         {
             _player = Play.DockedAtNewWinchester(_output);

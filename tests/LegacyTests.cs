@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Game.Data;
-using Skyless.Player;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -13,23 +11,8 @@ namespace Skyless.Tests
     // Captains made, lost and succeeded through the player: the tutorial's end opens the captain's making, the captain's
     // death offers the choices and a legacy, and levels gained are spent on facets.
     [Collection("Engine")]
-    public class LegacyTests
+    public class LegacyTests : PlayerTest
     {
-        private readonly StringWriter _output = new StringWriter();
-        private Commands _player;
-
-        private void Run(params string[] lines)
-        {
-            Play.Run(_player, lines);
-        }
-
-        private string Screen()
-        {
-            return Play.Screen(_player, _output);
-        }
-
-
-
         // A Merciful campaign's tutorial played to its end, then the captain's making: origin, history, ambition, name.
         private void MakeACaptainAtTheTutorialsEnd()
         {
@@ -53,8 +36,8 @@ namespace Skyless.Tests
 
             Run("click Pass on a legacy", "frames 300", "click Skip", "frames 10");
             Assert.Contains("You have inherited", Screen());
-            Run("click Continue", "frames 300", "click A poet", "frames 5", "click Continue", "frames 5", "click Satires", "frames 5", "click Continue", "frames 5",
-                "click Fame", "frames 5", "click Continue", "frames 5", "type Bea Bellamy", "click Continue", "frames 5", "click Start Game", "frames 300");
+            Run("click Continue", "frames 300");
+            Play.MakeACaptain(_player, "A poet", "Satires", "Fame", "Bea Bellamy");
         }
 
         [Fact]

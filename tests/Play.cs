@@ -146,4 +146,21 @@ namespace Skyless.Tests
             return PastTheTutorial(output, true);
         }
     }
+
+    // A test class whose tests each play one game through the player: its output, its commands, and its screen.
+    public abstract class PlayerTest
+    {
+        protected readonly StringWriter _output = new StringWriter();
+        protected Commands _player;
+
+        protected void Run(params string[] lines)
+        {
+            Play.Run(_player, lines);
+        }
+
+        protected string Screen()
+        {
+            return Play.Screen(_player, _output);
+        }
+    }
 }

@@ -1,6 +1,4 @@
-using System.IO;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Player;
 using UnityEngine;
 using Xunit;
 
@@ -9,21 +7,8 @@ namespace Skyless.Tests
     // Game after game in one run: the tutorial's end, Return To Title, a death and a legacy each hand on to a session that
     // plays on; the new game's menus and the version check let the player through.
     [Collection("Engine")]
-    public class SessionTests
+    public class SessionTests : PlayerTest
     {
-        private readonly StringWriter _output = new StringWriter();
-        private Commands _player;
-
-        private void Run(params string[] lines)
-        {
-            Play.Run(_player, lines);
-        }
-
-        private string Screen()
-        {
-            return Play.Screen(_player, _output);
-        }
-
         // A Merciful captain at sea, wrecked: the wreck's storylet ends the game and the death screen offers its choices.
         private void WreckAMercifulCaptain()
         {

@@ -81,6 +81,21 @@ namespace Skyless.Tests
             Assert.Empty(Play.Errors);
         }
 
+        // Random on each stage of the captain's making picks as a click would: an origin, its history, an ambition, a face and name.
+        [Fact]
+        public void RandomOnEachStageMakesACaptain()
+        {
+            _player = Play.ToTheCaptainsMaking(_output);
+            string[] facets = { "Iron", "Hearts", "Mirrors", "Veils" };
+            int levels = facets.Sum(Play.Level);
+            for (int stage = 1; stage < 5; stage++) Run("click Random", "frames 5", "click Continue", "frames 5");
+            Run("click Random", "frames 5", "click Start Game", "frames 300");
+
+            Assert.Equal(levels + 3, facets.Sum(Play.Level));
+            Assert.Equal(1, Play.Level("Wealth Ambition") + Play.Level("Fame Ambition"));
+            Assert.Empty(Play.Errors);
+        }
+
         [Fact]
         public void ATwistAndALinkedStoryletPlayAtThePort()
         {

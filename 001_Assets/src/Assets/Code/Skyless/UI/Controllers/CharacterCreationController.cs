@@ -46,6 +46,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
         private ICharacterHistoryPresenter _history;
         private ICharacterAmbitionPresenter _ambition;
         private ICharacterFacePresenter _face;
+        private ICharacterFinalPresenter _final;
         private List<IMenuButtonPresenter> _footerButtons;
         private BranchPresentation _origin, _historyBranch, _ambitionBranch;
         private SkylessCharacter _captain;
@@ -103,9 +104,9 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
             _face.Init(_presenter.Hair, _presenter.Hat, _presenter.Brow, _presenter.Nose, _presenter.Chin, _presenter.Outfit, name => name.text = _face.CharacterName, _titles, _presenter);
             _presenter.AddPanel(_face, CharacterCreationStage.Face);
 
-            var final = _finalFactory.Create(_presenter.ViewportContent);
-            final.Init(Summarise, _presenter);
-            _presenter.AddPanel(final, CharacterCreationStage.Final);
+            _final = _finalFactory.Create(_presenter.ViewportContent);
+            _final.Init(Summarise, _presenter);
+            _presenter.AddPanel(_final, CharacterCreationStage.Final);
 
             var back = FooterButton("Back", () => _presenter.Back());
             var random = FooterButton("Random", Random);
@@ -144,10 +145,38 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
             }, origin.Name, origin.Description, _presenter, "Choose your history.");
         }
 
+        // Random does on the shown stage what its presenter's Random does; a branch so chosen is taken as a click on its choice takes it.
         private void Random()
         {
-            _face.Random();
-            _face.RandomNameAndTitle();
+            if (_making.GetActive())
+            {
+                _making.Random();
+                Choose(_making, _making.BranchId);
+            }
+            else if (_history.GetActive())
+            {
+                _history.Random();
+                Choose(_history, _history.BranchId);
+            }
+            else if (_ambition.GetActive())
+            {
+                _ambition.Random();
+                Choose(_ambition, _ambition.BranchId);
+            }
+            else if (_face.GetActive())
+            {
+                _face.Random();
+                _face.RandomNameAndTitle();
+            }
+            else
+            {
+                _final.Random();
+            }
+        }
+
+        private static void Choose(IPresenter stage, int? branchId)
+        {
+            stage.Trans.GetComponentsInChildren<ICharacterChoicePresenter>().First(x => x.ReturnBranch() == branchId).Button.onClick.Invoke();
         }
 
         private void Summarise(TextMeshProUGUI originTitle, TextMeshProUGUI originDescription, HyperText originDescriptive,

@@ -28,6 +28,22 @@ namespace Skyless.Tests
             Assert.Contains("[Let him stay]", docked);
         }
 
+        // The voyage's end at New Winchester moves the journal's quest on: its objective, and a description for its level.
+        [Fact]
+        public void TheJournalsQuestMovesOnAtTheVoyagesEnd()
+        {
+            var output = new StringWriter();
+            Commands player = Play.ToTheCaptainsMaking(output);
+            Play.MakeACaptain(player, "A soldier", "The veteran", "Wealth", "Ada Ashcombe");
+            Play.Run(player, "press JournalToggle", "click The Maiden Voyage");
+            string journal = Play.Screen(player, output);
+            Assert.Contains("[The Maiden Voyage (completed)]", journal);
+            Assert.Contains("Your first voyage as a captain. You brought her safe to New Winchester.", journal);
+            Assert.Contains("You reached New Winchester", journal);
+            Assert.DoesNotContain("Sail to the port of New Winchester.", journal);
+            Assert.Empty(Play.Errors);
+        }
+
         [Fact]
         public void StrayingFromTheTutorialOpensItsStoryletAndTurningBackReturnsTheLocomotive()
         {

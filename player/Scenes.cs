@@ -180,12 +180,14 @@ namespace Skyless.Player
         }
 
         // The NodeZones a region scene holds (their tags are its SceneData's NodeZoneDatas, in order): the centre and size of the
-        // zone's trigger box, the agent prefab its one spawn group sends to the graph's nodes in it, the qualities that group
-        // requires (In Tutorial at 0: none in the tutorial), and the zone's seconds between spawns.
+        // zone's trigger box, the agent prefab its one spawn group sends to the graph's nodes in it (none: no spawner), the
+        // qualities that group requires (In Tutorial at 0: none in the tutorial), the zone's seconds between spawns, and its
+        // TerrorEffect (the corsair's waters: None; the Horror west of New Winchester, where terror rises faster).
         private static readonly Dictionary<string, object[][]> NodeZones = new Dictionary<string, object[][]>
         {
             { "The Reach Centre", new[] { new object[] { new Vector2(4500f, -2000f), new Vector2(1000f, 1000f), "Prefabs/Agents/Corsair",
-                new List<EditableQualityRequirement> { new EditableQualityRequirement(1048, null, 0) }, 10 } } }
+                new List<EditableQualityRequirement> { new EditableQualityRequirement(1048, null, 0) }, 10, "None" },
+                new object[] { new Vector2(-1500f, -1500f), new Vector2(1000f, 1000f), null, null, 0, "Horror" } } }
         };
 
         private static void BuildNodeZones(SceneBehaviour scene)
@@ -203,10 +205,12 @@ namespace Skyless.Player
                 box.size = (Vector2)zones[i][1];
                 List<NodeZoneData> datas = scene.ScenesData.NodeZoneDatas;
                 var zone = (NodeZone)Add(go, "NodeZone", "NodeGraph", scene.NodeGraph, "SceneBehaviour", scene, "Collider2D", box,
-                    "Nodes", scene.NodeGraph.Nodes.Where(n => box.OverlapPoint(n.Position)).ToList(), "Tags", datas.Count > i ? datas[i].tags : new ZoneTag[0]);
+                    "Nodes", scene.NodeGraph.Nodes.Where(n => box.OverlapPoint(n.Position)).ToList(), "Tags", datas.Count > i ? datas[i].tags : new ZoneTag[0],
+                    "TerrorEffect", zones[i][5]);
+                scene.NodeZones.Add(zone);
+                if (zones[i][2] == null) continue;
                 var group = new NodeZoneSpawner.SpawnGroup { ToSpawn = new List<GameObject> { Resources.Load<GameObject>((string)zones[i][2]) }, QualitiesRequired = (List<EditableQualityRequirement>)zones[i][3] };
                 Add(go, "NodeZoneAgentSpawn", "period", zones[i][4], "SpawnGroups", new List<NodeZoneSpawner.SpawnGroup> { group });
-                scene.NodeZones.Add(zone);
             }
         }
 

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.Game.Weapons;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.SceneBehaviourScripts;
@@ -52,7 +51,7 @@ namespace Skyless.Tests
             player.Run("hold Vertical 1500");
             for (int frames = 0; frames < 3000 && Play.Level("Hull") == hull; frames += 100) player.Run("frames 100");
             AgentController enemy = Object.FindObjectOfType<AgentController>();
-            Assert.True(Object.FindObjectOfType<SceneBehaviour>().NodeZones.Single().Collider2D.OverlapPoint(enemy.homePoint));
+            Assert.True(Object.FindObjectOfType<SceneBehaviour>().NodeZones[0].Collider2D.OverlapPoint(enemy.homePoint));
             Assert.True(Vector2.Distance(enemy.transform.position, locomotive.position) < 800f);
             Assert.True(Play.Level("Hull") < hull);
             Assert.Contains("<HullPercent: 0.", Play.Screen(player, output));

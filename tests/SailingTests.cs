@@ -122,6 +122,25 @@ namespace Skyless.Tests
             Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("PlayerController.CheckRegionBounds"));
         }
 
+        // West of New Winchester lies a Horror zone: terror rises there faster than outside it, and the terror tip shows.
+        [Fact]
+        public void InTheHorrorZoneWestOfNewWinchesterTerrorRisesFasterAndItsTipShows()
+        {
+            var output = new StringWriter();
+            Commands player = Play.DockedAtNewWinchester(output);
+            Play.Run(player, "press UICancel", "hold Vertical 120");
+            int start = Play.Level("Terror");
+            player.Run("frames 900");
+            int outside = Play.Level("Terror") - start;
+
+            Play.Run(player, "axis Horizontal -1 100", "hold Vertical 700");
+            start = Play.Level("Terror");
+            player.Run("frames 900");
+            Assert.True(Play.Level("Terror") - start > outside);
+            Assert.Contains("The dark out here tells on your crew", Play.Screen(player, output));
+            Assert.Empty(Play.Errors);
+        }
+
         [Fact]
         public void TheChartOpensOnTheRegionsPausingTheVoyageAndCloses()
         {

@@ -1,35 +1,34 @@
-using System.IO;
 using System.Linq;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Data.Achievements;
+using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Interfaces;
 using Skyless.Assets.Code.Skyless.Game.Services;
+using UnityEngine;
 using Xunit;
 
 namespace Skyless.Tests
 {
     [Collection("Engine")]
-    public class AchievementTests
+    public class AchievementTests : PlayerTest
     {
-        // The state checks unlock only what the captain has earned: a captain loaded without the scout drone does not hold every
-        // scout, a level gained is not the top level, the Reach is not every region.
+        // The state checks unlock only what the captain has earned, when the game checks it: her only scout drawn from the bank
+        // is every scout, a level gained is not the top level, the Reach is not every region but Albion entered by its gate is.
         [Fact]
         public void AchievementsUnlockOnlyOnceTheCaptainsStateEarnsThem()
         {
-            string data = Play.NewDataPath();
-            Play.NewGame(data, new StringWriter());
+            _player = Play.DockedAtNewWinchester(_output);
+            Run("click A Dockside Wager", "frames 60", "click Open an account at Hallidges", "frames 60");
             var drone = Play.Resolve<IQualityRepository>().Get(3103);
             Play.Resolve<ICharacterService>().CurrentCharacter.AcquireQualityAtExplicitLevel(drone, 0);
-            Play.Resolve<ICharacterService>().Save(false);
-            Play.Continue(data, new StringWriter());
+            Play.Resolve<ICharacterService>().CurrentCharacter.BankedItems[drone] = 1;
+            Play.Resolve<ICharacterService>().Save(true);
+            _player = Play.Continue(Play.Data, _output);
             var achievements = (AchievementService)Play.Resolve<IAchievementService>();
-            var captain = Play.Resolve<ICharacterService>().CurrentCharacter;
 
-            achievements.ZooCheck(StateTriggered.Zoo);
             Assert.False(achievements.IsUnlocked(StateTriggered.Zoo));
-            captain.AcquireQualityAtExplicitLevel(drone, 1);
-            achievements.ZooCheck(StateTriggered.Zoo);
+            Run("click ShopsBtn", "click Bank", "frames 10", "click 1", "frames 10");
             Assert.True(achievements.IsUnlocked(StateTriggered.Zoo));
 
             var levels = Play.Resolve<ILevelProgression>().LevelProgression;
@@ -40,10 +39,12 @@ namespace Skyless.Tests
             progression.AwardPlayerExp(levels.Last().TotalExpRequired, false);
             Assert.True(achievements.IsUnlocked(StateTriggered.Level));
 
-            achievements.VisitedRegionsCheck(StateTriggered.Regions);
             Assert.False(achievements.IsUnlocked(StateTriggered.Regions));
-            captain.GeneratedWorld.Regions.ForEach(r => r.Segments[0][0].Discovered = true);
-            achievements.VisitedRegionsCheck(StateTriggered.Regions);
+            Play.Resolve<ICharacterService>().CurrentCharacter.GeneratedWorld.Regions.Where(r => Play.Resolve<IWorldDataRepository>().GetRegion(r).Name != "Albion")
+                .ToList().ForEach(r => r.Segments[0][0].Discovered = true);
+            Run("press UICancel", "frames 10", "press Interact", "frames 60");
+            Play.Resolve<ILocomotiveService>().PlayerTransform.position = new Vector3(3000f, 0f, 0f);
+            Run("frames 30", "press Interact", "frames 60", "click Pass through to Albion", "frames 400");
             Assert.True(achievements.IsUnlocked(StateTriggered.Regions));
             Assert.Empty(Play.Errors);
         }

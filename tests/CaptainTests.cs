@@ -66,12 +66,13 @@ namespace Skyless.Tests
             var face = UnityEngine.Object.FindObjectOfType<CharacterCreationPresenter>();
             var pieces = new[] { face.Hair, face.Hat, face.Brow, face.Nose, face.Chin, face.Outfit };
             string[] names = { "Hair", "Hat", "Brow", "Nose", "Chin", "Outfit" };
-            Play.Errors.Clear(); // what the voyage to the captain's making logged is not this path's
 
             Run("click Hair 1", "click None", "click Brow 1", "click Nose 1", "click Chin 1", "click Outfit 1");
-            Assert.Equal(new[] { "hair6", "hat5", "brow6", "nose6", "chin6", "outfit6" }, pieces.Select(p => p.Sprite.sprite.name));
+            string[] before = { "hair6", "hat5", "brow6", "nose6", "chin6", "outfit6" };
+            Assert.Equal(before, pieces.Select(p => p.Sprite.sprite.name));
 
             Run("click Random avatar");
+            Assert.NotEqual(before, pieces.Select(p => p.Sprite.sprite?.name));
             string screen = Screen();
             for (int i = 0; i < pieces.Length; i++)
             {

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using Priderel.Core.Provider;
 using Priderel.Interfaces.Enums;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Interfaces;
@@ -9,7 +8,6 @@ using Skyless.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 namespace Skyless.Tests
 {
@@ -17,8 +15,6 @@ namespace Skyless.Tests
     [Collection("Engine")]
     public class ExploringTests
     {
-
-
         [Fact]
         public void TheScoutFindsLandmarksALabelGivesExplorationXpAndADiscoveryOpensItsStorylet()
         {
@@ -65,7 +61,7 @@ namespace Skyless.Tests
             ChartLandmarkObject found = Object.FindObjectsOfType<ChartLandmarkObject>().Single();
             Assert.Equal("New Winchester", found.name);
             Assert.Equal("Port", found.LandmarkRenderer.sprite.name);
-            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("Chart"));
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]
@@ -84,7 +80,7 @@ namespace Skyless.Tests
             Assert.True(SceneManager.GetSceneByName("Albion Centre").isLoaded);
             Assert.False(SceneManager.GetSceneByName("The Reach Centre").isLoaded);
             Assert.True(Vector3.Distance(new Vector3(0f, 37000f, 0f), locomotive.position) < 100f);
-            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("Warp"));
+            Assert.Empty(Play.Errors);
         }
     }
 }

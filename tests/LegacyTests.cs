@@ -1,10 +1,6 @@
-using System;
-using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Game.Data;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 namespace Skyless.Tests
 {
@@ -41,15 +37,25 @@ namespace Skyless.Tests
         }
 
         [Fact]
-        public void TheTutorialsEndMakesACaptainFromTheChosenOriginHistoryAndAmbition()
+        public void TheTutorialsEndMakesACaptainFromTheChosenOriginHistoryAndAmbitionWhoSailsOnAsTheDaysPass()
         {
             MakeACaptainAtTheTutorialsEnd();
 
-            Assert.Contains("A port of the Reach", Screen());
+            string port = Screen();
+            Assert.Contains("A port of the Reach", port);
+            Assert.Contains("[HoldButton]", port);
+            Assert.DoesNotContain("(disabled)", port);
             Assert.Equal("Ada Ashcombe", Play.Resolve<ICharacterService>().CurrentCharacter.Name);
             Assert.Equal(4, Play.Level("Iron"));
             Assert.Equal(1, Play.Level("Wealth Ambition"));
             Assert.Equal(0, Play.Level("In Tutorial"));
+            int date = Play.Level("Date");
+            int supplies = Play.Level("Supplies");
+
+            Run("press UICancel", "frames 30", "hold Vertical 120", "frames 3700");
+            Assert.Equal(date + 1, Play.Level("Date"));
+            Assert.True(Play.Level("Supplies") < supplies);
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]

@@ -1,13 +1,11 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Priderel.Core.Provider;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 namespace Skyless.Tests
 {
@@ -35,7 +33,6 @@ namespace Skyless.Tests
         {
             return Play.Screen(player, _output);
         }
-
 
         // While a storylet that can't be left is open, the game keeps the footer's panel buttons off (FooterController.SetupTriggerBind).
         [Fact]

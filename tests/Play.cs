@@ -8,7 +8,6 @@ using Skyless.Assets.Code.Skyless.Audio.Services;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using UnityEngine;
-using Xunit;
 using Zenject;
 
 namespace Skyless.Tests

@@ -22,8 +22,6 @@ namespace Skyless.Tests
             return Play.Resolve<IWellKnownQualityProvider>().Fuel().Id;
         }
 
-
-
         [Fact]
         public void ContinuingASaveAtAPortDocksThereAndShowsThePortIndex()
         {
@@ -130,7 +128,6 @@ namespace Skyless.Tests
         {
             var output = new StringWriter();
             Commands player = Play.DockedAtNewWinchester(output);
-            Play.Errors.Clear();
             Play.Run(player, "click ShopsBtn", "click Chandlery", "click Bazaar", "frames 10", "press UICancel", "frames 10", "press Explore", "frames 30");
             Assert.Contains("[A Dockside Wager]", Play.Screen(player, output));
 

@@ -1,24 +1,18 @@
 using System.IO;
-using System.Linq;
-using Priderel.Core.Provider;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 namespace Skyless.Tests
 {
     [Collection("Engine")]
     public class SailingTests
     {
-
-
-
         [Fact]
-        public void TheLocomotiveSailsUnderThrustTurnsAndTogglesItsLights()
+        public void TheLocomotiveSailsUnderThrustTurnsBySteerableDegreesSailsWhereItPointsAndTogglesItsLights()
         {
             Commands player = Play.AtSea(new StringWriter());
             Assert.True(SceneManager.GetSceneByName("The Reach Centre").isLoaded);
@@ -34,29 +28,16 @@ namespace Skyless.Tests
             Assert.True(Vector3.Distance(stopped, locomotive.position) < 5f);
 
             float heading = locomotive.eulerAngles.z;
-            player.Run("axis Horizontal 1 60");
-            Assert.NotEqual(heading, locomotive.eulerAngles.z);
+            player.Run("axis Horizontal 1 10");
+            player.Run("frames 120");
+            Assert.InRange(Mathf.DeltaAngle(heading, locomotive.eulerAngles.z), -30f, -2f);
+            start = locomotive.position;
+            player.Run("hold Vertical 120");
+            Assert.True(Vector3.Dot((locomotive.position - start).normalized, locomotive.up) > 0.95f);
 
             Assert.True(Object.FindObjectOfType<PlayerController>().LightsOn);
             player.Run("press LightToggle");
             Assert.False(Object.FindObjectOfType<PlayerController>().LightsOn);
-        }
-
-        [Fact]
-        public void TheLocomotiveTurnsBySteerableDegreesAndSailsWhereItPoints()
-        {
-            Commands player = Play.AtSea(new StringWriter());
-            Transform locomotive = Play.Resolve<ILocomotiveService>().PlayerTransform;
-            float heading = locomotive.eulerAngles.z;
-
-            player.Run("axis Horizontal 1 10");
-            player.Run("frames 120");
-            float turned = Mathf.DeltaAngle(heading, locomotive.eulerAngles.z);
-            Assert.InRange(turned, -30f, -2f);
-
-            Vector3 start = locomotive.position;
-            player.Run("hold Vertical 120");
-            Assert.True(Vector3.Dot((locomotive.position - start).normalized, locomotive.up) > 0.95f);
         }
 
         [Fact]
@@ -93,7 +74,7 @@ namespace Skyless.Tests
             Assert.True(world.GetCurrentSegment().SkylessScene.ScriptInstance.gameObject.activeSelf);
             Assert.False(world.GetCurrentRegion().Segments[1][0].SkylessScene.ScriptInstance.gameObject.activeSelf);
             Assert.Contains("The Inner Reach: ", Play.Screen(player, output));
-            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("WorldManager"));
+            Assert.Empty(Play.Errors);
         }
 
         // Over the Reach's centre, where the ring scenes' graphs (which hold no nodes) are laid out too, the voyage logs no exception.
@@ -119,7 +100,7 @@ namespace Skyless.Tests
 
             Play.Run(player, "click Turn for home", "frames 200", "click Return home", "frames 120");
             Assert.InRange(locomotive.position.magnitude, 14000f, 15000f);
-            Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("PlayerController.CheckRegionBounds"));
+            Assert.Empty(Play.Errors);
         }
 
         [Fact]

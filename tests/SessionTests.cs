@@ -18,28 +18,6 @@ namespace Skyless.Tests
         }
 
         [Fact]
-        public void TheCaptainMadeAtTheTutorialsEndSailsOnAsTheDaysPass()
-        {
-            _player = Play.ToTheCaptainsMaking(_output, "Merciful campaign");
-            Play.MakeACaptain(_player, "A soldier", "The veteran", "Wealth", "Ada Ashcombe");
-            string port = Screen();
-            Assert.Contains("[HoldButton]", port);
-            Assert.DoesNotContain("(disabled)", port);
-            int date = Play.Level("Date");
-            int supplies = Play.Level("Supplies");
-
-            Run("press UICancel", "frames 30");
-            Assert.DoesNotContain("A port of the Reach", Screen());
-            Run("hold Vertical 120");
-            Assert.False(Play.Resolve<IGameState>().IsDocked.Value);
-            Run("frames 3700");
-
-            Assert.Equal(date + 1, Play.Level("Date"));
-            Assert.True(Play.Level("Supplies") < supplies);
-            Assert.Empty(Play.Errors);
-        }
-
-        [Fact]
         public void ReturnToTitleThenContinuePlaysOnAsTheDaysPass()
         {
             _player = Play.DockedAtNewWinchester(_output);
@@ -101,17 +79,6 @@ namespace Skyless.Tests
 
             Assert.Contains("[New Game]", Screen());
             Assert.Empty(Play.Errors);
-        }
-
-        [Fact]
-        public void ASaveOfThisVersionContinuesWithoutAWarning()
-        {
-            string data = Play.NewDataPath();
-            Play.NewGame(data, _output);
-            _player = Play.Start(data, _output);
-            Run("click Continue", "frames 30");
-
-            Assert.DoesNotContain("Welcome to the updated", Screen());
         }
     }
 }

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Priderel.Core.QAssoc.BaseClasses;
-using Skyless.Assets.Code.Skyless.Audio.Services;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Player;
 using Xunit;
@@ -51,7 +48,7 @@ namespace Skyless.Tests
         }
 
         [Fact]
-        public void TheTutorialsTipOnStoryletsShowsOnceWithTheFirstStoryletAndHides()
+        public void TheTutorialsTipOnStoryletsHidesAndComesBackOnceWithTheDockingTip()
         {
             var output = new StringWriter();
             Commands player = Play.NewGame(Play.NewDataPath(), output);

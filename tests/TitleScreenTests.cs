@@ -56,7 +56,6 @@ namespace Skyless.Tests
             Assert.Equal("Sunless Skies", groups[1].Title);
         }
 
-
         [Fact]
         public void TheTitleMenuShowsItsSixButtonsWithContinueAndLoadOffWithoutSaves()
         {
@@ -148,7 +147,6 @@ namespace Skyless.Tests
             Assert.DoesNotContain("Ada Ashcombe", Play.Screen(player, output));
             Assert.Equal(0, UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacterRepository>().SaveFolderCount());
         }
-
 
         [Fact]
         public void NewGameStartsTheTutorialVoyageInTheGame()

@@ -1,6 +1,4 @@
-using System.IO;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Player;
 using Xunit;
 
 namespace Skyless.Tests
@@ -8,27 +6,19 @@ namespace Skyless.Tests
     // Trade through the player from New Winchester: the hold's count, the shipyard's stats, and the bazaar of the Reach's
     // minor port, Lampwick Halt. A captain continued docked carries 20 goods; the deck gun and the scout drone are equipped.
     [Collection("Engine")]
-    public class TradeTests
+    public class TradeTests : PlayerTest
     {
-        private readonly StringWriter _output = new StringWriter();
-
-        private string Screen(Commands player)
-        {
-            return Play.Screen(player, _output);
-        }
-
         // Goods take a place in the hold each (their Occupied Hold aspect); equipment only while unequipped (its -1 enhancement).
         [Fact]
         public void TheHoldCountsTheGoodsAsTheyAreBoughtAndSold()
         {
-            Commands player = Play.DockedAtNewWinchester(_output);
-            Play.Errors.Clear();
-            Assert.Contains("20/40", Screen(player));
+            _player = Play.DockedAtNewWinchester(_output);
+            Assert.Contains("20/40", Screen());
 
-            Play.Run(player, "click ShopsBtn", "click Chandlery", "click Fuel", "click Fuel", "click Tea", "frames 1", "click TransactionButton");
-            Assert.Contains("23/40", Screen(player));
-            Play.Run(player, "click SellButton", "click MoreSellButton", "frames 1", "click TransactionButton");
-            Assert.Contains("22/40", Screen(player));
+            Run("click ShopsBtn", "click Chandlery", "click Fuel", "click Fuel", "click Tea", "frames 1", "click TransactionButton");
+            Assert.Contains("23/40", Screen());
+            Run("click SellButton", "click MoreSellButton", "frames 1", "click TransactionButton");
+            Assert.Contains("22/40", Screen());
             Assert.Empty(Play.Errors);
         }
 
@@ -36,15 +26,14 @@ namespace Skyless.Tests
         [Fact]
         public void TheShipyardShowsEachLocomotivesStatsAndATradeBringsThem()
         {
-            Commands player = Play.DockedAtNewWinchester(_output);
-            Play.Errors.Clear();
-            Play.Run(player, "click ShopsBtn", "click Shipyard");
-            string shipyard = Screen(player);
+            _player = Play.DockedAtNewWinchester(_output);
+            Run("click ShopsBtn", "click Shipyard");
+            string shipyard = Screen();
             Assert.Contains("[Blackwell-class Locomotive] (disabled)\n200\n30\n80\n", shipyard);
             Assert.Contains("[Wren-class Locomotive]\n80\n15\n30\n", shipyard);
 
-            Play.Run(player, "click Wren-class Locomotive", "frames 1", "type Kestrel", "frames 1", "click Confirm", "frames 1");
-            string hud = Screen(player);
+            Run("click Wren-class Locomotive", "frames 1", "type Kestrel", "frames 1", "click Confirm", "frames 1");
+            string hud = Screen();
             Assert.Contains("15/15", hud);
             Assert.Matches(@"\n\d+/30\n", hud);
             Assert.Empty(Play.Errors);
@@ -55,24 +44,23 @@ namespace Skyless.Tests
         [Fact]
         public void AProspectTakenAtNewWinchesterIsDeliveredAtLampwickHaltWhoseBargainLandsInTheHold()
         {
-            Commands player = Play.DockedAtNewWinchester(_output);
-            Play.Run(player, "click ShopsBtn", "click Chandlery", "click Tea", "click Tea", "click Tea", "click Tea", "click Tea", "frames 1", "click TransactionButton",
+            _player = Play.DockedAtNewWinchester(_output);
+            Run("click ShopsBtn", "click Chandlery", "click Tea", "click Tea", "click Tea", "click Tea", "click Tea", "frames 1", "click TransactionButton",
                 "click ShopsBtn", "click Bazaar", "click Tea for the Reach", "frames 10");
-            player = Play.Continue(Play.Data, _output);
-            Play.Run(player, "press UICancel", "frames 10", "press Interact", "frames 60", "hold Vertical 240", "press Interact", "frames 300");
+            _player = Play.Continue(Play.Data, _output);
+            Run("press UICancel", "frames 10", "press Interact", "frames 60", "hold Vertical 240", "press Interact", "frames 300");
             Assert.Equal("Lampwick Halt", Play.Resolve<ICharacterService>().CurrentCharacter.Setting.Name);
-            Play.Errors.Clear();
 
-            Play.Run(player, "click ShopsBtn", "click Bazaar", "frames 10");
-            Assert.Contains("Pending Prospects", Screen(player));
-            Play.Run(player, "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click TransactionBtn", "frames 10");
+            Run("click ShopsBtn", "click Bazaar", "frames 10");
+            Assert.Contains("Pending Prospects", Screen());
+            Run("click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click ProsMoreBtn", "click TransactionBtn", "frames 10");
             Assert.Equal(1500, Play.Level("Sovereigns"));
-            Assert.Contains("The halt's tea-merchant counts the chests twice and pays in full.", Screen(player));
+            Assert.Contains("The halt's tea-merchant counts the chests twice and pays in full.", Screen());
 
-            Play.Run(player, "click Bazaar", "frames 10", "click BargMoreBtn", "click TransactionBtn", "frames 10");
+            Run("click Bazaar", "frames 10", "click BargMoreBtn", "click TransactionBtn", "frames 10");
             Assert.Equal(1, Play.Level("Darkbloom"));
             Assert.Equal(1450, Play.Level("Sovereigns"));
-            Assert.Contains("21/40", Screen(player));
+            Assert.Contains("21/40", Screen());
             Assert.Empty(Play.Errors);
         }
     }

@@ -1,7 +1,4 @@
-using System.IO;
 using Skyless.Assets.Code.Skyless.Game.Services;
-using Skyless.Player;
-using UnityEngine;
 using Xunit;
 
 namespace Skyless.Tests
@@ -9,19 +6,18 @@ namespace Skyless.Tests
     // The tutorial through the player: the voyage to New Winchester that its storylets leave room for, its tips on
     // scouting, docking and a first port, and the bounds that its tutorial scene keeps.
     [Collection("Engine")]
-    public class TutorialTests
+    public class TutorialTests : PlayerTest
     {
         [Fact]
         public void TheTutorialLeavesAVoyageToNewWinchesterWithItsScoutAndDockTips()
         {
-            var output = new StringWriter();
-            Commands player = Play.NewGame(Play.NewDataPath(), output);
-            Play.Run(player, "click Take the helm", "frames 120", "click Onwards!", "frames 300");
-            Assert.DoesNotContain("[Let him stay]", Play.Screen(player, output));
+            _player = Play.NewGame(Play.NewDataPath(), _output);
+            Run("click Take the helm", "frames 120", "click Onwards!", "frames 300");
+            Assert.DoesNotContain("[Let him stay]", Screen());
 
-            Play.Run(player, "press Scout", "frames 330");
-            Play.SailToNewWinchester(player);
-            string docked = Play.Screen(player, output);
+            Run("press Scout", "frames 330");
+            Play.SailToNewWinchester(_player);
+            string docked = Screen();
             Assert.Contains("Your scout has found something.", docked);
             Assert.Contains("Docked, your locomotive is safe", docked);
             Assert.Contains("Your first visit to this port.", docked);
@@ -31,14 +27,13 @@ namespace Skyless.Tests
         [Fact]
         public void StrayingFromTheTutorialOpensItsStoryletAndTurningBackReturnsTheLocomotive()
         {
-            var output = new StringWriter();
-            Commands player = Play.NewGame(Play.NewDataPath(), output);
-            Play.Run(player, "click Take the helm", "frames 120", "click Onwards!", "frames 120", "axis Horizontal 1 150", "frames 120", "hold Vertical 900");
-            Assert.Contains("Beyond this, the sky is not yet yours.", Play.Screen(player, output));
+            _player = Play.NewGame(Play.NewDataPath(), _output);
+            Run("click Take the helm", "frames 120", "click Onwards!", "frames 120", "axis Horizontal 1 150", "frames 120", "hold Vertical 900");
+            Assert.Contains("Beyond this, the sky is not yet yours.", Screen());
 
-            Play.Run(player, "click Turn back", "frames 100", "click Return home", "frames 200");
+            Run("click Turn back", "frames 100", "click Return home", "frames 200");
             Assert.True(Play.Resolve<ILocomotiveService>().PlayerTransform.position.magnitude < 2500f);
-            Assert.DoesNotContain("Beyond this, the sky is not yet yours.", Play.Screen(player, output));
+            Assert.DoesNotContain("Beyond this, the sky is not yet yours.", Screen());
         }
     }
 }

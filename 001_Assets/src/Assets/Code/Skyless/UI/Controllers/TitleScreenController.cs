@@ -643,7 +643,6 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
                 _namePres.Destroy();
             }
 
-
             _characterService.CreateNewSave(string.Empty, legacy, String.Empty, true);
 
             

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Priderel.Core;
 using Priderel.Core.QAssoc;
-using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Core.QAssocExtensions;
 using Priderel.Interfaces.Enums;
 using Xunit;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Priderel.Core;
-using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Priderel.Data;
 using Skyless.Assets.Code.Priderel.Data;

@@ -28,11 +28,10 @@ namespace Skyless.Tests
         [Fact]
         public void TheJournalsQuestMovesOnAtTheVoyagesEnd()
         {
-            var output = new StringWriter();
-            Commands player = Play.ToTheCaptainsMaking(output);
-            Play.MakeACaptain(player, "A soldier", "The veteran", "Wealth", "Ada Ashcombe");
-            Play.Run(player, "press JournalToggle", "click The Maiden Voyage");
-            string journal = Play.Screen(player, output);
+            _player = Play.ToTheCaptainsMaking(_output);
+            Play.MakeACaptain(_player, "A soldier", "The veteran", "Wealth", "Ada Ashcombe");
+            Run("press JournalToggle", "click The Maiden Voyage");
+            string journal = Screen();
             Assert.Contains("[The Maiden Voyage (completed)]", journal);
             Assert.Contains("Your first voyage as a captain. You brought her safe to New Winchester.", journal);
             Assert.Contains("You reached New Winchester", journal);

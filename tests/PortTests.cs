@@ -170,5 +170,21 @@ namespace Skyless.Tests
             Assert.Equal(10, Play.Level(banked.Key.Id));
         }
 
+        // The debug window (editor mode, set by editor.bytes in the content folder): after Reload repositories the port's
+        // stories are listed again, and its Set still sets after a Set with an empty field threw (logged, as Unity logs it).
+        [Fact]
+        public void AfterTheDebugWindowReloadsTheRepositoriesThePortsStoriesShowAndSetSets()
+        {
+            var output = new StringWriter();
+            Play.DockedAtNewWinchester(output);
+            File.WriteAllText(Path.Combine(Play.Data, "Content", "editor.bytes"), "");
+            Commands player = Play.Continue(Play.Data, output);
+            Play.Run(player, "press Debug", "frames 5", "click Reload repositories", "frames 5", "click Sovereigns", "click Sovereigns 1",
+                "type 500", "click Sovereigns 1", "click Close", "click ShopsBtn", "click Chandlery", "frames 10", "press UICancel", "frames 10", "press Explore", "frames 60");
+            Assert.Equal(500, Play.Level(Sovereigns()));
+            Assert.Contains("[A Dockside Wager]", Play.Screen(player, output));
+            Assert.IsType<System.FormatException>(Assert.Single(Play.Errors));
+        }
+
     }
 }

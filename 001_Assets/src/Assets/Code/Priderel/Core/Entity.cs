@@ -11,7 +11,7 @@ namespace Priderel.Core
 			if (ReferenceEquals(this, obj))
 				return true;
 			var other = obj as Entity;
-			if (other == null || other.GetType() != GetType())
+			if (ReferenceEquals(other, null) || other.GetType() != GetType())
 				return false;
 			return Id != 0 && Id == other.Id;
 		}
@@ -19,6 +19,17 @@ namespace Priderel.Core
 		public override int GetHashCode()
 		{
 			return Id != 0 ? GetType().GetHashCode() ^ Id : base.GetHashCode();
+		}
+
+		// As Equals: an entity loaded again (the debug window's reload) is the same as the one held from before.
+		public static bool operator ==(Entity a, Entity b)
+		{
+			return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+		}
+
+		public static bool operator !=(Entity a, Entity b)
+		{
+			return !(a == b);
 		}
 	}
 }

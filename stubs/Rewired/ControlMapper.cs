@@ -1,3 +1,8 @@
+// Stand-in for Rewired's Control Mapper (Rewired.UI.ControlMapper.ControlMapper, Rewired's controls screen), with the calls
+// that the game's controls screen makes, StoreControlsPresenter among them, which takes the game's IControlsPresenter:
+// so this file is built with the game's code (Assembly-CSharp.csproj), not with the other stand-ins. Only keyboard input
+// is fed here: there is no joystick to assign or remove, and no user data store to save to. When it opens it lists, in
+// its keyboard column, each action that the player's keyboard map binds and its keys.
 using System.Linq;
 using Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen;
 using UnityEngine;
@@ -5,9 +10,6 @@ using UnityEngine.UI;
 
 namespace Rewired.UI.ControlMapper
 {
-    /// The game's copy of Rewired's Control Mapper, with the calls the controls screen makes.
-    /// Only keyboard input is fed here: there is no joystick to assign or remove, and no user data store to save to.
-    /// When it opens it lists, in its keyboard column, each action that the player's keyboard map binds and its keys.
     public class ControlMapper : MonoBehaviour
     {
         public GameObject KeyboardColumn;

@@ -1,5 +1,7 @@
 using System.IO;
+using Priderel.Core.Provider;
 using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Assets.Code.Skyless.Game.Weapons;
 using Skyless.Player;
 using Xunit;
 
@@ -29,6 +31,27 @@ namespace Skyless.Tests
             Assert.Contains("23/40", Screen(player));
             Play.Run(player, "click SellButton", "click MoreSellButton", "frames 1", "click TransactionButton");
             Assert.Contains("22/40", Screen(player));
+            Assert.Empty(Play.Errors);
+        }
+
+        // Equipment that the Armoury sells is in the equipment library: the Heavy Cannon, bought, takes its 2 places in the hold, goes
+        // into the large slot (the Sparrow's Primary one, the deck gun going to the hold) and fires at sea, its heat (15) rising.
+        [Fact]
+        public void TheHeavyCannonBoughtTakesItsRoomInTheHoldGoesIntoTheLargeSlotAndFiresAtSea()
+        {
+            Commands player = Play.DockedAtNewWinchester(_output);
+            var character = Play.Resolve<ICharacterService>().CurrentCharacter;
+            character.AcquireQualityAtExplicitLevel(Play.Resolve<IWellKnownQualityProvider>().Sovereigns(), 1000);
+            Play.Errors.Clear();
+            Play.Run(player, "click ShopsBtn", "click Armoury", "click Heavy Cannon", "frames 1", "click TransactionButton", "click HoldButton");
+            Assert.Contains("[22/40]", Screen(player));
+
+            Play.Run(player, "click Button 10", "click Button", "press UICancel", "press UICancel", "frames 10", "press Interact", "frames 60");
+            Assert.Contains("21/40", Screen(player));
+            int heat = character.Heat;
+            player.Run("press Fire1");
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Projectile>());
+            Assert.Equal(heat + 15, character.Heat);
             Assert.Empty(Play.Errors);
         }
 

@@ -55,6 +55,29 @@ namespace Skyless.Tests
             Assert.Empty(Play.Errors);
         }
 
+        // Over capacity (12 Supplies bought, the Sparrow traded for the Wren: 32/30) the jettison window opens, at port to be put
+        // off, at sea until the excess is thrown over.
+        [Fact]
+        public void OverCapacityTheJettisonWindowOpensAndJettisoningTheExcessBringsTheHoldToCapacity()
+        {
+            Commands player = Play.DockedAtNewWinchester(_output);
+            Play.Errors.Clear();
+            Play.Run(player, "click ShopsBtn", "click Chandlery", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies",
+                "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "frames 1", "click TransactionButton",
+                "click ShopsBtn", "click Shipyard", "click Wren-class Locomotive", "frames 1", "type Kestrel", "frames 1", "click Confirm", "press UICancel", "frames 10");
+            Assert.Contains("<HoldPercent:", Screen(player));
+
+            Play.Run(player, "click CancelJettisonButton", "press Interact", "frames 60");
+            string atSea = Screen(player);
+            Assert.Contains("Dock [F]", atSea);
+            Assert.Contains("<HoldPercent:", atSea);
+            Play.Run(player, "click MoveItem", "click MoveItem", "click ConfirmJettisonButton", "frames 10");
+            string jettisoned = Screen(player);
+            Assert.Contains("\n30/30\n", jettisoned);
+            Assert.DoesNotContain("<HoldPercent:", jettisoned);
+            Assert.Empty(Play.Errors);
+        }
+
         // Armour, hold and quarters are the locomotive's enhancements, shown by the shipyard and had while it is the one equipped.
         [Fact]
         public void TheShipyardShowsEachLocomotivesStatsAndATradeBringsThem()

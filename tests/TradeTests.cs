@@ -1,4 +1,6 @@
+using Priderel.Core.Provider;
 using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Assets.Code.Skyless.Game.Weapons;
 using Xunit;
 
 namespace Skyless.Tests
@@ -19,6 +21,48 @@ namespace Skyless.Tests
             Assert.Contains("23/40", Screen());
             Run("click SellButton", "click MoreSellButton", "frames 1", "click TransactionButton");
             Assert.Contains("22/40", Screen());
+            Assert.Empty(Play.Errors);
+        }
+
+        // Equipment that the Armoury sells is in the equipment library: the Heavy Cannon, bought, takes its 2 places in the hold, goes
+        // into the large slot (the Sparrow's Primary one, the deck gun going to the hold) and fires at sea, its heat (15) rising.
+        [Fact]
+        public void TheHeavyCannonBoughtTakesItsRoomInTheHoldGoesIntoTheLargeSlotAndFiresAtSea()
+        {
+            _player = Play.DockedAtNewWinchester(_output);
+            var character = Play.Resolve<ICharacterService>().CurrentCharacter;
+            character.AcquireQualityAtExplicitLevel(Play.Resolve<IWellKnownQualityProvider>().Sovereigns(), 1000);
+            Run("click ShopsBtn", "click Armoury", "click Heavy Cannon", "frames 1", "click TransactionButton", "click HoldButton");
+            Assert.Contains("[22/40]", Screen());
+
+            Run("click Button 10", "click Button", "press UICancel", "press UICancel", "frames 10", "press Interact", "frames 60");
+            Assert.Contains("21/40", Screen());
+            int heat = character.Heat;
+            Run("press Fire1");
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Projectile>());
+            Assert.Equal(heat + 15, character.Heat);
+            Assert.Empty(Play.Errors);
+        }
+
+        // Over capacity (12 Supplies bought, the Sparrow traded for the Wren: 32/30) the jettison window opens, at port to be put
+        // off, at sea until the excess is thrown over.
+        [Fact]
+        public void OverCapacityTheJettisonWindowOpensAndJettisoningTheExcessBringsTheHoldToCapacity()
+        {
+            _player = Play.DockedAtNewWinchester(_output);
+            Run("click ShopsBtn", "click Chandlery", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies",
+                "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "click Supplies", "frames 1", "click TransactionButton",
+                "click ShopsBtn", "click Shipyard", "click Wren-class Locomotive", "frames 1", "type Kestrel", "frames 1", "click Confirm", "press UICancel", "frames 10");
+            Assert.Contains("<HoldPercent:", Screen());
+
+            Run("click CancelJettisonButton", "press Interact", "frames 60");
+            string atSea = Screen();
+            Assert.Contains("Dock [F]", atSea);
+            Assert.Contains("<HoldPercent:", atSea);
+            Run("click MoveItem", "click MoveItem", "click ConfirmJettisonButton", "frames 10");
+            string jettisoned = Screen();
+            Assert.Contains("\n30/30\n", jettisoned);
+            Assert.DoesNotContain("<HoldPercent:", jettisoned);
             Assert.Empty(Play.Errors);
         }
 

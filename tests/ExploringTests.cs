@@ -86,5 +86,20 @@ namespace Skyless.Tests
             Assert.True(Vector3.Distance(new Vector3(0f, 37000f, 0f), locomotive.position) < 100f);
             Assert.DoesNotContain(Play.Errors, e => e.StackTrace.Contains("Warp"));
         }
+
+        // Sailed to The Reach Gate, through to Albion and back, the locomotive rests by the gate, then sails home. The corsair that
+        // respawns meanwhile on the rim of the centre's graph, where 7 to 12 of its 317 nodes lie within its home limit, scores every
+        // node for its patrol: 200 random draws (a passion without node weighting) had missed them all here, and it sailed off.
+        [Fact]
+        public void AfterTheGateRoundTripTheCorsairKeepsToItsWaters()
+        {
+            Commands player = Play.DockedAtNewWinchester(new StringWriter());
+            Play.Run(player, "press UICancel", "hold Vertical 120", "axis Horizontal 1 80", "hold Vertical 2000", "frames 120", "press Interact", "frames 60",
+                "click Pass through to Albion", "frames 400", "click Onwards", "frames 60", "press Interact", "frames 60", "click Pass through to The Reach",
+                "frames 400", "click Onwards", "frames 2760", "axis Horizontal -1 130", "hold Vertical 2050");
+            AgentController corsair = Object.FindObjectOfType<AgentController>();
+            Assert.True(Vector2.Distance(corsair.transform.position, corsair.homePoint) <= 1100f);
+            Assert.Empty(Play.Errors);
+        }
     }
 }

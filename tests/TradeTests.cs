@@ -24,7 +24,7 @@ namespace Skyless.Tests
             Assert.Empty(Play.Errors);
         }
 
-        // Equipment that the Armoury sells is in the equipment library: the Heavy Cannon, bought, takes its 2 places in the hold, goes
+        // Equipment that the Armoury sells is in the equipment library: the Heavy Cannon, bought, takes its place in the hold, goes
         // into the large slot (the Sparrow's Primary one, the deck gun going to the hold) and fires at sea, its heat (15) rising.
         [Fact]
         public void TheHeavyCannonBoughtTakesItsRoomInTheHoldGoesIntoTheLargeSlotAndFiresAtSea()
@@ -32,8 +32,10 @@ namespace Skyless.Tests
             _player = Play.DockedAtNewWinchester(_output);
             var character = Play.Resolve<ICharacterService>().CurrentCharacter;
             character.AcquireQualityAtExplicitLevel(Play.Resolve<IWellKnownQualityProvider>().Sovereigns(), 1000);
-            Run("click ShopsBtn", "click Armoury", "click Heavy Cannon", "frames 1", "click TransactionButton", "click HoldButton");
-            Assert.Contains("[22/40]", Screen());
+            Run("click ShopsBtn", "click Armoury", "click Heavy Cannon", "frames 1");
+            Assert.Contains("/40\n21\n", Screen()); // the preview: 21 of 40 once bought
+            Run("click TransactionButton", "click HoldButton");
+            Assert.Contains("[21/40]", Screen());
 
             Run("click Button 10", "click Button", "press UICancel", "press UICancel", "frames 10", "press Interact", "frames 60");
             Assert.Contains("21/40", Screen());

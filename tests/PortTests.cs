@@ -182,6 +182,5 @@ namespace Skyless.Tests
             Assert.Contains("[A Dockside Wager]", Play.Screen(player, output));
             Assert.IsType<System.FormatException>(Assert.Single(Play.Errors));
         }
-
     }
 }

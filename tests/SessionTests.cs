@@ -5,7 +5,7 @@ using Xunit;
 namespace Skyless.Tests
 {
     // Game after game in one run: the tutorial's end, Return To Title, a death and a legacy each hand on to a session that
-    // plays on; the new game's menus and the version check let the player through.
+    // plays on; the new game's menus let the player through.
     [Collection("Engine")]
     public class SessionTests : PlayerTest
     {

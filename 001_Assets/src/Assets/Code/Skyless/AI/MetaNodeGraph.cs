@@ -69,7 +69,7 @@ public class MetaNodeGraph : MonoBehaviour
         {
 			Debug.Log(scene.Name + " Already in dictionary");
         }
-		_positionHashToNodeGraph.Add(scene.ParentSegment.Position.GetHashCode(), nodeGraph);
+		_positionHashToNodeGraph[scene.ParentSegment.Position.GetHashCode()] = nodeGraph;
 
 		foreach(NodeZone zone in scene.ScriptInstance.NodeZones)
         {

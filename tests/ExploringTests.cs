@@ -59,8 +59,8 @@ namespace Skyless.Tests
             player.Run("click ChartButton");
             player.Run("frames 30");
             ChartLandmarkObject found = Object.FindObjectsOfType<ChartLandmarkObject>().Single();
-            Assert.Equal("New Winchester", found.name);
-            Assert.Equal("Port", found.LandmarkRenderer.sprite.name);
+            Assert.Equal("A Glinting Wreck", found.name);
+            Assert.Equal("Mystery", found.LandmarkRenderer.sprite.name);
             Assert.Empty(Play.Errors);
         }
 

@@ -249,7 +249,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
                                        (x.Type != LandmarkType.Secret || x.IconType == eIconType.Horror || x.IconType == eIconType.Wonder)
                                         && x.IconType != eIconType.Weather
                                         && Vector2.Distance(_locomotiveService.PlayerTransform.position, (Vector2)(Quaternion.Euler(0,0,segment.GetRotation()) * x.LocalPosition) + regionPosition) <= searchRadius)
-                            .OrderBy(x => Vector2.Distance(_locomotiveService.PlayerTransform.position, (Vector2)(Quaternion.Euler(0, 0, segment.GetRotation()) * x.LocalPosition) + regionPosition) <= searchRadius))
+                            .OrderBy(x => Vector2.Distance(_locomotiveService.PlayerTransform.position, (Vector2)(Quaternion.Euler(0, 0, segment.GetRotation()) * x.LocalPosition) + regionPosition)))
                         {
                             if (count >= findLimit)
                                 break;

@@ -335,7 +335,10 @@ public class AgentController : Actor
         
         if (AgentAnimationManager != null)
         {
-            VesselNameScript.OnKill();
+            if (VesselNameScript != null)
+            {
+                VesselNameScript.OnKill();
+            }
             AgentAnimationManager.Killed(Remove);
         }
         else
@@ -449,7 +452,10 @@ public class AgentController : Actor
             }
 
             AgentAnimationManager.Aggro = CurrentOpponent != null;
-            AudioManager.TriggerAggro(CurrentOpponent != null);
+            if (AudioManager != null)
+            {
+                AudioManager.TriggerAggro(CurrentOpponent != null);
+            }
             
             if (CurrentOpponent != null)
             {
@@ -592,7 +598,7 @@ public class AgentController : Actor
         }
         
         //Notify Player service that this agent is no longer hostile.
-        if(CurrentOpponent != null && TagHelpers.HasTag(CurrentOpponent, TagName.Player))
+        if(CurrentOpponent != null && TagHelpers.HasTag(CurrentOpponent, TagName.Player) && _inAggroPool)
         {
             _playerController.HostileAgents--;
         }

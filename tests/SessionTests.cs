@@ -1,3 +1,4 @@
+using System.Linq;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using UnityEngine;
 using Xunit;
@@ -79,6 +80,20 @@ namespace Skyless.Tests
 
             Assert.Contains("[New Game]", Screen());
             Assert.Empty(Play.Errors);
+        }
+
+        // A save whose derived tally ran below what the captain holds: Continue counts it again from the locomotive.
+        [Fact]
+        public void ContinueCountsADerivedTallyAgain()
+        {
+            _player = Play.AtSea(_output);
+            var characters = Play.Resolve<ICharacterService>();
+            int weight = Play.Level("Weight");
+            characters.CurrentCharacter.QualitiesPossessedDictionary().Single(x => x.Key.Name == "Weight").Value.Level = 1;
+            characters.Save(false);
+
+            _player = Play.Continue(Play.Data, _output);
+            Assert.Equal(weight, Play.Level("Weight"));
         }
     }
 }

@@ -631,7 +631,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
                         else
                         {
                             CurrentCharacter.QualitiesPossessedDictionary()[correctItem.Key].Level =
-                                qualityToReturn + correctItem.Value;
+                                correctItem.Value;
                         }
                     }
                     else if (qualityToReturn < 0)
@@ -644,7 +644,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
                         else
                         { 
                             CurrentCharacter.QualitiesPossessedDictionary()[correctItem.Key].Level =
-                                CurrentCharacter.QualitiesPossessedDictionary()[correctItem.Key].Level + correctItem.Value;
+                                correctItem.Value;
                         }
                     }
                 }

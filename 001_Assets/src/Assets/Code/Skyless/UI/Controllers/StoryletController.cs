@@ -965,7 +965,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
                 foreach (var branch in branchesToRemove)
                 {
                     //We need to consider which branches were ABOVE the selected branch, so it knows what needs to be covered with the parent
-                    if (i > selectedBranchIndex && _storyletInPresenter != null)
+                    if (i >= selectedBranchIndex && _storyletInPresenter != null)
                         branch.MarkedForRemoval = true;
                     else
                         _storyletInPresenter.HeightOfRemovedBranches = branch.Trans.rect.y;
@@ -993,7 +993,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
             foreach (var branch in branchesToRemove)
             {
                 //We need to consider which branches were ABOVE the selected branch, so it knows what needs to be covered with the parent
-                if (i > selectedBranchIndex && _storyletInPresenter != null)
+                if (i >= selectedBranchIndex && _storyletInPresenter != null)
                     branch.MarkedForRemoval = true;
                 else
                     _storyletInPresenter.HeightOfRemovedBranches = branch.Trans.rect.y;
@@ -1169,7 +1169,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
                 _exoticEffectService.ProcessExoticEffectsString(theEvent.ExoticEffects, this);
             }
 
-            if (theEvent.ExoticEffects.Contains(VICTORY))
+            if (!string.IsNullOrEmpty(theEvent.ExoticEffects) && theEvent.ExoticEffects.Contains(VICTORY))
             {
                 _gameState.IsEligibleForMustEvent = false;
                 _gameState.InVictoryScreen = true;

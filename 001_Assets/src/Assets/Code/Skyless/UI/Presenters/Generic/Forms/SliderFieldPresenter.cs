@@ -36,6 +36,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms {
 			if (Slider.value > max) {
 				Slider.value = max;
 			} else {
+				Slider.maxValue = max;
 				Slider.value = preferenceValue;
 			}
 			

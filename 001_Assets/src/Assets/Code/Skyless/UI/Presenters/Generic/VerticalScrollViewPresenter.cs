@@ -106,7 +106,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic
                 {
                     var index = _itemButtons.IndexOf(focusChild);
                     _currBtnIndex = Mathf.Clamp(index, 0, _itemButtons.Count - 1);
-                    _verticalPosition = 1 - _currBtnIndex / (float) (_itemButtons.Count - 1);
+                    _verticalPosition = 1 - _currBtnIndex / (float) Mathf.Max(1, _itemButtons.Count - 1);
                     ScrollRect.verticalNormalizedPosition =
                         Mathf.Lerp(ScrollRect.verticalNormalizedPosition, _verticalPosition,
                             Time.unscaledDeltaTime / LERP_TIME);

@@ -34,7 +34,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.HUD
         Button IIndexItemPresenter.Button              { get => _button;                               set => _button = value; }
         IObservable<Unit> IIndexItemPresenter.WhenClicked => _button.OnClickAsObservable();
         public bool ButtonEnabled                      { get => _button.interactable;                  set => _button.interactable = value; }
-        public bool Hidden                            { get => _button.gameObject.activeSelf;         set => _button.gameObject.SetActive(!value); }
+        public bool Hidden                            { get => !_button.gameObject.activeSelf;        set => _button.gameObject.SetActive(!value); }
         bool IIndexItemPresenter.StoryBtn                    { get => StoryBtn;                              set => StoryBtn = value; }
         public Sprite ButtonIcon                       { get => Icon.sprite;                           set => Icon.sprite = value; }
         public string Text                                 { get => TextValue.text;                        set => TextValue.text = value; }

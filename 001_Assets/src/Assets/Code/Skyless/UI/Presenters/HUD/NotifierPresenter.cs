@@ -37,7 +37,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.HUD
 
         public void ShowNotifierUIObject()
         {
-            gameObject.SetActive(false);
+            gameObject.SetActive(true);
         }
 
         public void UpdateNumber(int count)

@@ -22,8 +22,8 @@ namespace Skyless.Assets.Code.Unity.Extensions.UI
         public float TargetAnchoredVerticalPosition(float worldY)
         {
             var view = ViewRect;
-            var viewTop = view.TransformPoint(new Vector3(0, view.rect.yMax, 0)).y;
-            var target = content.anchoredPosition.y + (viewTop - worldY);
+            var viewTop = content.parent.InverseTransformPoint(view.TransformPoint(new Vector3(0, view.rect.yMax, 0))).y;
+            var target = content.anchoredPosition.y + (viewTop - content.parent.InverseTransformPoint(new Vector3(0, worldY, 0)).y);
             var maximum = Mathf.Max(0f, content.rect.height - view.rect.height);
             return Mathf.Clamp(target, 0f, maximum);
         }

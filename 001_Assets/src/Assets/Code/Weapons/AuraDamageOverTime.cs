@@ -14,9 +14,9 @@ public class AuraDamageOverTime : MonoBehaviour
     private IHUDController _HUDController;
 
     public int HullDamage;
-    private int CrewDamage;
-    private int TerrorAdded;
-    private float KnockBack;
+    [SerializeField] private int CrewDamage;
+    [SerializeField] private int TerrorAdded;
+    [SerializeField] private float KnockBack;
 
     public float WarmupTime = 5;
     

@@ -45,7 +45,7 @@ namespace Priderel.Core.QAssocExtensions
             {
                 var qPossessionBefore = qp.CloneOrDefault(q);
                 
-                if (q.Cap != null && qp.Level >= q.Cap)
+                if (byQuantity > 0 && q.Cap != null && qp.Level >= q.Cap)
                 {
                     message = new QualityCapMessage(qPossessionBefore, qp, qe);
                 }
@@ -204,7 +204,7 @@ namespace Priderel.Core.QAssocExtensions
         public static IQualityChangeMessage AcquireAtExplicitLevel<T>(this IList<T> list, Quality q, int level, QualityAllowedOn possessorType) where T: class, IQPossession, new()
         {
 
-            var qp = list.Single(qa => qa.AssociatedQuality == q);
+            var qp = list.SingleOrDefault(qa => qa.AssociatedQuality == q);
             var qPosessionBefore = qp.CloneOrDefault(q);
 
             if (q.AllowedOn == possessorType)

@@ -121,7 +121,7 @@ namespace Priderel.Core.QAssocExtensions
                             r.Level = sum;
                         }
                     }
-                    else
+                    else if (qEffect.Level >= 0)
                     {
                         r = new Relationship
                         {

@@ -188,7 +188,6 @@ namespace Skyless.Assets.Code.Skyless.Game.Spawning
 
                 if (objects.Count <= 0)
                 {
-                    sceneBehaviour.Timer.Dispose();
                     return;
                 }
                 
@@ -202,10 +201,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Spawning
                     Destroy(i.RootObj);
                 }
 
-                if (sceneBehaviour.Timer != null)
-                {
-                    sceneBehaviour.Timer.Dispose();
-                }
+                objects.Clear();
             }
         }
 
@@ -256,8 +252,17 @@ namespace Skyless.Assets.Code.Skyless.Game.Spawning
 
             if (spawnGroup.Transient && groupsSpawnedObjs.Count > 0 && sceneBehaviour != null)
             {
-                sceneBehaviour.Timer = _time.WhenTicks.Buffer(SPAWN_GROUP_DESPAWN_CHECK_SECONDS)
-                    .Subscribe(x => { TryDespawn(sceneBehaviour, spawnGroup, groupsSpawnedObjs); });
+                IDisposable groupTimer = null;
+                groupTimer = _time.WhenTicks.Buffer(SPAWN_GROUP_DESPAWN_CHECK_SECONDS)
+                    .Subscribe(x =>
+                    {
+                        TryDespawn(sceneBehaviour, spawnGroup, groupsSpawnedObjs);
+                        if (groupsSpawnedObjs.Count <= 0 && groupTimer != null)
+                        {
+                            groupTimer.Dispose();
+                        }
+                    });
+                sceneBehaviour.Timer = groupTimer;
             }
 
             if (fails > 0)

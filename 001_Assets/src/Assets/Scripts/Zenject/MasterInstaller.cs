@@ -116,7 +116,6 @@ namespace Skyless.Assets.Scenes
             Container.Bind<AgentRoot>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<PlayerCamera>().FromComponentInHierarchy().AsSingle();
             Container.Bind<DiscoveryRoot>().FromNewComponentOnNewGameObject().AsSingle();
-            Container.Bind<InputManager>().FromComponentInNewPrefabResource("Prefabs/InitGame/Rewired Input Manager").AsSingle().NonLazy();
             Container.Bind<IVesselNameService>().To<VesselNameService>().AsSingle();
             Container.Bind<IEquipmentService>().To<EquipmentService>().AsSingle();
             Container.Bind<IProjectileService>().To<ProjectileService>().AsSingle();

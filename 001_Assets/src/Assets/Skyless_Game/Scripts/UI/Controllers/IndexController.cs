@@ -199,19 +199,19 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
             //Make Sure This is in there because the area list is reebooted. Everytime under different datatypes.
             foreach (IIndexItemPresenter p in _buttons.Where(x => x.StoryBtn))
             {
-                if (prevButton == null && p.Hidden)
+                if (prevButton == null && !p.Hidden)
                 {
                     Navigation navigation = p.Button.navigation;
                     navigation.mode = Navigation.Mode.Explicit;
                     navigation.selectOnUp = _areaInterfacePresenter?.StoryButton;
                     p.Button.navigation = navigation;
                 }
-                else if (prevButton != null && p.Hidden)
+                else if (prevButton != null && !p.Hidden)
                 {
                     _runtimeInputHandler.MapVerticalNavigation(prevButton, p.Button);
                 }
 
-                if (p.Hidden)
+                if (!p.Hidden)
                 {
                     prevButton = p.Button;
                 }
@@ -220,19 +220,19 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
             prevButton = null;
             foreach (IIndexItemPresenter p in _buttons.Where(x => !x.StoryBtn))
             {
-                if (prevButton == null && p.Hidden)
+                if (prevButton == null && !p.Hidden)
                 {
                     Navigation navigation = p.Button.navigation;
                     navigation.mode = Navigation.Mode.Explicit;
                     navigation.selectOnUp = _areaInterfacePresenter?.ShopButton;
                     p.Button.navigation = navigation;
                 }
-                else if (prevButton != null && p.Hidden)
+                else if (prevButton != null && !p.Hidden)
                 {
                     _runtimeInputHandler.MapVerticalNavigation(prevButton, p.Button);
                 }
 
-                if (p.Hidden)
+                if (!p.Hidden)
                 {
                     prevButton = p.Button;
                 }
@@ -342,8 +342,9 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
                 _buttons.Add(button);
             }
             
-            _runtimeInputHandler.SetLeftObj(
-                _buttons.FirstOrDefault().Trans.gameObject);//Set the runtiem input handler
+            if (_buttons.Count > 0)
+                _runtimeInputHandler.SetLeftObj(
+                    _buttons.FirstOrDefault().Trans.gameObject);//Set the runtiem input handler
 
 
             //Set Area Left Buttons

@@ -47,7 +47,7 @@ namespace Priderel.Core.QAssocExtensions
         var opposingChanges = new BaseQEffect()
         {
           AssociatedQuality = mirroredQEffect.AssociatedQuality,
-          Level = (-mirroredQEffect.Level),
+          Level = (-level),
           OnlyIfAtLeast = mirroredQEffect.OnlyIfAtLeast,
           OnlyIfNoMoreThan = mirroredQEffect.OnlyIfNoMoreThan,
         };

@@ -24,6 +24,7 @@ public class PlayerCamera : MonoBehaviour
     private List<IEnumerator> _zoomoutCoroutines = new List<IEnumerator>();
     private List<IEnumerator> _zoominCoroutines = new List<IEnumerator>();
     private bool _zoomedOut;
+    private bool _zooming;
     private Transform _trans;
     public Animator _animator;
     private Vector3 _cameraShakeOffset;
@@ -38,6 +39,11 @@ public class PlayerCamera : MonoBehaviour
     void Awake()
     {
         _trans = GetComponent<Transform>();
+    }
+
+    void OnDisable()
+    {
+        _zooming = false;
     }
 
     void Start()
@@ -81,7 +87,7 @@ public class PlayerCamera : MonoBehaviour
     {
         if (_playerController.PlayerMomentum == PlayerMomentum.Fast || _playerController.PlayerActor.InCombat)
         {
-            if (!_zoomedOut && !_gameState.GamePaused.Value)
+            if (!_zoomedOut && !_zooming && !_gameState.GamePaused.Value)
             {
                 StartCoroutine(ChangeZoom(_configuration.MinZoom +
                                           _configuration.MinZoom *
@@ -91,7 +97,7 @@ public class PlayerCamera : MonoBehaviour
 
         if (_playerController.PlayerMomentum != PlayerMomentum.Fast &&
             !_playerController.PlayerActor.InCombat &&
-            _zoomedOut && !_gameState.GamePaused.Value)
+            _zoomedOut && !_zooming && !_gameState.GamePaused.Value)
         {
             StartCoroutine(ChangeZoom(_configuration.MinZoom, false));
         }
@@ -108,6 +114,7 @@ public class PlayerCamera : MonoBehaviour
 
     IEnumerator ChangeZoom(float targetZoom, bool zoomingOut)
     {
+        _zooming = true;
         var curTime = 0f;
         var startZoom = zoom;
 
@@ -122,7 +129,8 @@ public class PlayerCamera : MonoBehaviour
                 zoom = Mathf.Lerp(startZoom, targetZoom, curTime / ZoomSpeed);
 
                 Vector3 scale = Vector3.Lerp(skyboxZoom,
-                    skyboxDefault + skyboxDefault * _configuration.PunchoutIncrease, curTime / ZoomSpeed);
+                    zoomingOut ? skyboxDefault + skyboxDefault * _configuration.PunchoutIncrease : skyboxDefault,
+                    curTime / ZoomSpeed);
                 Particles.localScale = scale;
                 Skybox.localScale = scale;
             }
@@ -130,6 +138,7 @@ public class PlayerCamera : MonoBehaviour
         }
 
         _zoomedOut = zoomingOut;
+        _zooming = false;
     }
 
     public void ShakeCamera(float strength, float duration)

@@ -33,6 +33,7 @@ public class ParallaxLayer : MonoBehaviour
 
     private void Setup(bool active)
     {
+        bool wasActive = _paralaxActive;
         _paralaxActive = active;
         
         if (!Application.isPlaying) return;
@@ -48,10 +49,14 @@ public class ParallaxLayer : MonoBehaviour
             transform.transform.localScale = new Vector3( scale, scale, scale );   
         }
 
-        float childScale    = 1f / scale;
-        if (!active)
+        float childScale    = 1f;
+        if (active && !wasActive)
         {
-            childScale = 1f;
+            childScale = 1f / scale;
+        }
+        else if (!active && wasActive)
+        {
+            childScale = scale;
         }
 
         for (int i = 0; i < transform.childCount;i++)

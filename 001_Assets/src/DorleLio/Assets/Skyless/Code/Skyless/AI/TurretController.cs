@@ -167,7 +167,7 @@ namespace Skyless.Assets.Code.Skyless.AI {
             _possibleTargets = new List<TurretTargets>();
             var possibleTargets = AgentController.ReturnPossibleTargets().Where(x => x.Key != null);
             possibleTargets.ForEach(
-                x => _possibleTargets.Add(new TurretTargets(x.Key, x.Value, Vector3.Distance(x.Key.transform.position, ArmamentSlot.transform.position), Vector3.Angle(ArmamentSlot.transform.position, x.Key.transform.position))));
+                x => _possibleTargets.Add(new TurretTargets(x.Key, x.Value, Vector3.Distance(x.Key.transform.position, ArmamentSlot.transform.position), AngleFromTurret(x.Key.transform.position))));
 
             _possibleTargets =
                 _possibleTargets.Where(x => x.WrathTowardTarget >= _configuration.CombatTheshold).ToList();
@@ -203,6 +203,13 @@ namespace Skyless.Assets.Code.Skyless.AI {
                 this._agentContext.Opponent = null;
                 _turretTargetLayer = string.Empty;
             }
+        }
+
+        private float AngleFromTurret(Vector3 targetPosition) {
+            Quaternion targetRotation = Quaternion.LookRotation(ArmamentSlot.transform.position - targetPosition, Vector3.forward);
+            targetRotation.x = 0;
+            targetRotation.y = 0;
+            return Quaternion.Angle(ArmamentSlot.transform.rotation, Quaternion.Normalize(targetRotation));
         }
 
         private void WeaponUpdate(IAgentContext context) {

@@ -8,11 +8,11 @@ namespace Skyless.Tests
     public class QualityTextTests
     {
         [Fact]
-        public void WordyRequirementListsTheLevelDescriptionAndMarksTheCharactersCurrentOne()
+        public void WordyRequirementListsTheLevelDescriptionsAndMarksTheCharactersCurrentOne()
         {
             var hull = new Quality(1) { Name = "Hull:", LevelDescriptionText = "0|Shattered~3|Battered~6|Sound" };
 
-            Assert.Equal("Unlocked when [q-name]Hull[/q-name] is:[list][listitem-current]Battered[/listitem][/list]",
+            Assert.Equal("Unlocked when [q-name]Hull[/q-name] is:[list][listitem-current]Battered[/listitem][listitem]Sound[/listitem][/list]",
                 WordyStatQRequirementText.DescribeMin(hull, 3, 4));
             Assert.Equal("Unlocked when [q-name]Hull[/q-name] is:[list][listitem]Sound[/listitem][/list]",
                 WordyStatQRequirementText.DesribeMinAndMax(hull, 5, 7, 4));

@@ -33,11 +33,12 @@ namespace Priderel.Presentation.Formatters.RequirementTextFormatters
             sb.Append(" is:");
             sb.Append("[list]");
 
-            var firstLevel = levelDescriptions[0];
-            
-            sb.Append(firstLevel.Description == descriptionForCurrentLevel ? "[listitem-current]" : "[listitem]");
-            sb.Append(firstLevel.Description);
-            sb.Append("[/listitem]");
+            foreach (var firstLevel in levelDescriptions)
+            {
+                sb.Append(firstLevel.Description == descriptionForCurrentLevel ? "[listitem-current]" : "[listitem]");
+                sb.Append(firstLevel.Description);
+                sb.Append("[/listitem]");
+            }
             
             sb.Append("[/list]");
             return sb.ToString();

@@ -139,7 +139,7 @@ namespace Skyless.Assets.Code.Skyless.Audio.Monobehaviors
 
             while (t < fadeIn)
             {
-                t += Time.fixedDeltaTime;
+                t += Time.deltaTime;
                 _audioSource.volume = Mathf.Lerp(0f, _maxVolume, t / FadeIn);
 
                 yield return null;

@@ -65,7 +65,7 @@ namespace Priderel.Presentation.Formatters
             int qualityLevel = ipq.GetEffectiveQualityLevel(qRequirement.AssociatedQuality);
             string result = ReplaceFormattingTokens(RequirementTextFormatter.RequirementTextFor(qRequirement,
                 qualityLevel, ipq, isCost));
-            var character = (Character)ipq;
+            var character = ipq as Character;
             if (character != null)
             {
                 result = ReplaceAllTokens(result, character);
@@ -309,7 +309,7 @@ namespace Priderel.Presentation.Formatters
             }
             if (associatedQuality.AllowedOn == QualityAllowedOn.User)
             {
-                ResultTextFormatters.MetaQualityChangeText.AppendMetaQualityMessage(text);
+                text = ResultTextFormatters.MetaQualityChangeText.AppendMetaQualityMessage(text);
             }
             return ReplaceFormattingTokens(text);
         }

@@ -209,7 +209,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Chart
         
         public void ChangeRegion(bool left)
         {
-            int lastValue = _configuration.BaseGameRegions.Count(x => x.Available) - 1;
+            int lastValue = _configuration.BaseGameRegions.Count() - 1;
             do
             {
                 if (_viewingRegion == 0 && left)
@@ -225,7 +225,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Chart
                     _viewingRegion += left ? -1 : 1;
                 }
             }
-            while ((_configuration.BaseGameRegions[_viewingRegion].Available == false) && (_viewingRegion < lastValue && _viewingRegion > 0));
+            while (_configuration.BaseGameRegions[_viewingRegion].Available == false);
             
             SetRegion(_viewingRegion, true);
             ChartCameraScript.ZoomInput = _configuration.MaxChartZoom;
@@ -322,6 +322,12 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Chart
             else
             {
                 _gameState.GamePaused.SetValueAndForceNotify(false);
+            }
+
+            if (_transitioning)
+            {
+                ChartRenderer.CrossFadeAlpha(1, 0, true);
+                Transitioning(false);
             }
 
             gameObject.SetActive(false);

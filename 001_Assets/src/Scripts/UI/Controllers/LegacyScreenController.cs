@@ -200,6 +200,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
         public void Show(bool victory = false)
         {
+            _currentlyDisplayed = true;
             _gameState.PreventBackAction = true;
 
             if (!victory)

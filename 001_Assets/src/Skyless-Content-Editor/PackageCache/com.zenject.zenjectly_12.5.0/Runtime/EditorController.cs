@@ -31,6 +31,7 @@ public static class EditorController
 
     static EditorController()
     {
+        BuildContainer();
     }
 
     private static void BuildContainer()

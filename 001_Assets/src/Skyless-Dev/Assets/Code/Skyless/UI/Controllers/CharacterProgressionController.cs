@@ -476,7 +476,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
         private void ProcessFacetClose()
         {
-            _openFacet.FadeAndDestroy(_openFacet.Destroy);
+            CloseFacetChoice();
             _openFacet = null;
         }
 

@@ -22,7 +22,7 @@ namespace Skyless.Assets.Code.Skyless.AI
             }
             else
             {
-                return -1;
+                return GetInstanceID().CompareTo(x.GetInstanceID());
             }
         }
     }

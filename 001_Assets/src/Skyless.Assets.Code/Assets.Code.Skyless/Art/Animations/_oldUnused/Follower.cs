@@ -73,6 +73,11 @@ namespace Skyless.Assets.Code.Skyless.Art.Animations._oldUnused
             }
         }
 
+        private void OnDestroy()
+        {
+            Destroy();
+        }
+
         private void Destroy()
         {
             Destroy(_childContainer);

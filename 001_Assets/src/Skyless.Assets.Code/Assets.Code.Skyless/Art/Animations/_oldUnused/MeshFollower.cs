@@ -116,18 +116,18 @@ namespace Skyless.Assets.Code.Skyless.Art.Animations._oldUnused
                 Transform parentTransform = i == 0 ? _root : _children[i - 1];
 
                 // Recalculate the new angle for whichever transform parent we are in reference to via Lerp and apply it as Euler angles offset on the Z axis of the rotation
-                transform.eulerAngles = Vector3.Lerp(parentTransform.eulerAngles, parentTransform.eulerAngles + new Vector3(0, 0, sine), _randomOffset + (Time.deltaTime * followSpeed));
+                transform.eulerAngles = Vector3.Lerp(parentTransform.eulerAngles, parentTransform.eulerAngles + new Vector3(0, 0, sine), _randomOffset * (Time.deltaTime * followSpeed));
 
 
                 Vector3 newPos;
                 if (i < 2)
                 {
-                    newPos = Vector3.Lerp(transform.position, parentTransform.position - parentTransform.up + (parentTransform.right * sine), _randomOffset + (Time.deltaTime * followSpeed));
+                    newPos = Vector3.Lerp(transform.position, parentTransform.position - parentTransform.up + (parentTransform.right * sine), _randomOffset * (Time.deltaTime * followSpeed));
                 }
                 else
                 {
                     // This creates a new Vector3 position to destincate where the currently referenced game object position should tend towards
-                    newPos = Vector3.Lerp(transform.position, parentTransform.position - parentTransform.up * Length + (parentTransform.right * sine), _randomOffset + (Time.deltaTime * followSpeed));
+                    newPos = Vector3.Lerp(transform.position, parentTransform.position - parentTransform.up * Length + (parentTransform.right * sine), _randomOffset * (Time.deltaTime * followSpeed));
                 }
 
                 Vector3 dir = newPos - parentTransform.position;

@@ -18,7 +18,7 @@ namespace Skyless.Assets.Code.Skyless.Art.Animations._oldUnused
 
             _trans.position = Vector3.Lerp(_trans.position, newPos, Time.deltaTime * FollowSpeed);
 
-            float angle = Mathf.Atan2(newPos.y, newPos.x) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan2(newPos.y - _trans.position.y, newPos.x - _trans.position.x) * Mathf.Rad2Deg;
             _trans.rotation = Quaternion.Euler(0,0,angle - 90f);
         }
     }

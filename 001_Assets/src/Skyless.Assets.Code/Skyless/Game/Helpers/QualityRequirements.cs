@@ -32,7 +32,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Helpers
 
             if (MustBeEquipped)
             {
-                if (currentCharacterEquippedThings.All(x => x.Id != requirement.Id))
+                if (currentCharacterEquippedThings.All(x => x.Id != Id))
                 {
                     UnityEngine.Debug.Log("Should be equipped, but isn't! Meets Req: " + meetsBaseRequirements);
                     return false;
@@ -42,7 +42,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Helpers
 
             if (MustBeUnequipped)
             {
-                if (currentCharacterEquippedThings.Any(x => x.Id == requirement.Id))
+                if (currentCharacterEquippedThings.Any(x => x.Id == Id))
                 {
                     UnityEngine.Debug.Log("Should be unequipped, but isn't! Meets Req: " + meetsBaseRequirements);
                     return false;

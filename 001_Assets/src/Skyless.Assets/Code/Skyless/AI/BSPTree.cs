@@ -134,7 +134,7 @@ namespace Skyless.Assets.Code.Skyless.AI
             pos.z = 0;
             Transform ret = GetLeafRec(pos, this.transform);
             BSPLeaf temp = ret.GetComponent<BSPLeaf>();
-            if (temp.Depth > 0)
+            if (temp != null && temp.Depth > 0)
             {
                 return ret;
             }

@@ -609,7 +609,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Data
             keyValues["GeneratedWorld"] = _worldGenerator.GenerateNewWorld();
             _jsonSerializer.SerializeToStream(filePath, keyValues);
 
-            var character = _jsonSerializer.DeserializeFromStream<SkylessCharacter>(filePath);
+            var character = Hydrate(_jsonSerializer.DeserializeFromStream<SkylessCharacter>(filePath));
 
             SaveOrUpdate(character, true, folder);
         }

@@ -213,11 +213,11 @@ public abstract class Actor : MonoBehaviour
                     float angle = CalculateAngleToTarget(target.transform);
                     Debug.Log("Enemy Angle: " + angle);
 
-                    validTargets.Add(distance, angle);
+                    validTargets[distance] = angle;
                 }
             }
 
-            return validTargets.FirstOrDefault().Value;
+            return validTargets.Count > 0 ? validTargets.OrderBy(t => t.Key).First().Value : currentAngle;
         }
 
         return currentAngle;

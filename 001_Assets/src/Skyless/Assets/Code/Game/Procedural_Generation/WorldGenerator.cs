@@ -141,6 +141,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation
             //don't reload the same region that you are in
             if (_currentRegion == region)
             {
+                FinishedLoading();
                 return;
             }
             _beginLoadCallBack?.Invoke();
@@ -398,7 +399,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation
                 _staggerObservables[segment].Clear();
             }
 
-            if (segment.SkylessScene.ScriptInstance != null)
+            if (segment.SkylessScene != null && segment.SkylessScene.ScriptInstance != null)
             {
                 var nodeGraph = segment.SkylessScene.ScriptInstance.NodeGraph;
                 if (nodeGraph != null && nodeGraph.Actors != null)

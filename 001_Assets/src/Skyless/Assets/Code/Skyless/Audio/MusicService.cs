@@ -266,7 +266,9 @@ namespace Skyless.Assets.Code.Skyless.Audio.Services
                 return;
             
             AudioTrack newTrack = new AudioTrack(clip, priority, delay, forceLoop);
-            StartCoroutine(FadeOutAndPlay(fadeout, newTrack));
+            if (_queueRoutine != null)
+                StopCoroutine(_queueRoutine);
+            _queueRoutine = StartCoroutine(FadeOutAndPlay(fadeout, newTrack));
         }
         
         public void StopMusic(float fadeTime = 0f)

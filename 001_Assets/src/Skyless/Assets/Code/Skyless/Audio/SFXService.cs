@@ -158,7 +158,7 @@ namespace Skyless.Assets.Code.Skyless.Audio.Services
             source.Play();
             
             if (!loops)
-                Observable.TimerFrame(Mathf.RoundToInt(clip.length * 100), FrameCountType.Update)
+                Observable.Timer(TimeSpan.FromSeconds(clip.length))
                     .Subscribe(_ => _factory.Despawn(source));
             
             return source;

@@ -26,10 +26,10 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms {
 
 		public void Init(string label, string[] values, int currentIndex, UnityAction<int> changeCallback) {
 			_action = changeCallback;
-			_valueIndex = 0;
+			_valueIndex = currentIndex;
 			_values = values;
 
-			Label.text = _values.Length > 0 ? _values[0] : "No Controllers Detected";
+			Label.text = _values.Length > 0 ? _values[_valueIndex] : "No Controllers Detected";
 
 			LeftArrow.onClick.RemoveAllListeners();
 			RightArrow.onClick.RemoveAllListeners();
@@ -39,6 +39,9 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms {
 		}
 
 		private void ButtonRight() {
+			if (_values.Length == 0) {
+				return;
+			}
 			int next = _valueIndex + 1;
 			if (next > _values.Length - 1) {
 				next = 0;
@@ -50,6 +53,9 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms {
 		}
 
 		private void ButtonLeft() {
+			if (_values.Length == 0) {
+				return;
+			}
 			int next = _valueIndex;
 			if (_valueIndex > 0) {
 				next -= 1;

@@ -52,6 +52,9 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms {
 		}
 
 		private void ButtonRight() {
+			if (_values.Length == 0) {
+				return;
+			}
 			int next = _valueIndex + 1;
 			if (next > _values.Length - 1) {
 				next = 0;
@@ -63,6 +66,9 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Generic.Forms {
 		}
 
 		private void ButtonLeft() {
+			if (_values.Length == 0) {
+				return;
+			}
 			int next = _valueIndex;
 			if (_valueIndex > 0) {
 				next -= 1;

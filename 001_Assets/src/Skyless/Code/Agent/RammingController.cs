@@ -70,7 +70,7 @@ public class RammingController : MonoBehaviour
                     _agentController.AgentAnimationManager.Animator.SetTrigger("RamStart");
                 }
 
-                StartCoroutine(PrepAccel(waitTime));
+                _prepCoroutine = StartCoroutine(PrepAccel(waitTime));
             }
         }
 
@@ -118,7 +118,7 @@ public class RammingController : MonoBehaviour
         {
             return;
         }
-        if (collided.tag == "Player" || collided.tag == "Agent")
+        if (_target != null && (collided.tag == "Player" || collided.tag == "Agent"))
         {
             Vector3 dirToTarget = _agentController.transform.position - _target.transform.position;
 
@@ -159,6 +159,7 @@ public class RammingController : MonoBehaviour
     public void FinishRam()
     {
         _agentController.AudioManager.TriggerRam(false);
+        if (_prepCoroutine != null) StopCoroutine(_prepCoroutine);
         ramActive = false;
         _agentController.MaxSpeed = _defaultMaxSpeed;
         _agentController.ForwardThrust = _defaultForwardThrust;

@@ -340,7 +340,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
 
         private void Update()
         {
-            _shouldAutoScroll = _gameState.GamepadActive.Value;
+            var autoScroll = _shouldAutoScroll || _gameState.GamepadActive.Value;
             TransactionButtonTxt.text = _buy ? "Buy" : "Sell";
             if (_validTransactionCheck != null)
             {
@@ -348,7 +348,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
                 TransactionButton.interactable = state;
                 TransactionButtonTxt.color = state ? Color.white : Color.grey;
             }
-            if (!_shouldAutoScroll) return;
+            if (!autoScroll) return;
             ScrollTo();
         }
 

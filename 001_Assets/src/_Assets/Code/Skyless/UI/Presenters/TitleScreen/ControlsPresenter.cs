@@ -196,6 +196,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen
                     {
                         controllerButtonChild.autoNavUp = false;
                         nChild3N.selectOnUp = ApplyChangesButton.Button;
+                        first = false;
                     }
 
                     controllerButtonChild.navigation = nChild3N;
@@ -248,7 +249,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.TitleScreen
             foreach (var controller in ReInput.controllers.Controllers
                 .Where(x => !x.name.ToLower().Contains("mouse") && !x.name.ToLower().Contains("keyboard")))
             {
-                ConnectedControllers.Add(controller.hardwareIdentifier, controller.name);
+                ConnectedControllers[controller.hardwareIdentifier] = controller.name;
             }
             ControllerCyclerField.Init(string.Empty, ConnectedControllers.Values.ToArray(), 0, CheckForChanges);
             if (ConnectedControllers.Values.Count < 1)

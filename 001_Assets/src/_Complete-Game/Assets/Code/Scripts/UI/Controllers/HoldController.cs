@@ -664,6 +664,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
             _controllerService.DeactivateAndRemove(PanelType.Hold);
             Director.ClearPassedPanel(PanelOrder.SidePanel);
+            DisposeOfObserables();
             _holdPresenter.Destroy();
 			_prospects.Clear();
 			_holdSlots.ForEach(x => x.Destroy());

@@ -121,7 +121,7 @@ namespace Skyless.Assets.Code.Skyless.Audio.Monobehaviors
             //Audio Setup
             _audioSource.playOnAwake = false;
             _audioSource.loop = true;
-            _maxVolume = _audioSource.volume; // _maxVolume gets set from within here, so needs to be after that call
+            _maxVolume = _audioSourceInitialVolume * AudioHelper.DecibelToLinear(dBVolume); // _maxVolume gets set from within here, so needs to be after that call
             AudioHelper.ConnectMixerIfNotConnected(_audioSource);
 
             if (IntroType == ClipIOType.PlayClip || OutroType == ClipIOType.PlayClip)
@@ -268,6 +268,7 @@ namespace Skyless.Assets.Code.Skyless.Audio.Monobehaviors
             if (!_audioSource) return;
             _audioSource.clip = MainClip;
             _audioSource.pitch = 1;
+            _audioSource.volume = _maxVolume;
             _audioSource.Play();
         }
 

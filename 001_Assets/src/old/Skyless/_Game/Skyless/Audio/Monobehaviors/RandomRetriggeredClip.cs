@@ -76,7 +76,7 @@ public class RandomRetriggeredClip : MonoBehaviour
 
         while (IsPlaying)
         {
-            t -= Time.fixedDeltaTime;
+            t -= Time.deltaTime;
             if (t <= 0)
             {
                 t = GetNextTime();

@@ -46,7 +46,7 @@ namespace Skyless.Tests
             AudioLooper ambience = Object.FindObjectOfType<AudioLooper>();
             AudioSource source = ambience.GetComponent<AudioSource>();
 
-            EngineLoop.RunFrames(29);
+            EngineLoop.RunFrames(30);
             Assert.True(source.isPlaying);
             Assert.Same(ambience.MainClip, source.clip);
             Assert.Equal(0.5f, source.volume, 3);

@@ -225,7 +225,7 @@ namespace Skyless.Assets.Code.Skyless.Audio.Monobehaviors
 
             while (counter < fadeIn)
             {
-                counter += Time.fixedDeltaTime;
+                counter += Time.deltaTime;
                 _audioSource.volume = Mathf.Lerp(0, _maxVolume, counter / FadeIn);
                 yield return null;
             }
@@ -242,7 +242,7 @@ namespace Skyless.Assets.Code.Skyless.Audio.Monobehaviors
 
             while (counter < crossfadeTime)
             {
-                counter += Time.fixedDeltaTime;
+                counter += Time.deltaTime;
                 _audioSource.volume = Mathf.Lerp(0, _maxVolume, counter / crossfadeTime);
                 yield return null;
             }

@@ -362,7 +362,7 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.Shops
                 _currentlySelected = item;
                 var currentBtnIndex = itemButtons.IndexOf(item);
                 _currBtnIndex = Mathf.Clamp(currentBtnIndex, 0, itemButtons.Count - 1);
-                _verticalPosition = 1 - (float)_currBtnIndex / (itemButtons.Count - 1);
+                _verticalPosition = 1 - (float)_currBtnIndex / Mathf.Max(1, itemButtons.Count - 1);
                 ScrollRect.verticalNormalizedPosition = Mathf.Lerp(ScrollRect.verticalNormalizedPosition, _verticalPosition, Time.unscaledDeltaTime / _lerpTime);
             }
             else

@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Skyless.Tests
 {
-    // The shipped content (001_Assets/src/Assets/Content/*.json, converted into Resources/Content/*.bytes) and the saves,
+    // The shipped content (Assets/Content/*.json, converted into Resources/Content/*.bytes) and the saves,
     // through the game's repositories. Set SKYLESS_WRITE_CONTENT=1 to rewrite the shipped .bytes from the JSON.
     [Collection("Engine")]
     public class DataTests : IDisposable
@@ -53,7 +53,7 @@ namespace Skyless.Tests
         [Fact]
         public void ShippedContentIsTheJsonSourceConvertedByTheGame()
         {
-            var sourceDirectory = Path.Combine(RepositoryRoot(), "001_Assets", "src", "Assets", "Content");
+            var sourceDirectory = Path.Combine(RepositoryRoot(), "Assets", "Content");
             _fileHelper.EnsureDirectoryExists(_configuration.DataDirectory);
             foreach (var slug in Slugs.Split(' '))
             {
@@ -65,7 +65,7 @@ namespace Skyless.Tests
                 new BinarySerializationService(_configuration, _fileHelper), _logger);
             Assert.True(converter.ConvertAll().IsSuccess);
 
-            var shipped = Path.Combine(RepositoryRoot(), "001_Assets", "src", "Assets", "Resources", "Content");
+            var shipped = Path.Combine(RepositoryRoot(), "Assets", "Resources", "Content");
             foreach (var slug in Slugs.Split(' '))
             {
                 var converted = _fileHelper.ReadBinary(_configuration.DataDirectory + "/" + slug + ".bytes");

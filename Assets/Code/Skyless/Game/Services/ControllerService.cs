@@ -83,7 +83,6 @@ namespace Skyless.Assets.Code.Skyless.Game.Services
             {
                 OptionPressed(ControlOption.Explore);
             }));
-            _disposables.Add(_playerInput.WhenUpdate.Where(x => x.Option != ControlOption.UINavigationHorizontal).Subscribe(InputUpdate));
             
             _runtimeInputHandler.StoreControllerService(this);
 

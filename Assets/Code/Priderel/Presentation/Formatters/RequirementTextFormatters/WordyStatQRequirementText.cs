@@ -33,10 +33,10 @@ namespace Priderel.Presentation.Formatters.RequirementTextFormatters
             sb.Append(" is:");
             sb.Append("[list]");
 
-            foreach (var firstLevel in levelDescriptions)
+            foreach (var level in levelDescriptions)
             {
-                sb.Append(firstLevel.Description == descriptionForCurrentLevel ? "[listitem-current]" : "[listitem]");
-                sb.Append(firstLevel.Description);
+                sb.Append(level.Description == descriptionForCurrentLevel ? "[listitem-current]" : "[listitem]");
+                sb.Append(level.Description);
                 sb.Append("[/listitem]");
             }
             

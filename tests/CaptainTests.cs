@@ -2,6 +2,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Skyless.Assets.Code.Skyless.Game.Services;
 using Skyless.Assets.Code.Skyless.UI.Presenters.CharacterCreation;
+using Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Skyless.Tests
@@ -47,8 +50,15 @@ namespace Skyless.Tests
         {
             Docked();
             Play.Resolve<ICharacterProgressionService>().AwardPlayerExp(250, false);
-            Run("frames 60", "click CharProgArrowButton", "frames 60", "click Iron", "frames 60", "click The drill-yard", "frames 60",
-                "click Hearts", "frames 60", "click A kind word", "frames 60");
+            Run("frames 60", "click CharProgArrowButton", "frames 60");
+            // Cells as wide as the window: the facets left after the first choice fill the grid, with no dummies after them.
+            var panel = Object.FindObjectOfType<CharacterProgressionPresenter>();
+            panel.GridLayout.cellSize = new Vector2(1720f, 100f);
+            Run("click Iron", "frames 60", "click The drill-yard", "frames 60");
+            // Each is joined to its neighbours for keyboard and gamepad.
+            Assert.All(panel.AvailableFacetContent.GetComponentsInChildren<AvailableFacetPresenter>(),
+                f => Assert.Equal(Navigation.Mode.Explicit, f.Button.navigation.mode));
+            Run("click Hearts", "frames 60", "click A kind word", "frames 60");
 
             Assert.Equal(3, Play.Level("Level Spend"));
             Assert.Equal(2, Play.Level("Iron"));

@@ -162,9 +162,9 @@ namespace Skyless.Assets.Code.Skyless.UI.Presenters.CharProgression
                     var dummyPres = dummyFacet.GetComponent<AvailableFacetPresenter>();
                     dummyFacet.SetActive(true);
                     allPresenters.Add(dummyPres);
-                    mapAvailableFacets(allPresenters);
                 }
             }
+            mapAvailableFacets(allPresenters);
             
             _presentersStored = true;
         }

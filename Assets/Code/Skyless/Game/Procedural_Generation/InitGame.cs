@@ -95,8 +95,6 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation
 
             _achievementService.Init();
             _gameState.ReturningToTitleScreen.BindSingleTrigger(() => { _achievementService.DisposeOfObserveables(); }, true);
-
-            _gameState.EnteringTutorial = _characterService.CurrentCharacter.HasQualityAtExactLevel(_wellKnownQualityProvider.InTutorial(), 1);
         }
 
         private void CheckForCharacter()
@@ -117,6 +115,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Procedural_Generation
 
         private void ContinueStartup()
         {
+            _gameState.EnteringTutorial = _characterService.CurrentCharacter.HasQualityAtExactLevel(_wellKnownQualityProvider.InTutorial(), 1);
             _worldManager.Initialise(_gameState.EnteringTutorial);
             ExecuteOnLoad();
         }

@@ -7,6 +7,7 @@ using Skyless.Assets.Code.Skyless.Game.Config;
 using Skyless.Assets.Code.Skyless.Game.Data;
 using Skyless.Assets.Code.Skyless.Game.Procedural_Generation.Classes;
 using Skyless.Assets.Code.Skyless.Game.Services;
+using Skyless.Assets.Code.Skyless.UI.Presenters.Credits;
 using Skyless.Game.Data;
 using Skyless.Player;
 using UnityEngine;
@@ -106,8 +107,11 @@ namespace Skyless.Tests
         {
             var output = new StringWriter();
             Commands player = Play.Start(Play.NewDataPath(), output);
-            player.Run("click Credits");
+            Play.Run(player, "click Credits", "frames 1");
             Assert.DoesNotContain("[Options]", Play.Screen(player, output));
+            // The first block is the intro's, before the game's title.
+            var first = UnityEngine.Object.FindObjectOfType<CreditsPresenter>().Container.GetComponentsInChildren<CreditEntryPresenter>().First();
+            Assert.Equal("<sub2>" + Credits.Content[0].Names + "</sub2>", first.NameText.text);
             player.Run("hold UISelect 2400");
             Assert.Contains("Juniper Knollys", Play.Screen(player, output));
 

@@ -37,11 +37,10 @@ namespace Skyless.Assets.Code.Skyless.UI.Controllers
 
         public void AddBlock()
         {
-            _creditIndex++;
-
             if (_creditIndex <= Credits.Count-1)
             {
                 var groupList = Credits[_creditIndex];
+                _creditIndex++;
                 var presenter = _creditEntryPresenterFactory.Create(_presenter.Container);
                 presenter.InitCreditEntry(groupList.Title, groupList.Names, AddBlock, groupList.Gutter, _presenter);               
             }

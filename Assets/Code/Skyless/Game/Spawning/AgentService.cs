@@ -107,7 +107,7 @@ namespace Skyless.Assets.Code.Skyless.Game.Spawning
             var scenesToRemove = _agentsInScenes.Where(x => x.Value == sceneBehaviour).ToList();
             foreach (var scene in scenesToRemove)
             {
-                scene.Key.Despawn();
+                scene.Key.Remove();
                 _agentsInScenes.Remove(scene.Key);
             }
         }

@@ -89,7 +89,7 @@ public class MetaNodeGraph : MonoBehaviour
 		_positionHashToNodeGraph.Clear();
 	}
 
-	public List<AStarNode> GetNodes() { return _localGraphToMetanode.Select(x => x.Value).Cast<AStarNode>().ToList(); }
+	public List<PathNode> GetNodes() { return _localGraphToMetanode.Select(x => x.Value).ToList(); }
 
     void OnDrawGizmosSelected()
 	{

@@ -101,7 +101,7 @@ public class MetaNodeGraph : MonoBehaviour
 		float minDist = float.MaxValue;
 		foreach(PathNode node in start.ExitNodes)
         {
-			float dist = Vector2.Distance(node.GetPosition(), pos);
+			float dist = Vector2.Distance(node.GetPosition(), destination.transform.position);
 			if (dist < minDist)
 			{
 				closest = node;

@@ -24,7 +24,7 @@ namespace BinarySerializer
             types.Add(typeof(Priderel.Core.Bargain));
 
             var code = generator.GenerateSerializer(types);
-            System.IO.File.WriteAllText("Assets/Code/Skyless.Utilities/Serialization/BinarySerializer.cs", code);
+            System.IO.File.WriteAllText("Assets/Code/BinarySerializer/BinarySerializer.cs", code);
         }
         
         private string GenerateFullNamespaceName(Type type)
